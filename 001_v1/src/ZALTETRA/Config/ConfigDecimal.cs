@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using ZALTETRA.Config;
+namespace ZALTETRA.Config
+{
+    /// <summary>
+    /// Caption-to-value pair for dictionary editors, with a long value.
+    /// </summary>
+    class ac
+    {
+        public int captionID;
+        public long value;
+
+        public ac(int captionID, long value)
+        {
+            this.captionID = captionID;
+            this.value = value;
+        }
+    }
+
+    class ad
+    {
+        public int captionID;
+        public byte value;
+
+        public ad(int captionID, byte value)
+        {
+            this.captionID = captionID;
+            this.value = value;
+        }
+    }
+
+    /// <summary>
+    /// Dictionary editor whose item values are bytes; the item index is the position in the list.
+    /// </summary>
+    class ab: ConfigEditor
+    {
+        List<ad> items;
+
+        /// <summary>
+        /// items is never assigned in this class.
+        /// </summary>
+        public void AddItem(int captionID, byte value)
+        {
+            items.Add(new ad(captionID, value));
+        }
+
+        public override unsafe void GetEditorDesc(EDITOR_DESC* pDesc)
+        {
+            pDesc->type = EDITOR_TYPE_DICTIONARY;
+            pDesc->itemCount = items.Count;
+        }
+
+        public override unsafe void GetViewerDesc(VIEWER_DESC* pDesc)
+        {
+            pDesc->type = VIEWER_TYPE_DICTIONARY;
+            pDesc->itemCount = items.Count;
+        }
+
+        /// <summary>
+        /// itemID must be smaller than the number of items, or the list indexer throws.
+        /// </summary>
+        public override unsafe void GetViewerItemDesc(int itemID, int* pCaptionID)
+        {
+            *pCaptionID = items[itemID].captionID;
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+
+namespace ZALTETRA.Information
+{
+    /// <summary>
+    /// Holds information items keyed by the order in which they were added.
+    /// </summary>
+    class Info : IDisposable
+    {
+        public delegate void GetInformationEventHandler(SESSION uiSession, IntPtr slInfo,
+                                                        uint dwInfoCount, IntPtr pInfoValues);
+
+        // Создаем обработчик События
+        public event GetInformationEventHandler OnGetGetInformation;
+        protected void raise_OnGetGetInformation(SESSION Session, 
+                                                 IntPtr infoDesc, uint infoCount,
+                                                 IntPtr infoValues)
+        {
+            if (OnGetGetInformation != null)
+                OnGetGetInformation(Session, infoDesc, infoCount, infoValues);
+        }
+
+
+
+        // список информационных пунктов
+        Dictionary<int, InfoItem> ConfigItemList;
+
+        public Info()
+        {
+            ConfigItemList = new Dictionary<int, InfoItem>(10);
+        }
+
+        void OnDelete()
+        {
+            // AddInfoItem keys items 0..Count-1, so the loop index doubles as the dictionary key.
+            for(int i = 0; i < ConfigItemList.Count; ++i)
+            {
+                IDisposable o = ConfigItemList[i] as IDisposable;
+                if (o != null)
+                    o.Dispose();
+            }
+            ConfigItemList.Clear();
+
+            IDisposable a = ConfigItemList as IDisposable;
+            if (a != null)
+                a.Dispose();
+        }
+
+        public void AddInfoItem(InfoItem item)
+        {
+            // The key is the current count. Keys stay dense from 0 as long as items are only
+            // appended, which OnDelete relies on.
+            ConfigItemList.Add(ConfigItemList.Count, item);
+        }
+
+        public void GetInfoCount(out int pCount)
+        {
+            pCount = ConfigItemList.Count;
+        }
+
+
+
+        #region IDisposable Members
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing != false)
+                OnDelete();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,13 @@
+using ZALTETRA;
+using ZALTETRA.Command;
+
+namespace v1
+{
+    /// <summary>
+    /// Command value that carries a single text param.
+    /// </summary>
+    class PRPAYCommandValue : CommandValue
+    {
+        string param;
+    }
+}

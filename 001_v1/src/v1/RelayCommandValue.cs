@@ -1,0 +1,13 @@
+using ZALTETRA;
+using ZALTETRA.Command;
+
+namespace v1
+{
+    /// <summary>
+    /// Command value that carries a relay number in relN.
+    /// </summary>
+    class RelayCommandValue : CommandValue
+    {
+        public int relN;
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Runtime.InteropServices;
+using ZALTETRA.Information;
+
+namespace v1
+{
+    class InfoCRC : InfoItem, IDisposable
+    {
+        private unsafe byte* param;
+
+        unsafe void ReleaseParam()
+        {
+            Module1.delete((void*)param);
+        }
+
+        /// <summary>
+        /// U1 marshals disposing as a one-byte bool. A true value releases param through
+        /// Module1.delete.
+        /// </summary>
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                Module1.delete((void*)param);
+            }
+            else
+            {
+                base.Finalize();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            // Finalization is suppressed only after cleanup, which is why Dispose(true) comes
+            // first.
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.InteropServices;
+using ZALTETRA.Information;
+
+namespace v1
+{
+    class InfoItemSCSD : InfoItem, IDisposable
+    {
+        private unsafe byte* param;
+
+        unsafe void ReleaseParam()
+        {
+            Module1.delete((void*)param);
+        }
+
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            // disposing is true when called from Dispose(), and that is where param is handed to
+            // Module1.delete.
+            if (disposing)
+            {
+                Module1.delete((void*)param);
+            }
+            else
+            {
+                base.Finalize();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            // This is placed last so that a failed Dispose(true) still leaves finalization
+            // registered.
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.InteropServices;
+using ZALTETRA.Information;
+
+namespace v1
+{
+    class InfoItemSN : InfoItem, IDisposable
+    {
+        private unsafe byte* param;
+
+        unsafe void ReleaseParam()
+        {
+            Module1.delete((void*)param);
+        }
+
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            // param goes to Module1.delete on the true path only. The false path calls
+            // base.Finalize.
+            if (disposing)
+            {
+                Module1.delete((void*)param);
+            }
+            else
+            {
+                base.Finalize();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            // If Dispose(true) throws, this line is never reached and the object stays
+            // finalizable.
+            GC.SuppressFinalize(this);    
+        }
+    }
+}

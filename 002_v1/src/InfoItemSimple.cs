@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.InteropServices;
+using ZALTETRA.Information;
+
+namespace v1
+{
+    class InfoItemSimple : InfoItem, IDisposable
+    {
+        private unsafe byte* param;
+
+        unsafe void ReleaseParam()
+        {
+            Module1.delete((void*)param);
+        }
+
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            // Only this branch hands param to Module1.delete. The false branch leaves param
+            // untouched.
+            if (disposing)
+            {
+                Module1.delete((void*)param);
+            }
+            else
+            {
+                base.Finalize();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            // This comes after Dispose(true), so finalization is suppressed only once cleanup has
+            // run.
+            GC.SuppressFinalize(this);
+        }
+    }
+}
