@@ -1,0 +1,15 @@
+using System.Windows.Forms;
+
+namespace AdminTools
+{
+    /// <summary>
+    /// Главное окно: каждая подключенная часть программы открывает свое окно из меню "Инструменты".
+    /// </summary>
+    public partial class MainForm : Form
+    {
+        public MainForm()
+        {
+            InitializeComponent();
+        }
+    }
+}
