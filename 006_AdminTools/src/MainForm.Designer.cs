@@ -17,6 +17,7 @@ namespace AdminTools
         {
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
             this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.scanWRMNetMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuStrip1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -31,9 +32,18 @@ namespace AdminTools
             // 
             // toolsMenuItem
             // 
+            this.toolsMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.scanWRMNetMenuItem});
             this.toolsMenuItem.Name = "toolsMenuItem";
             this.toolsMenuItem.Size = new System.Drawing.Size(95, 20);
             this.toolsMenuItem.Text = "Инструменты";
+            // 
+            // scanWRMNetMenuItem
+            // 
+            this.scanWRMNetMenuItem.Name = "scanWRMNetMenuItem";
+            this.scanWRMNetMenuItem.Size = new System.Drawing.Size(230, 22);
+            this.scanWRMNetMenuItem.Text = "Сканирование сети WMRNet";
+            this.scanWRMNetMenuItem.Click += new System.EventHandler(this.scanWRMNetMenuItem_Click);
             // 
             // MainForm
             // 
@@ -53,5 +63,6 @@ namespace AdminTools
 
         private System.Windows.Forms.MenuStrip menuStrip1;
         private System.Windows.Forms.ToolStripMenuItem toolsMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem scanWRMNetMenuItem;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace AdminTools
@@ -10,6 +11,11 @@ namespace AdminTools
         public MainForm()
         {
             InitializeComponent();
+        }
+
+        private void scanWRMNetMenuItem_Click(object sender, EventArgs e)
+        {
+            new ScanWRMNet.ScanForm().Show(this);
         }
     }
 }

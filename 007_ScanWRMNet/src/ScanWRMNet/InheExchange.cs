@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using ZALTETRABridge;
 
@@ -48,6 +49,47 @@ namespace ScanWRMNet
             buffer.Add(terminator);
 
             return buffer.ToArray();
+        }
+
+        /// <summary>
+        /// Кадр собран, когда за 0x68 пришли адрес, 0x68, C, L, L байт данных, CS и 0x16.
+        /// </summary>
+        protected override bool IsAllResive()
+        {
+            int start = receiveBytes.IndexOf(startCharacter);
+            return start >= 0 && receiveBytes.Count > start + 9
+                && receiveBytes.Count >= start + 12 + receiveBytes[start + 9];
+        }
+
+        /// <summary>
+        /// Ответ без продолжения (C = 0x91) с адресом счетчика и верной суммой: за четырьмя байтами
+        /// идентификатора данных - номер в BCD, младшим байтом вперед, каждый байт + 0x33.
+        /// </summary>
+        protected override void ParseAnswer()
+        {
+            IsEndExch = true;
+            byte[] frame = receiveBytes.ToArray();
+            int start = Array.IndexOf(frame, startCharacter);
+            if (start < 0 || !IsAllResive())
+            {
+                return;
+            }
+            int length = frame[start + 9];
+            int sumIndex = start + 10 + length;
+            if (frame[start + 7] != startCharacter || frame[start + 8] != CCWithoutNext || length <= 4
+                || !GetRange(frame, start + 1, adrresLength / 2).SequenceEqual(ToAddress(address))
+                || frame[sumIndex] != CalcBCC(GetRange(frame, start, 10 + length), (byte)(10 + length))
+                || frame[sumIndex + 1] != terminator)
+            {
+                return;
+            }
+            byte[] number = GetRange(frame, start + 14, length - 4);
+            for (int i = 0; i < number.Length; i++)
+            {
+                number[i] = (byte)(number[i] - sendAdd);
+            }
+            SN = Encoding.ASCII.GetString(FromBCD(Otherwise(number, (byte)number.Length), (byte)number.Length, false));
+            MeterType = "CE208";
         }
 
         /// <summary>

@@ -34,6 +34,48 @@ namespace ScanWRMNet
         }
 
         /// <summary>
+        /// Ответ - один байт ACK или NAK либо текст до ETX и байт BCC за ним.
+        /// </summary>
+        protected override bool IsAllResive()
+        {
+            if (receiveBytes.Count == 1 && (receiveBytes[0] == ACK || receiveBytes[0] == NAK))
+            {
+                return true;
+            }
+            int index = receiveBytes.IndexOf(ETX);
+            return index >= 0 && index < receiveBytes.Count - 1;
+        }
+
+        /// <summary>
+        /// Значение в скобках ответа с верной BCC: на SNUMB - заводской номер, на IDENT - тип
+        /// счетчика. Без номера обмен окончен сразу, с номером - после IDENT.
+        /// </summary>
+        protected override void ParseAnswer()
+        {
+            readValue = "";
+            if (ValidationBCC(receiveBytes))
+            {
+                string text = Encoding.ASCII.GetString(receiveBytes.ToArray());
+                int begin = text.IndexOf('(');
+                int end = text.IndexOf(')');
+                if (begin >= 0 && end > begin)
+                {
+                    readValue = text.Substring(begin + 1, end - begin - 1);
+                }
+            }
+            if (CntReq == 0)
+            {
+                SN = readValue;
+                IsEndExch = SN == "";
+            }
+            else
+            {
+                MeterType = readValue;
+                IsEndExch = true;
+            }
+        }
+
+        /// <summary>
         /// The sum restarts after each SOH (0x01), so "/?!" and SOH itself are left out. It covers
         /// "R1" through ETX, kept to seven bits.
         /// </summary>

@@ -11,6 +11,12 @@ using System.Security.Permissions;
 
 namespace ScanWRMNet
 {
+    delegate void GetNetConfigAsyncMethodCaller(Communication comm);
+
+    delegate void GetSNAsyncMethodCaller(Communication comm, string id);
+
+    delegate void SaveAsyncMethodCaller(string fileName, List<IDInfo> IDs);
+
     /// <summary>
     /// Класс предназначен для сканирования сети WRMNet.
     /// </summary>
@@ -91,6 +97,26 @@ namespace ScanWRMNet
         }
 
         /// <summary>
+        /// Загрузка DLL канального уровня из папки протоколов и профилей настроек
+        /// </summary>
+        /// <returns>Описание ошибки</returns>
+        public string Load()
+        {
+            try
+            {
+                comm.LoadDll(Path.Combine(protocolDir, commFileName));
+            }
+            catch (Exception e)
+            {
+                return e.Message;
+            }
+            isLoad = true;
+            LoadSettings();
+            LoadProtSett();
+            return "";
+        }
+
+        /// <summary>
         /// Закрывает канальный уровень
         /// </summary>
         private void CloseDll()
@@ -124,6 +150,7 @@ namespace ScanWRMNet
             // EndInvoke rethrows any exception that escaped the worker. The results arrive through
             // the static list and are copied into IDs only after the worker has ended.
             caller.EndInvoke(result);
+            errorMsg = error;
             IDs.Clear();
             for (int i = 0; i < list.Length; i++)
             {
@@ -713,6 +740,7 @@ namespace ScanWRMNet
             // The link DLL is released only on an explicit Dispose.
             if (disposing)
             {
+                SaveSetting();
                 CloseDll();
             }
         }

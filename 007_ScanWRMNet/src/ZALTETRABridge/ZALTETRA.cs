@@ -66,8 +66,15 @@ namespace ZALTETRABridge
 			return dllName;
 		}
 
-		protected void InitDLL()
+		protected virtual unsafe void InitDLL()
 		{
+			fGetDllType = GetFunction("GetDllType");
+			fGetDllDescription = GetFunction("GetDllDescription");
+			fSetUserType = GetFunction("SetUserType");
+			fSetLanguage = GetFunction("SetLanguage");
+			fShowSetting = GetFunction("ShowSetting");
+			fGetErrorDescription = (delegate* unmanaged[Cdecl]<uint, sbyte*>)GetFunction("GetErrorDescription");
+			fGetCaptionDescription = GetFunction("GetCaptionDescription");
 		}
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
