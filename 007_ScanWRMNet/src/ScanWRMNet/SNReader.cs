@@ -291,6 +291,7 @@ namespace ScanWRMNet
                         }
                         i++;
                     }
+                    txtF.Close();
                     Exchange.SetSettings(t, r);
                 }
                 catch (Exception e)

@@ -95,14 +95,7 @@ namespace ZALTETRABridge
 
         public unsafe byte[] GetSettings()
         {
-            byte[] buffer = new byte[BufferSize];
-            int length;
-            fixed (byte* p = buffer)
-            {
-                Check(fGetSettings(p, buffer.Length, &length));
-            }
-            Array.Resize(ref buffer, length);
-            return buffer;
+            return Read(fGetSettings);
         }
 
         public unsafe void SetSettings(byte[] settings)
@@ -126,11 +119,19 @@ namespace ZALTETRABridge
         /// </summary>
         public unsafe byte[] Receive()
         {
+            return Read(fReceive);
+        }
+
+        /// <summary>
+        /// Байты, которые функция DLL кладет в буфер, сообщая их число.
+        /// </summary>
+        private unsafe byte[] Read(delegate* unmanaged[Cdecl]<byte*, int, int*, uint> function)
+        {
             byte[] buffer = new byte[BufferSize];
             int length;
             fixed (byte* p = buffer)
             {
-                Check(fReceive(p, buffer.Length, &length));
+                Check(function(p, buffer.Length, &length));
             }
             Array.Resize(ref buffer, length);
             return buffer;
