@@ -41,11 +41,12 @@ namespace ZALTETRABridge
 		}
 
 		/// <summary>
-		/// Исключение с описанием кода ошибки от DLL; без DLL - с самим кодом.
+		/// Исключение с описанием кода ошибки от загруженной DLL; без нее - с самим кодом (после
+		/// FreeDll адрес функции остается, но вызывать его нельзя).
 		/// </summary>
 		protected unsafe void RiseException(uint code)
 		{
-			if (fGetErrorDescription == null)
+			if (hdll == null || fGetErrorDescription == null)
 			{
 				throw new Exception("Ошибка канального уровня " + code);
 			}
