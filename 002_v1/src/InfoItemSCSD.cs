@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using ZALTETRA.Information;
+using unravelNET;
 
 namespace v1
 {
@@ -20,10 +21,6 @@ namespace v1
             if (disposing)
             {
                 Module1.delete((void*)param);
-            }
-            else
-            {
-                base.Finalize();
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using ZALTETRA.Information;
+using unravelNET;
 
 namespace v1
 {
@@ -15,15 +16,10 @@ namespace v1
 
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            // param goes to Module1.delete on the true path only. The false path calls
-            // base.Finalize.
+            // param goes to Module1.delete on the true path only.
             if (disposing)
             {
                 Module1.delete((void*)param);
-            }
-            else
-            {
-                base.Finalize();
             }
         }
 

@@ -1,10 +1,11 @@
 using System;
 using System.Runtime.InteropServices;
 using ZALTETRA.Information;
+using unravelNET;
 
 namespace v1
 {
-    class InfoItemSimple : InfoItem, IDisposable
+    partial class InfoItemSimple : InfoItem, IDisposable
     {
         private unsafe byte* param;
 
@@ -20,10 +21,6 @@ namespace v1
             if (disposing)
             {
                 Module1.delete((void*)param);
-            }
-            else
-            {
-                base.Finalize();
             }
         }
 

@@ -69,6 +69,11 @@ namespace ZALTETRA
             get { return itemID; }
             set { itemID = value; }
         }
+
+        public SectionType Section
+        {
+            get { return sectionType; }
+        }
     }
 
     //набор элементов одного типа (группа) организации страниц
@@ -119,6 +124,12 @@ namespace ZALTETRA
             parentList.Add(parentTreeIndex);
 
             return (itemsList.Count - 1);
+        }
+
+        // пункт по его номеру (ItemID), для вызовов программы
+        public TreeItem FindItem(int itemID)
+        {
+            return itemsList.Find(x => x.ItemID == itemID);
         }
 
         public void GetItemCount(out int ItemsCount)
@@ -211,6 +222,11 @@ namespace ZALTETRA
         /// <summary>
         /// ItemID must be unique, because Dictionary.Add throws on a repeat.
         /// </summary>
+        public TreeItem GetItem(int itemID)
+        {
+            return itemsDict[itemID];
+        }
+
         public void AddItem(TreeItem item)
         {
             itemsList.Add(item);

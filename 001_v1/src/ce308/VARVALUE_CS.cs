@@ -4,7 +4,7 @@ using System.Text;
 
 namespace ce308
 {
-    public class VARVALUE_CS
+    public partial class VARVALUE_CS
     {
         public byte[] value_p;
         public byte valType;

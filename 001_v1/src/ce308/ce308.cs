@@ -4,7 +4,9 @@ using System.Runtime.InteropServices;
 
 using System.Windows.Forms;
 
+using ZALTETRA;
 using ZALTETRA.ES;
+using ce308.ExtMeter;
 
 namespace ce308
 {

@@ -1,4 +1,4 @@
-using ce308.Prot;
+using static ce308.Prot;
 using ZALTETRA;
 namespace v0
 {
@@ -21,11 +21,11 @@ namespace v0
             pLocal->minute = (short)dt.Minute;
             pLocal->second = (short)dt.Second;
             // The meter time is read with whole-second precision.
-            pLocal->csec = 0;
+            pLocal->milisecond = 0;
             pLocal->day = (short)dt.Day;
             pLocal->month = (short)dt.Month;
             pLocal->year = (short)dt.Year;
-            pLocal->wday = ZALTETRA.Tools.GetDayOfWeek_toZALTETRA(dt);
+            pLocal->day_of_week = ZALTETRA.Tools.GetDayOfWeek_toZALTETRA(dt);
             *pDst = 0;
             *pZone = 0;
         }

@@ -6,9 +6,11 @@ namespace v1
     /// <summary>
     /// Command value that carries a text param and an EnaClrEnVal integer.
     /// </summary>
-    class CDUSECommandValue : CommandValue
+    class CDUSECommandValue : CNTCommandValue
     {
-        string param;
-        int EnaClrEnVal;
+        public CDUSECommandValue(int itemID, int captionID, string param, int EnaClrEnVal)
+            : base(itemID, captionID, param, EnaClrEnVal)
+        {
+        }
     }
 }

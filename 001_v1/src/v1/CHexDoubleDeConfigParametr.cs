@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ce308.Prot;
 using ZALTETRA;
 using ZALTETRA.Config;
 namespace v1

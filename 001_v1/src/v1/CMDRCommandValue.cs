@@ -6,8 +6,10 @@ namespace v1
     /// <summary>
     /// Command value that carries a relay number in relN.
     /// </summary>
-    class CMDRCommandValue : CommandValue
+    class CMDRCommandValue : ELPLCommandValue
     {
-        public int relN;
+        public CMDRCommandValue(int itemID, int captionID, int relN) : base(itemID, captionID, relN)
+        {
+        }
     }
 }

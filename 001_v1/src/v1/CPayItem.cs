@@ -1,4 +1,3 @@
-using ce308.Prot;
 using ZALTETRA;
 using ZALTETRA.Config;
 

@@ -2,7 +2,6 @@ using ZALTETRA;
 using ZALTETRA.Config;
 using ZALTETRA.Data;
 using v0;
-using ce308.Prot;
 
 namespace v1
 {
@@ -130,6 +129,11 @@ namespace v1
             Meter.AddItem(new CBeepItem(65), -1);
             Meter.AddItem(new CHCLItem(66), -1); 
             Meter.AddItem(new TechnolItem(68), -1);
+        }
+
+        public virtual void CreateCommandSection()
+        {
+            CommandsDlmsV1.CreateCommandSection(Meter);
         }
 
         /// <summary>

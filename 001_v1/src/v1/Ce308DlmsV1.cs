@@ -135,6 +135,11 @@ namespace v1
             Meter.AddItem(new TechnolItem(68), -1);
         }
 
+        public virtual void CreateCommandSection()
+        {
+            CommandsDlmsV1.CreateCommandSection(Meter);
+        }
+
         /// <summary>
         /// The readers are created here, not in a constructor, so the data items exist only after
         /// this method runs.

@@ -1,4 +1,4 @@
-using ce308.Prot;
+using static ce308.Prot;
 using ZALTETRA;
 using System;
 using ZALTETRA.Command;
@@ -10,6 +10,11 @@ namespace v1
     class SimpleCommandValue : CommandValue
     {
         string param;
+        public SimpleCommandValue(int itemID, int captionID, string param) : base(itemID, captionID)
+        {
+            this.param = param;
+        }
+
         public override unsafe void ExecuteCommand(SESSION Session, COMMAND_VALUE* pValue)
         {
             dll.OpenSesWhithIdentif(Session, false);
@@ -23,6 +28,12 @@ namespace v1
     {
         string param;
         int EnaClrEnVal;
+        public CNTCommandValue(int itemID, int captionID, string param, int EnaClrEnVal) : base(itemID, captionID)
+        {
+            this.param = param;
+            this.EnaClrEnVal = EnaClrEnVal;
+        }
+
         public override unsafe void ExecuteCommand(SESSION Session, COMMAND_VALUE* pValue)
         {
             dll.OpenSesWhithIdentif(Session, false);
@@ -66,6 +77,11 @@ namespace v1
     class ELPLCommandValue : CommandValue
     {
         public int relN;
+        public ELPLCommandValue(int itemID, int captionID, int relN) : base(itemID, captionID)
+        {
+            this.relN = relN;
+        }
+
         public override unsafe void ExecuteCommand(SESSION Session, COMMAND_VALUE* pValue)
         {
             dll.OpenSesWhithIdentif(Session, false);

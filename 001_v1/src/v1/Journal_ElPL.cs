@@ -1,7 +1,6 @@
 using System;
 using ZALTETRA;
 using ZALTETRA.Journal;
-using ce308.Prot;
 
 
 
@@ -10,7 +9,7 @@ namespace v1
     /// <summary>
     /// Event-log source that answers event requests from an in-memory list.
     /// </summary>
-    class Journal_ElPL: JSource
+    partial class Journal_ElPL: JSource
     {
         public int logNumber;
         public bool isWriteJournal;

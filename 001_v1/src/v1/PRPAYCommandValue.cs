@@ -6,8 +6,10 @@ namespace v1
     /// <summary>
     /// Command value that carries a single text param.
     /// </summary>
-    class PRPAYCommandValue : CommandValue
+    class PRPAYCommandValue : SimpleCommandValue
     {
-        string param;
+        public PRPAYCommandValue(int itemID, int captionID, string param) : base(itemID, captionID, param)
+        {
+        }
     }
 }

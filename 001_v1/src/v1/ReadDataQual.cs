@@ -6,11 +6,11 @@ using ce308.ExtMeter;
 using v0;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ce308.Prot;
+using static ce308.Prot;
 
 namespace v1
 {
-    partial class ReadDataQual
+    unsafe partial class ReadDataQual
     {
         /// <summary>
         /// Group-read fragments collected for DoReadData; starts empty, so a group read is only

@@ -6,8 +6,10 @@ namespace v1
     /// <summary>
     /// Command value that carries a single text param.
     /// </summary>
-    class SUBSCCommandValue : CommandValue
+    class SUBSCCommandValue : SimpleCommandValue
     {
-        string param;
+        public SUBSCCommandValue(int itemID, int captionID, string param) : base(itemID, captionID, param)
+        {
+        }
     }
 }

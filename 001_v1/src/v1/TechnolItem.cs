@@ -1,5 +1,4 @@
 using System;
-using ce308.Prot;
 using ZALTETRA;
 using ZALTETRA.Config;
 

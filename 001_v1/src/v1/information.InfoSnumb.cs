@@ -20,6 +20,20 @@ namespace v1
         string testText;
         bool techNumb;
 
+        public InfoSnumb(int captionID, string param, string obis, string testText, bool techNumb)
+            : base(captionID)
+        {
+            this.param = param;
+            this.obis = obis;
+            this.testText = testText;
+            this.techNumb = techNumb;
+        }
+
+        public InfoSnumb(int captionID, string param, string obis, bool techNumb)
+            : this(captionID, param, obis, "", techNumb)
+        {
+        }
+
         enum SnumbsLength
         {
             SnNumberIsUncorrect = 0,

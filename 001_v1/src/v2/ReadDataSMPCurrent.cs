@@ -3,7 +3,7 @@ using ZALTETRA.Data;
 namespace v2
 {
   // Текущие А+ и фазовые каналы профиля
-  partial class ReadDataSMPCurrent
+  unsafe partial class ReadDataSMPCurrent
   {
     // Cоздание итема мгновенный срез профиля суммы А+
     public DataItem CreateItemAplus(int id, int captID)

@@ -1,5 +1,5 @@
 using System;
-using ce308.Prot;
+using static ce308.Prot;
 using ZALTETRA;
 
 namespace v2

@@ -7,6 +7,9 @@ namespace ZALTETRA.Config
 {
     public abstract class ConfigEditor
     {
+        protected const byte EDITOR_TYPE_DICTIONARY = (byte)MyEditors.Dictionary;
+        protected const byte VIEWER_TYPE_DICTIONARY = (byte)MyViewers.Dictionary;
+
         public virtual void GetEditorDesc(IntPtr pDesc) { }
         public virtual void GetEditorItemDesc(int itemID, IntPtr pDesc) { }
         public virtual void GetViewerDesc(IntPtr pDesc) { }

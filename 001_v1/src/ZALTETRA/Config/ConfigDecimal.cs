@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ZALTETRA.Config;
 namespace ZALTETRA.Config
@@ -5,7 +6,7 @@ namespace ZALTETRA.Config
     /// <summary>
     /// Caption-to-value pair for dictionary editors, with a long value.
     /// </summary>
-    class ac
+    public class ac
     {
         public int captionID;
         public long value;
@@ -34,24 +35,23 @@ namespace ZALTETRA.Config
     /// </summary>
     class ab: ConfigEditor
     {
-        List<ad> items;
+        List<ad> items = new List<ad>();
 
-        /// <summary>
-        /// items is never assigned in this class.
-        /// </summary>
         public void AddItem(int captionID, byte value)
         {
             items.Add(new ad(captionID, value));
         }
 
-        public override unsafe void GetEditorDesc(EDITOR_DESC* pDesc)
+        public override unsafe void GetEditorDesc(IntPtr desc)
         {
+            EDITOR_DESC* pDesc = (EDITOR_DESC*)desc;
             pDesc->type = EDITOR_TYPE_DICTIONARY;
             pDesc->itemCount = items.Count;
         }
 
-        public override unsafe void GetViewerDesc(VIEWER_DESC* pDesc)
+        public override unsafe void GetViewerDesc(IntPtr desc)
         {
+            VIEWER_DESC* pDesc = (VIEWER_DESC*)desc;
             pDesc->type = VIEWER_TYPE_DICTIONARY;
             pDesc->itemCount = items.Count;
         }
@@ -59,9 +59,9 @@ namespace ZALTETRA.Config
         /// <summary>
         /// itemID must be smaller than the number of items, or the list indexer throws.
         /// </summary>
-        public override unsafe void GetViewerItemDesc(int itemID, int* pCaptionID)
+        public override void GetViewerItemDesc(int itemID, ref int pCaptionID)
         {
-            *pCaptionID = items[itemID].captionID;
+            pCaptionID = items[itemID].captionID;
         }
     }
 }

@@ -59,6 +59,30 @@ namespace ZALTETRA.Information
             pCount = ConfigItemList.Count;
         }
 
+        /// <summary>
+        /// Запросы пунктов читаются одной группой через Prot.dll; затем каждый из первых Count
+        /// пунктов пишет свой заголовок и значение в pInfo[i].
+        /// </summary>
+        public unsafe void GetInformation(SESSION Session, INFO_DESC* pInfo, uint Count)
+        {
+            string cmd = "";
+            foreach (InfoItem item in ConfigItemList.Values)
+            {
+                string val;
+                item.GetReadParam(out val);
+                if (!string.IsNullOrEmpty(val) && !cmd.Contains(val))
+                    cmd += val;
+            }
+            if (cmd.Length > 0)
+                ce308.Prot.dll.ReadGroup(Session, cmd);
+
+            for (int i = 0; i < Count && i < ConfigItemList.Count; i++)
+            {
+                pInfo[i].captionID = ConfigItemList[i].GetCaptionID();
+                ConfigItemList[i].SetReadParam(pInfo[i].value);
+            }
+        }
+
 
 
         #region IDisposable Members

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+
+namespace ZALTETRA.Config
+{
+    public unsafe delegate void ConfigParametrEventHandler(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack);
+    public unsafe delegate List<string> GetToReadEventHandler(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack);
+    public delegate void SetReadDataEventHandler(ConfigParametr sender, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList);
+
+    /// <summary>
+    /// Страница настроек: редакторы (номер - порядок добавления) и группы параметров.
+    /// </summary>
+    public class ConfigItem : TreeItem, IDisposable
+    {
+        public List<ConfigEditor> editors = new List<ConfigEditor>();
+        public List<ConfigGroup> groups = new List<ConfigGroup>();
+
+        public void Init(int itemID, int captionID, bool visible)
+        {
+            Init(itemID, captionID, visible, ItemType.PAGE, SectionType.CONFIG);
+        }
+
+        public int AddEditor(ConfigEditor editor)
+        {
+            editors.Add(editor);
+            return editors.Count - 1;
+        }
+
+        public int AddGroup(ConfigGroup group)
+        {
+            groups.Add(group);
+            return groups.Count - 1;
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                editors.Clear();
+                groups.Clear();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    /// <summary>
+    /// Группа параметров: заголовки колонок значений (AddValue) и параметры.
+    /// isOneBefore - обработчик перед записью вызывается один раз на группу; isStopByGroup -
+    /// ошибка одного параметра останавливает запись группы.
+    /// </summary>
+    public class ConfigGroup
+    {
+        public int captionID;
+        public bool isOneBefore;
+        public bool isStopByGroup;
+        public List<int> values = new List<int>();
+        public List<ConfigParametr> parametrs = new List<ConfigParametr>();
+
+        public ConfigGroup(int captionID)
+        {
+            this.captionID = captionID;
+        }
+
+        public void AddValue(int captionID)
+        {
+            values.Add(captionID);
+        }
+
+        public void AddParametr(ConfigParametr p)
+        {
+            parametrs.Add(p);
+        }
+    }
+
+    /// <summary>
+    /// Параметр страницы: заголовок (id), объект DLMS (dlms, idx), имя и индексы параметра в
+    /// приборе, множитель и делитель значения, редакторы его колонок и обработчики.
+    /// </summary>
+    public class ConfigParametr
+    {
+        public int captionID;
+        public byte dlms;
+        public int idx;
+        public string paramName = "";
+        public int paramIndex = -1;
+        public int paramIndex3 = -1;
+        public int keff = 1;
+        public int divisor = 1;
+        public bool isOneItem;
+        public bool IsDLMS;
+        public List<int> editors = new List<int>();
+
+        public event ConfigParametrEventHandler OnRead;
+        public event ConfigParametrEventHandler OnWrite;
+        public event ConfigParametrEventHandler OnBeforeExecute;
+        public event GetToReadEventHandler OnGetToRead;
+        public event SetReadDataEventHandler OnSetReadData;
+
+        public ConfigParametr(int captionID, byte dlms, int idx)
+        {
+            this.captionID = captionID;
+            this.dlms = dlms;
+            this.idx = idx;
+        }
+
+        public ConfigParametr(int captionID, byte dlms, int idx, string paramName, int paramIndex)
+            : this(captionID, dlms, idx)
+        {
+            this.paramName = paramName;
+            this.paramIndex = paramIndex;
+        }
+
+        public ConfigParametr(int captionID, byte dlms, int idx, string paramName, int paramIndex, int keff, int divisor, bool isOneItem)
+            : this(captionID, dlms, idx, paramName, paramIndex)
+        {
+            this.keff = keff;
+            this.divisor = divisor;
+            this.isOneItem = isOneItem;
+        }
+
+        public void AddEditor(int editorID)
+        {
+            editors.Add(editorID);
+        }
+    }
+
+    /// <summary>
+    /// Раздел настроек. Значения параметров лежат в буферах программы, которые она передает
+    /// словарем по ключу "страница.группа.параметр.колонка".
+    /// </summary>
+    public class ConfigSection : Section
+    {
+        public static string ValueKey(int ConfigID, int GroupID, int ParameterID, int index)
+        {
+            return string.Format("{0}.{1}.{2}.{3}", ConfigID, GroupID, ParameterID, index);
+        }
+
+        public static IntPtr GetValueFomDict(Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID, int index)
+        {
+            return cValueList[ValueKey(ConfigID, GroupID, ParameterID, index)];
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace v1
+{
+    internal partial class CVoltaCtrlItem
+    {
+        void InitBuff()
+        {
+        }
+    }
+}

@@ -1,0 +1,148 @@
+using System;
+using System.Runtime.InteropServices;
+using ce308;
+using v1;
+using ZALTETRA;
+using ZALTETRA.Command;
+using ZALTETRA.Journal;
+
+/// <summary>
+/// Часть программы, которая загружает драйвер: строит модели 208 и 308 на ZALTETRA_Meter,
+/// читает их дерево, информацию, часы, выполняет команду и читает журналы из прибора.
+/// </summary>
+unsafe static class Program
+{
+    // библиотека протокола - рядом с программой
+    static readonly string Library = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ce308prot.dll");
+
+    static IntPtr Buffer(int size)
+    {
+        IntPtr p = Marshal.AllocHGlobal(size);
+        for (int i = 0; i < size; i++) Marshal.WriteByte(p, i, 0);
+        return p;
+    }
+
+    static void PrintTree(ZALTETRA_Meter meter)
+    {
+        IntPtr desc = Buffer(24);
+        foreach (SectionType type in Enum.GetValues(typeof(SectionType)))
+        {
+            Section section = meter.GetSection(type);
+            int count;
+            section.GetItemCount(out count);
+            Console.WriteLine("  [{0}] пунктов: {1}", type, count);
+            for (int i = 0; i < count; i++)
+            {
+                section.GetItemDescription40(i, desc);
+                Console.WriteLine("    {0,2}: {1} id={2} заголовок={3} родитель={4}{5}", i,
+                    (ItemType)Marshal.ReadByte(desc, 12), Marshal.ReadInt32(desc, 16), Marshal.ReadInt32(desc, 8),
+                    Marshal.ReadInt32(desc, 4), Marshal.ReadByte(desc, 0) == 1 ? "" : " (скрыт)");
+            }
+        }
+    }
+
+    static void PrintInfo(ZALTETRA_Meter meter, SESSION session)
+    {
+        int count;
+        meter.Info.GetInfoCount(out count);
+        INFO_DESC* info = (INFO_DESC*)Buffer(sizeof(INFO_DESC) * count);
+        for (int i = 0; i < count; i++) info[i].value = Buffer(256);
+        meter.Info.GetInformation(session, info, (uint)count);
+        for (int i = 0; i < count; i++)
+            Console.WriteLine("  {0}: {1}", info[i].captionID, Marshal.PtrToStringUni(info[i].value));
+    }
+
+    static string Clock(ITPO_Time time, SESSION session)
+    {
+        DT gmt, local;
+        byte zone, dst;
+        time.GetDateTime(session, &gmt, &local, &zone, &dst);
+        return string.Format("{0:D2}.{1:D2}.{2} {3:D2}:{4:D2}:{5:D2} (день недели {6})",
+            local.day, local.month, local.year, local.hour, local.minute, local.second, local.day_of_week);
+    }
+
+    static void ClockJob(string title, ITPO_Time time, SESSION session)
+    {
+        Console.WriteLine("  {0}: часы прибора {1}", title, Clock(time, session));
+        DATETIME set = new DATETIME { year = 2026, month = 1, day = 15, hour = 10, minute = 20, second = 30 };
+        time.SetDateTime(session, set, set);
+        Console.WriteLine("  {0}: после установки 15.01.2026 10:20:30 - {1}", title, Clock(time, session));
+        CORRECTION correction = new CORRECTION { second = 15 };
+        time.TimeCorrection(session, &correction);
+        Console.WriteLine("  {0}: после коррекции на +15 с - {1}", title, Clock(time, session));
+    }
+
+    static void PrintJournal(JJournal journal, SESSION session)
+    {
+        int sources, values;
+        journal.GetJournalSourceCount(out sources);
+        journal.GetEventValueCount(out values);
+        IntPtr sourceDesc = Buffer(8);
+        journal.GetJournalSourceDesc(0, sourceDesc);
+        int sourceID = Marshal.ReadInt32(sourceDesc, 0);
+        uint count, index;
+        journal.GetJournalEvents40(session, sourceID, out count, out index, IntPtr.Zero);
+        Console.WriteLine("  журнал {0}: источников {1}, колонок {2}, источник {3}, событий {4}",
+            journal.ItemID, sources, values, sourceID, count);
+        DATETIME* dt = (DATETIME*)Buffer(sizeof(DATETIME));
+        EVENT_VALUE* value = (EVENT_VALUE*)Buffer(sizeof(EVENT_VALUE));
+        value->name = Buffer(512); value->value1 = Buffer(512); value->value2 = Buffer(512);
+        for (uint i = 0; i < count; i++)
+        {
+            long code;
+            journal.GetJournalEventDesc40(sourceID, i, (IntPtr)dt, (IntPtr)value, 3);
+            journal.GetJournalEventCode(sourceID, (int)i, (IntPtr)dt, out code);
+            Console.WriteLine("    {0:D2}.{1:D2}.{2} {3:D2}:{4:D2}:{5:D2} код {6}: {7} | {8} | {9}", dt->day, dt->month,
+                dt->year, dt->hour, dt->minute, dt->second, code, Marshal.PtrToStringUni(value->name),
+                Marshal.PtrToStringUni(value->value1), Marshal.PtrToStringUni(value->value2));
+        }
+    }
+
+    static void Run(IMeter model, SESSION session)
+    {
+        Console.WriteLine("=== {0}, адрес {1}", model.GetType().Name, session.address);
+        model.CreateInfoSection();
+        model.CreateStateSection();
+        model.CreateConfigSection();
+        model.CreateCommandSection();
+        model.CreateDataSection();
+        model.CreateFuncSection();
+        model.CreateTimeSection();
+        model.CreateJournalSection();
+        ZALTETRA_Meter meter = model.Meter;
+
+        Console.WriteLine("Дерево:");
+        PrintTree(meter);
+        Console.WriteLine("Информация:");
+        PrintInfo(meter, session);
+
+        Console.WriteLine("Часы:");
+        ClockJob(Prot.dll.ProtocolType == ProtocolTypes.DLMS ? "DLMS" : "МЭК", meter.Time, session);
+        ClockJob("TimeIecDlms", new v2.TimeIecDlms(), session);
+
+        Console.WriteLine("Команды:");
+        COMMAND_VALUE value;
+        byte* bits = stackalloc byte[8] { 1, 0, 1, 1, 0, 0, 0, 0 };
+        value.pValue = bits;
+        foreach (int id in new[] { 3, 6 })
+        {
+            ((CommandValue)meter.GetSection(SectionType.COMMAND).FindItem(id)).ExecuteCommand(session, &value);
+            Prot.dll.ReadGroup(session, "CDUSE()CMDCT()");
+            Console.WriteLine("  команда {0}: CDUSE={1} CMDCT={2}", id, Prot.dll.groupValues["CDUSE"][0], Prot.dll.groupValues["CMDCT"][0]);
+        }
+
+        Console.WriteLine("Журналы:");
+        foreach (int id in new[] { 20, 21, 31 })
+            PrintJournal((JJournal)meter.Journal.GetItem(id), session);
+        PrintJournal(v2.JJournalsDlmsV1SMP.CreateJournalSmp(50), session);
+    }
+
+    static void Main()
+    {
+        // модель 208 - по DLMS, модель 308 - по МЭК
+        Prot.dll.LoadLib(Library, ProtocolTypes.DLMS);
+        Run(new Ce208Dlmsv1(), new SESSION { address = (IntPtr)1 });
+        Prot.dll.LoadLib(Library, ProtocolTypes.BLANCK);
+        Run(new Ce308DlmsV1(), new SESSION { address = (IntPtr)2 });
+    }
+}
