@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Runtime.InteropServices;
 using ce308;
@@ -7,6 +9,8 @@ using v2;
 using Xunit;
 using ZALTETRA;
 using ZALTETRA.Command;
+using ZALTETRA.Config;
+using ZALTETRA.Data;
 using ZALTETRA.Journal;
 
 namespace AdminTools.Tests
@@ -238,6 +242,197 @@ namespace AdminTools.Tests
             number.doubleval = 1.5;
             number.isTransf = true;
             Assert.Equal(1.5.ToString(), number.Display());
+        }
+
+        // буферы всех значений страницы, как их дает программа
+        static Dictionary<string, IntPtr> Values(ConfigItem page)
+        {
+            var values = new Dictionary<string, IntPtr>();
+            for (int g = 0; g < page.groups.Count; g++)
+                for (int p = 0; p < page.groups[g].parametrs.Count; p++)
+                    for (int c = 0; c < page.groups[g].values.Count; c++)
+                    {
+                        CONFIG_VALUE* v = (CONFIG_VALUE*)Buffer(sizeof(CONFIG_VALUE));
+                        v->text = Buffer(256);
+                        values[ConfigSection.ValueKey(page.ItemID, g, p, c)] = (IntPtr)v;
+                    }
+            return values;
+        }
+
+        static CONFIG_VALUE* Value(ConfigItem page, Dictionary<string, IntPtr> values, int g, int p, int c = 0)
+        {
+            return (CONFIG_VALUE*)values[ConfigSection.ValueKey(page.ItemID, g, p, c)];
+        }
+
+        static string[] MeterValues(SESSION session, string name)
+        {
+            Prot.dll.ReadGroup(session, name + "()");
+            return Prot.dll.groupValues[name];
+        }
+
+        [Fact]
+        public void PayPageReadsActiveAndPassiveValuesAndWritesThePassiveOne()
+        {
+            Load(ProtocolTypes.BLANCK);
+            var model = new Ce208Dlmsv1();
+            model.CreateConfigSection();
+            var page = (ConfigItem)model.Meter.Config.FindItem(73);
+            var values = Values(page);
+            for (int g = 0; g < 4; g++)
+                page.ReadConfig(Odd, g, values, null);
+            Assert.Equal(5.0, Value(page, values, 0, 0)->doubleValue);
+            Assert.Equal(5.5, Value(page, values, 2, 0)->doubleValue);
+            Assert.Equal(11.0, Value(page, values, 3, 0)->doubleValue);
+
+            Value(page, values, 2, 0)->doubleValue = 6.125;
+            page.WriteConfig(Odd, 2, values, null);
+            Assert.Equal("6125", MeterValues(Odd, "CTEP")[0]);
+            Assert.Equal("4500", MeterValues(Odd, "CTEP")[1]);
+            Assert.Equal("5000", MeterValues(Odd, "CTE")[0]);
+        }
+
+        [Fact]
+        public void EachHandlerKindWritesItsFormatAndReadsItBack()
+        {
+            Load(ProtocolTypes.BLANCK);
+            var model = new Ce308DlmsV1();
+            model.CreateConfigSection();
+            ZALTETRA_Meter meter = model.Meter;
+            var technol = (ConfigItem)meter.Config.FindItem(68);
+            technol.AddGroup((ConfigGroup)typeof(TechnolItem).GetMethod("CreateACSESSGroup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(technol, new object[] { -1, -1, -1, -1 }));
+            var cases = new (ConfigItem page, int g, int p, int c, Action<IntPtr> set, string name, int index, string text)[]
+            {
+                ((ConfigItem)meter.Config.FindItem(71), 1, 6, 0, v => ((CONFIG_VALUE*)v)->intValue = 5, "MDENRP", 6, "5"),
+                ((ConfigItem)meter.Config.FindItem(75), 0, 0, 0, v => ((CONFIG_VALUE*)v)->intValue = 1, "CCDUS", 0, "1"),
+                (technol, 0, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 0.5, "QUART", 0, "0.5"),
+                (technol, 1, 1, 2, v => ((CONFIG_VALUE*)v)->doubleValue = 1.007, "UGAIN", 2, "1.007"),
+                (technol, 2, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 0x2A, "ADLMS", 0, "2A"),
+                (technol, 2, 3, 0, v => Tools.StrToWchar("222222", ((CONFIG_VALUE*)v)->text), "PSW0", 1, "222222"),
+                (new CTimeOutItem(90, 8180), 0, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 45, "TODLM", 0, "45"),
+            };
+            foreach (var t in cases)
+            {
+                var values = Values(t.page);
+                t.page.ReadConfig(Even, t.g, values, null);
+                var expected = new CONFIG_VALUE();
+                IntPtr written = values[ConfigSection.ValueKey(t.page.ItemID, t.g, t.p, t.c)];
+                t.set(written);
+                expected = *(CONFIG_VALUE*)written;
+                t.page.WriteConfig(Even, t.g, values, null);
+                Assert.Equal(t.text, MeterValues(Even, t.name)[t.index]);
+
+                values = Values(t.page);
+                t.page.ReadConfig(Even, t.g, values, null);
+                CONFIG_VALUE* read = Value(t.page, values, t.g, t.p, t.c);
+                Assert.Equal(expected.intValue, read->intValue);
+                Assert.Equal(expected.doubleValue, read->doubleValue);
+                Assert.Equal(Marshal.PtrToStringUni(expected.text), Marshal.PtrToStringUni(read->text));
+            }
+        }
+
+        [Fact]
+        public void QualityChannelsOverIecAndOverDlmsCarryTheMetersValuesAndTime()
+        {
+            Load(ProtocolTypes.DLMS);
+            var model = new Ce308DlmsV1();
+            model.CreateDataSection();
+            model.CreateTimeSection();
+            var set = new DATETIME { year = 2026, month = 1, day = 15, hour = 10, minute = 20, second = 30 };
+            model.Meter.Time.SetDateTime(Even, set, set);
+
+            var byIec = new List<CData>();
+            var byDlms = new List<CData>();
+            bool open = false;
+            var iec = (DataItem)model.Meter.GetSection(SectionType.DATA).FindItem(20);
+            var dlms = (DataItem)model.Meter.GetSection(SectionType.DATA).FindItem(21);
+            iec.GetData(Even, byIec, null, &open);
+            dlms.GetData(Even, byDlms, null, &open);
+
+            Assert.Equal(iec.mcs.Count, byIec.Count);
+            Assert.Equal(dlms.mcs.Count, byDlms.Count);
+            // по коду канала: 27 - напряжение фазы 1
+            Func<DataItem, List<CData>, int, double> value = (item, datas, code) => datas.Single(d => item.mcs[d.mcIndex].code == code).value;
+            Assert.Equal(229.2, value(iec, byIec, 27), 3);
+            foreach (DataMC mc in dlms.mcs)
+                Assert.Equal(value(iec, byIec, mc.code), value(dlms, byDlms, mc.code), 2);
+            foreach (CData d in byIec.Concat(byDlms))
+                Assert.InRange((d.DT - new DateTime(2026, 1, 15, 10, 20, 30)).TotalSeconds, 0, 3);
+        }
+
+        [Fact]
+        public void SmpSliceGivesEveryChannelItsOwnIndex()
+        {
+            Load(ProtocolTypes.DLMS);
+            DataItem item = new ReadDataSMPQual().CreateItem308smp(1);
+            var datas = new List<CData40>();
+            bool open = false;
+            item.GetData40(Even, datas, null, &open);
+            Assert.Equal(Enumerable.Range(0, item.mcs.Count), datas.Select(d => d.mcIndex));
+        }
+
+        [Fact]
+        public void GroupReadStopsAddingRequestsOnceItReaches120Characters()
+        {
+            Load(ProtocolTypes.BLANCK);
+            var reader = new ReadDataQual();
+            DataItem item = reader.CreateItem(20);
+            var requests = item.mcs.ConvertAll(mc => string.Format("QV{0:D3}()", mc.code));
+            typeof(ReadDataQual).GetField("readParams", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(reader, requests);
+            var read = (bool)typeof(ReadDataQual).GetMethod("DoReadData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(reader, new object[] { Even });
+            Assert.True(read);
+            // 17 запросов по 7 знаков - 119, восемнадцатый еще добавляется
+            Assert.Equal(requests.Take(18).Select(r => r.Replace("()", "")), Prot.dll.groupValues.Keys);
+        }
+
+        [Fact]
+        public void EditorsDescribeThemselvesToTheHost()
+        {
+            IntPtr desc = Buffer(32);
+            IntPtr format = Buffer(64);
+            var dictionary = new z();
+            dictionary.AddItem(4560, 0);
+            dictionary.AddItem(4561, 1);
+            dictionary.GetEditorDesc(desc);
+            Assert.Equal((byte)MyEditors.Dictionary, Marshal.ReadByte(desc, 0));
+            Assert.Equal(2, Marshal.ReadInt32(desc, 4));
+            dictionary.GetEditorItemDesc(1, desc);
+            Assert.Equal(4561, Marshal.ReadInt32(desc, 0));
+            Assert.Equal(1, Marshal.ReadInt64(desc, 8));
+
+            Marshal.WriteIntPtr(desc, 24, format);
+            new w(0, 1e6, "F3").GetEditorDesc(desc);
+            Assert.Equal((byte)MyEditors.Double, Marshal.ReadByte(desc, 0));
+            Assert.Equal(1e6, BitConverter.Int64BitsToDouble(Marshal.ReadInt64(desc, 16)));
+            Assert.Equal("F3", Marshal.PtrToStringUni(format));
+
+            new s(5, 100).GetEditorDesc(desc);
+            Assert.Equal((byte)MyEditors.Integer, Marshal.ReadByte(desc, 0));
+            Assert.Equal(100, Marshal.ReadInt32(desc, 12));
+
+            var bytes = new ab();
+            bytes.AddItem(7961, 1);
+            bytes.GetViewerDesc(desc);
+            Assert.Equal((byte)MyViewers.Dictionary, Marshal.ReadByte(desc, 0));
+            Assert.Equal(1, Marshal.ReadInt32(desc, 4));
+            int caption = 0;
+            bytes.GetViewerItemDesc(0, ref caption);
+            Assert.Equal(7961, caption);
+
+            new CheckEditor().GetEditorDesc(desc);
+            Assert.Equal(0, Marshal.ReadByte(desc, 0));
+        }
+
+        [Fact]
+        public void HexDoubleParameterAsksForItsValueUnlessMarkedNotToRead()
+        {
+            var p = new ConfigParametr(1, 0, -1, "KTRAN", -1);
+            var values = new Dictionary<string, IntPtr>();
+            CONFIG_VALUE* v = (CONFIG_VALUE*)Buffer(sizeof(CONFIG_VALUE));
+            values[ConfigSection.ValueKey(7, 0, 0, 0)] = (IntPtr)v;
+            Assert.Equal(new[] { "KTRAN()" }, CHexDoubleDeConfigParametr.GetToReadParam(p, Odd, 7, 0, 0, values, null));
+            v->noRead = 1;
+            Assert.Empty(CHexDoubleDeConfigParametr.GetToReadParam(p, Odd, 7, 0, 0, values, null));
         }
 
         static IntPtr FromBytes(params byte[] bytes)

@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using ce308;
 using v1;
 using ZALTETRA;
 using ZALTETRA.Command;
+using ZALTETRA.Config;
+using ZALTETRA.Data;
 using ZALTETRA.Journal;
 
 /// <summary>
@@ -98,6 +102,91 @@ unsafe static class Program
         }
     }
 
+    // буферы значений страницы настроек по ключам ConfigSection
+    static Dictionary<string, IntPtr> Values(ConfigItem page)
+    {
+        var values = new Dictionary<string, IntPtr>();
+        int groups;
+        page.GetGroupCount(out groups);
+        for (int g = 0; g < groups; g++)
+        {
+            int caption, columns, parametrs;
+            page.GetGroupDesc(g, out caption, out columns, out parametrs);
+            for (int p = 0; p < parametrs; p++)
+                for (int c = 0; c < columns; c++)
+                {
+                    CONFIG_VALUE* v = (CONFIG_VALUE*)Buffer(sizeof(CONFIG_VALUE));
+                    v->text = Buffer(256);
+                    values[ConfigSection.ValueKey(page.ItemID, g, p, c)] = (IntPtr)v;
+                }
+        }
+        return values;
+    }
+
+    // значение колонки как его показывает редактор параметра
+    static string Show(ConfigItem page, Dictionary<string, IntPtr> values, int g, int p, int c)
+    {
+        int caption, editor;
+        page.GetParametrDesc(g, p, c, out caption, out editor);
+        CONFIG_VALUE* v = (CONFIG_VALUE*)values[ConfigSection.ValueKey(page.ItemID, g, p, c)];
+        if (editor < 0)
+            return Marshal.PtrToStringUni(v->text) + (v->intValue != 0 ? "0x" + v->intValue.ToString("X") : "");
+        IntPtr desc = Buffer(32);
+        Marshal.WriteIntPtr(desc, 24, Buffer(64));
+        page.GetEditor(editor).GetEditorDesc(desc);
+        if (Marshal.ReadByte(desc, 0) == (byte)MyEditors.Double)
+            return v->doubleValue.ToString(Marshal.PtrToStringUni(Marshal.ReadIntPtr(desc, 24)), CultureInfo.InvariantCulture);
+        return v->intValue.ToString();
+    }
+
+    static void PrintPage(ConfigItem page, Dictionary<string, IntPtr> values, SESSION session)
+    {
+        int groups;
+        page.GetGroupCount(out groups);
+        for (int g = 0; g < groups; g++)
+        {
+            int caption, columns, parametrs;
+            page.GetGroupDesc(g, out caption, out columns, out parametrs);
+            page.ReadConfig(session, g, values, null);
+            var line = new List<string>();
+            for (int p = 0; p < parametrs; p++)
+            {
+                int pCaption, editor;
+                page.GetParametrDesc(g, p, 0, out pCaption, out editor);
+                var cells = new List<string>();
+                for (int c = 0; c < columns; c++)
+                    cells.Add(Show(page, values, g, p, c));
+                line.Add(pCaption + "=" + string.Join("/", cells));
+            }
+            Console.WriteLine("  страница {0} ({1}), группа {2}: {3}", page.ItemID, page.GetType().Name, caption, string.Join(" ", line));
+        }
+    }
+
+    // запись одного значения группы и его чтение из прибора
+    static void WriteAndReadBack(ConfigItem page, SESSION session, int g, int p, int c, Action<IntPtr> set)
+    {
+        Dictionary<string, IntPtr> values = Values(page);
+        page.ReadConfig(session, g, values, null);
+        string before = Show(page, values, g, p, c);
+        set(values[ConfigSection.ValueKey(page.ItemID, g, p, c)]);
+        page.WriteConfig(session, g, values, null);
+        values = Values(page);
+        page.ReadConfig(session, g, values, null);
+        Console.WriteLine("  запись: страница {0}, группа {1}, параметр {2}: {3} -> {4}", page.ItemID, g, p, before, Show(page, values, g, p, c));
+    }
+
+    static void PrintData(DataItem item, SESSION session)
+    {
+        var datas = new List<CData>();
+        bool open = false;
+        item.GetData(session, datas, null, &open);
+        if (datas.Count == 0)
+            return;
+        var cells = datas.ConvertAll(d => string.Format(CultureInfo.InvariantCulture, "{0}{1}={2:0.###}",
+            item.mcs[d.mcIndex].captionID, d.tarifIndex > 0 ? "/T" + d.tarifIndex : "", d.value));
+        Console.WriteLine("  пункт {0} ({1} каналов) на {2:dd.MM.yyyy HH:mm:ss}: {3}", item.ItemID, item.mcs.Count, datas[0].DT, string.Join(" ", cells));
+    }
+
     static void Run(IMeter model, SESSION session)
     {
         Console.WriteLine("=== {0}, адрес {1}", model.GetType().Name, session.address);
@@ -130,6 +219,50 @@ unsafe static class Program
             Prot.dll.ReadGroup(session, "CDUSE()CMDCT()");
             Console.WriteLine("  команда {0}: CDUSE={1} CMDCT={2}", id, Prot.dll.groupValues["CDUSE"][0], Prot.dll.groupValues["CMDCT"][0]);
         }
+
+        Console.WriteLine("Настройки:");
+        Section config = meter.GetSection(SectionType.CONFIG);
+        int items;
+        config.GetItemCount(out items);
+        var pages = new List<ConfigItem>();
+        IntPtr itemDesc = Buffer(24);
+        for (int i = 0; i < items; i++)
+        {
+            config.GetItemDescription40(i, itemDesc);
+            ConfigItem page = config.FindItem(Marshal.ReadInt32(itemDesc, 16)) as ConfigItem;
+            if (page != null && Marshal.ReadByte(itemDesc, 12) == (byte)ItemType.PAGE)
+                pages.Add(page);
+        }
+        pages.Add(new v2.CTimeOutItem(90, 8180));
+        foreach (ConfigItem page in pages)
+            PrintPage(page, Values(page), session);
+
+        // по одному значению каждого вида параметра
+        ConfigItem technol = pages.Find(x => x is TechnolItem);
+        technol.AddGroup((ConfigGroup)typeof(TechnolItem).GetMethod("CreateACSESSGroup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(technol, new object[] { -1, -1, -1, -1 }));
+        WriteAndReadBack(pages.Find(x => x is CControlGenItem), session, 0, 6, 0, v => ((CONFIG_VALUE*)v)->intValue = 5);
+        WriteAndReadBack(pages.Find(x => x is CPayItem), session, 2, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 6.125);
+        WriteAndReadBack(pages.Find(x => x is CUCHETItem), session, 0, 0, 0, v => ((CONFIG_VALUE*)v)->intValue = 1);
+        WriteAndReadBack(pages.Find(x => x is CVoltaCtrlItem), session, 0, 1, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 198.5);
+        WriteAndReadBack(technol, session, 0, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 0.5);
+        WriteAndReadBack(technol, session, 1, 1, 2, v => ((CONFIG_VALUE*)v)->doubleValue = 1.007);
+        WriteAndReadBack(pages.Find(x => x is v2.CTimeOutItem), session, 0, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 45);
+        WriteAndReadBack(technol, session, 2, 0, 0, v => Tools.StrToWchar("12", ((CONFIG_VALUE*)v)->text));
+        WriteAndReadBack(technol, session, 2, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 0x2A);
+        WriteAndReadBack(technol, session, 2, 3, 0, v => Tools.StrToWchar("222222", ((CONFIG_VALUE*)v)->text));
+
+        Console.WriteLine("Данные:");
+        Section data = meter.GetSection(SectionType.DATA);
+        data.GetItemCount(out items);
+        for (int i = 0; i < items; i++)
+        {
+            data.GetItemDescription40(i, itemDesc);
+            DataItem item = data.FindItem(Marshal.ReadInt32(itemDesc, 16)) as DataItem;
+            if (item != null)
+                PrintData(item, session);
+        }
+        PrintData(new v2.ReadDataSMPCurrent().CreateItemSummChanel(91, -1), session);
 
         Console.WriteLine("Журналы:");
         foreach (int id in new[] { 20, 21, 31 })

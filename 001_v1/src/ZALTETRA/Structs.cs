@@ -60,15 +60,9 @@ namespace ZALTETRA
         public void* pValue;
     }
 
+    // описание редактора (и просмотра): вид @0, число пунктов словаря @4
     [StructLayout(LayoutKind.Explicit)]
     public struct EDITOR_DESC
-    {
-        [FieldOffset(0)] public byte type;
-        [FieldOffset(4)] public int itemCount;
-    }
-
-    [StructLayout(LayoutKind.Explicit)]
-    public struct VIEWER_DESC
     {
         [FieldOffset(0)] public byte type;
         [FieldOffset(4)] public int itemCount;
@@ -97,5 +91,21 @@ namespace ZALTETRA
     {
         public int captionID;
         public IntPtr value;
+    }
+}
+
+namespace ZALTETRA
+{
+    /// <summary>
+    /// Буфер программы под одно значение параметра настройки: число (double или целое), текст
+    /// (UTF-16) и признак noRead = 1 - значение не читать.
+    /// </summary>
+    [StructLayout(LayoutKind.Explicit, Size = 32)]
+    public struct CONFIG_VALUE
+    {
+        [FieldOffset(0)] public double doubleValue;
+        [FieldOffset(8)] public long intValue;
+        [FieldOffset(16)] public IntPtr text;
+        [FieldOffset(24)] public byte noRead;
     }
 }

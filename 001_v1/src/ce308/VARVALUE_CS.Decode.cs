@@ -22,6 +22,9 @@ namespace ce308
                     value_p = new byte[valLength];
                     Array.Copy(raw, 2, value_p, 0, valLength);
                     return;
+                case 2:     // структура: число полей, затем поля
+                    size = (int)len - 1;
+                    break;
                 case 15: case 17: size = 1; break;
                 case 16: case 18: size = 2; break;
                 case 5: case 6: size = 4; break;
@@ -32,6 +35,8 @@ namespace ce308
             valLength = size;
             value_p = new byte[size];
             Array.Copy(raw, 1, value_p, 0, size);
+            if (valType == 2)
+                return;
             for (int i = 0; i < size; i++)
                 intval = (intval << 8) | value_p[i];
             // знаковые типы: 15, 16, 5, 20

@@ -52,6 +52,7 @@ namespace v1
             di.AddMC(new DataMC(2440, 3, 40, 0, false));
             // All three handlers are attached before the item is returned, so the caller never
             // sees a half-wired item.
+            item208 = di;
             di.OnGetData += new GetDataItemEventHandler(this.GetQualData_208);
             di.OnGetData40 += new GetDataItem40EventHandler(this.GetQualData40_208);
             di.OnGetDataLastIndex += new GetDataLastIndexEventHandler(this.GetDataLastIndex);
@@ -98,6 +99,7 @@ namespace v1
             di.AddMC(new DataMC(2442, 3, 238, 0, false));
             di.AddMC(new DataMC(2443, 3, 239, 0, false));
             di.AddMC(new DataMC(2444, 3, 240, 0, false));
+            item308 = di;
             di.OnGetData += new GetDataItemEventHandler(this.GetQualData);
             di.OnGetData40 += new GetDataItem40EventHandler(this.GetQualData40);
             di.OnGetDataLastIndex += new GetDataLastIndexEventHandler(this.GetDataLastIndex);
@@ -129,6 +131,7 @@ namespace v1
             di.AddMC(new DataMC(8655, 3, 241, 0, false));
             di.AddMC(new DataMC(8656, 3, 245, 0, false));
             di.AddMC(new DataMC(8657, 3, 244, 0, false));
+            itemAsymmetry = di;
             di.OnGetData += new GetDataItemEventHandler(this.GetQualDataAsymmetry);
             di.OnGetData40 += new GetDataItem40EventHandler(this.GetQualData40Asymmetry);
             di.OnGetDataLastIndex += new GetDataLastIndexEventHandler(this.GetDataLastIndex);

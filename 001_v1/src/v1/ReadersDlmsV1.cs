@@ -3,8 +3,10 @@ using ZALTETRA.Data;
 namespace v1
 {
     // читатели данных моделей 208 и 308: пункты данных с номером и заголовком, которые дает модель
-    class ReadDataCurrent { public DataItem CreateItem(int id, int captionID) { return new DataItem(id, captionID, true); } }
-    class ReadDataPaver { public DataItem CreateItem(int id) { return new DataItem(id, -1, true); } }
+    // текущая энергия A+ по тарифам (ReadDataSMPCurrent)
+    class ReadDataCurrent : v2.ReadDataSMPCurrent { public DataItem CreateItem(int id, int captionID) { return CreateItemAplus(id, captionID); } }
+    // мгновенные значения (ReadDataSMPQual)
+    class ReadDataPaver : v2.ReadDataSMPQual { }
     class ReadDataArhiv { public DataItem CreateItem(int id, int captionID, int archNum, int depth) { return new DataItem(id, captionID, true); } }
     class ReadDataMax { public DataItem CreateItem(int id, int captionID) { return new DataItem(id, captionID, true); } }
     class ReadDataPrf

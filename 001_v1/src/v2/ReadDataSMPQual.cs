@@ -299,22 +299,22 @@ namespace v2
       GetDLMSDatasByGroupMCID40(new String[] { "1.0.41.7.0.255" }, 0, 2, 2, Session, datas, pProcessCallBack, IsOpenSes);
       GetDLMSDatasByGroupMCID40(new String[] { "1.0.61.7.0.255" }, 0, 3, 3, Session, datas, pProcessCallBack, IsOpenSes);
       GetDLMSDatasByGroupMCID40(new String[] { "1.0.2.7.0.255" }, 0, 4, 4, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.3.7.0.255" }, 0, 4, 4, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.23.7.0.255" }, 0, 5, 5, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.43.7.0.255" }, 0, 6, 6, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.63.7.0.255" }, 0, 7, 7, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.4.7.0.255" }, 0, 8, 8, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.31.7.0.255" }, 0, 9, 9, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.51.7.0.255" }, 0, 10, 10, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.71.7.0.255" }, 0, 11, 11, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.32.7.0.255" }, 0, 12, 12, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.52.7.0.255" }, 0, 13, 13, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.72.7.0.255" }, 0, 14, 14, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.13.7.0.255" }, 0, 15, 15, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.33.7.0.255" }, 0, 16, 16, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.53.7.0.255" }, 0, 17, 17, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.73.7.0.255" }, 0, 18, 18, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.14.7.0.255" }, 0, 19, 19, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.3.7.0.255" }, 0, 5, 5, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.23.7.0.255" }, 0, 6, 6, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.43.7.0.255" }, 0, 7, 7, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.63.7.0.255" }, 0, 8, 8, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.4.7.0.255" }, 0, 9, 9, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.31.7.0.255" }, 0, 10, 10, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.51.7.0.255" }, 0, 11, 11, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.71.7.0.255" }, 0, 12, 12, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.32.7.0.255" }, 0, 13, 13, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.52.7.0.255" }, 0, 14, 14, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.72.7.0.255" }, 0, 15, 15, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.13.7.0.255" }, 0, 16, 16, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.33.7.0.255" }, 0, 17, 17, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.53.7.0.255" }, 0, 18, 18, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.73.7.0.255" }, 0, 19, 19, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.14.7.0.255" }, 0, 20, 20, Session, datas, pProcessCallBack, IsOpenSes);
 
       // Дата и время преобразования
       DateTime curDT = ReadDataTools.GetCurrentDTTime(Session);
@@ -334,22 +334,22 @@ namespace v2
       GetDLMSDatasByGroupMCID(new String[] { "1.0.41.7.0.255" }, 0, 2, 2, Session, datas, pProcessCallBack, IsOpenSes);
       GetDLMSDatasByGroupMCID(new String[] { "1.0.61.7.0.255" }, 0, 3, 3, Session, datas, pProcessCallBack, IsOpenSes);
       GetDLMSDatasByGroupMCID(new String[] { "1.0.2.7.0.255" }, 0, 4, 4, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.3.7.0.255" }, 0, 4, 4, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.23.7.0.255" }, 0, 5, 5, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.43.7.0.255" }, 0, 6, 6, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.63.7.0.255" }, 0, 7, 7, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.4.7.0.255" }, 0, 8, 8, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.31.7.0.255" }, 0, 9, 9, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.51.7.0.255" }, 0, 10, 10, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.71.7.0.255" }, 0, 11, 11, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.32.7.0.255" }, 0, 12, 12, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.52.7.0.255" }, 0, 13, 13, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.72.7.0.255" }, 0, 14, 14, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.13.7.0.255" }, 0, 15, 15, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.33.7.0.255" }, 0, 16, 16, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.53.7.0.255" }, 0, 17, 17, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.73.7.0.255" }, 0, 18, 18, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID(new String[] { "1.0.14.7.0.255" }, 0, 19, 19, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.3.7.0.255" }, 0, 5, 5, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.23.7.0.255" }, 0, 6, 6, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.43.7.0.255" }, 0, 7, 7, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.63.7.0.255" }, 0, 8, 8, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.4.7.0.255" }, 0, 9, 9, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.31.7.0.255" }, 0, 10, 10, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.51.7.0.255" }, 0, 11, 11, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.71.7.0.255" }, 0, 12, 12, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.32.7.0.255" }, 0, 13, 13, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.52.7.0.255" }, 0, 14, 14, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.72.7.0.255" }, 0, 15, 15, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.13.7.0.255" }, 0, 16, 16, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.33.7.0.255" }, 0, 17, 17, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.53.7.0.255" }, 0, 18, 18, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.73.7.0.255" }, 0, 19, 19, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID(new String[] { "1.0.14.7.0.255" }, 0, 20, 20, Session, datas, pProcessCallBack, IsOpenSes);
     }
   }
 }

@@ -10,6 +10,14 @@ namespace ZALTETRA.Config
         protected const byte EDITOR_TYPE_DICTIONARY = (byte)MyEditors.Dictionary;
         protected const byte VIEWER_TYPE_DICTIONARY = (byte)MyViewers.Dictionary;
 
+        // вид и число пунктов словаря редактора или просмотра
+        protected static unsafe void SetDictionaryDesc(IntPtr desc, byte type, int itemCount)
+        {
+            EDITOR_DESC* pDesc = (EDITOR_DESC*)desc;
+            pDesc->type = type;
+            pDesc->itemCount = itemCount;
+        }
+
         public virtual void GetEditorDesc(IntPtr pDesc) { }
         public virtual void GetEditorItemDesc(int itemID, IntPtr pDesc) { }
         public virtual void GetViewerDesc(IntPtr pDesc) { }

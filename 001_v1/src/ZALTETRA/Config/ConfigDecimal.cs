@@ -42,18 +42,14 @@ namespace ZALTETRA.Config
             items.Add(new ad(captionID, value));
         }
 
-        public override unsafe void GetEditorDesc(IntPtr desc)
+        public override void GetEditorDesc(IntPtr desc)
         {
-            EDITOR_DESC* pDesc = (EDITOR_DESC*)desc;
-            pDesc->type = EDITOR_TYPE_DICTIONARY;
-            pDesc->itemCount = items.Count;
+            SetDictionaryDesc(desc, EDITOR_TYPE_DICTIONARY, items.Count);
         }
 
-        public override unsafe void GetViewerDesc(IntPtr desc)
+        public override void GetViewerDesc(IntPtr desc)
         {
-            VIEWER_DESC* pDesc = (VIEWER_DESC*)desc;
-            pDesc->type = VIEWER_TYPE_DICTIONARY;
-            pDesc->itemCount = items.Count;
+            SetDictionaryDesc(desc, VIEWER_TYPE_DICTIONARY, items.Count);
         }
 
         /// <summary>

@@ -32,6 +32,90 @@ namespace ZALTETRA.Config
             return groups.Count - 1;
         }
 
+        public void GetGroupCount(out int pCount)
+        {
+            pCount = groups.Count;
+        }
+
+        public void GetGroupDesc(int GroupID, out int pCaptionID, out int pValueCount, out int pParametrCount)
+        {
+            ConfigGroup group = groups[GroupID];
+            pCaptionID = group.captionID;
+            pValueCount = group.values.Count;
+            pParametrCount = group.parametrs.Count;
+        }
+
+        public void GetValueDesc(int GroupID, int ValueID, out int pCaptionID)
+        {
+            pCaptionID = groups[GroupID].values[ValueID];
+        }
+
+        // заголовок параметра и редактор колонки ValueID (последний, если их меньше)
+        public void GetParametrDesc(int GroupID, int ParameterID, int ValueID, out int pCaptionID, out int pEditorID)
+        {
+            ConfigParametr p = groups[GroupID].parametrs[ParameterID];
+            pCaptionID = p.captionID;
+            pEditorID = p.editors.Count == 0 ? -1 : p.editors[Math.Min(ValueID, p.editors.Count - 1)];
+        }
+
+        public ConfigEditor GetEditor(int EditorID)
+        {
+            return editors[EditorID];
+        }
+
+        /// <summary>
+        /// Чтение группы: если библиотека читает группой и у каждого параметра есть OnGetToRead -
+        /// один запрос из их списков (Protocol.ReadGroup) и OnSetReadData каждому; иначе OnRead
+        /// каждого параметра по очереди.
+        /// </summary>
+        public unsafe void ReadConfig(SESSION Session, int GroupID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            List<ConfigParametr> ps = groups[GroupID].parametrs;
+            if (ce308.Prot.dll.IsGroupRead && ps.TrueForAll(p => p.CanReadInGroup))
+            {
+                List<string> request = new List<string>();
+                for (int i = 0; i < ps.Count; i++)
+                    foreach (string r in ps[i].GetToRead(Session, itemID, GroupID, i, cValueList, pProcessCallBack))
+                        if (!request.Contains(r))
+                            request.Add(r);
+                if (request.Count > 0)
+                    ce308.Prot.dll.ReadGroup(Session, string.Concat(request));
+                for (int i = 0; i < ps.Count; i++)
+                    ps[i].SetReadData(itemID, GroupID, i, cValueList);
+            }
+            else
+                for (int i = 0; i < ps.Count; i++)
+                    ps[i].Read(Session, itemID, GroupID, i, cValueList, pProcessCallBack);
+        }
+
+        /// <summary>
+        /// Запись группы: сначала обработчики перед записью (при isOneBefore - только первого
+        /// параметра), затем OnWrite каждого. При isStopByGroup первая ошибка останавливает запись,
+        /// иначе пишутся остальные, а ошибка передается после них.
+        /// </summary>
+        public unsafe void WriteConfig(SESSION Session, int GroupID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            ConfigGroup group = groups[GroupID];
+            Exception error = null;
+            for (int i = 0; i < group.parametrs.Count; i++)
+            {
+                try
+                {
+                    if (i == 0 || !group.isOneBefore)
+                        group.parametrs[i].BeforeExecute(Session, itemID, GroupID, i, cValueList, pProcessCallBack);
+                    group.parametrs[i].Write(Session, itemID, GroupID, i, cValueList, pProcessCallBack);
+                }
+                catch (Exception e)
+                {
+                    if (group.isStopByGroup)
+                        throw;
+                    error = error ?? e;
+                }
+            }
+            if (error != null)
+                throw error;
+        }
+
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)
@@ -126,6 +210,39 @@ namespace ZALTETRA.Config
         public void AddEditor(int editorID)
         {
             editors.Add(editorID);
+        }
+
+        public bool CanReadInGroup
+        {
+            get { return OnGetToRead != null && OnSetReadData != null; }
+        }
+
+        public unsafe void Read(SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            if (OnRead != null)
+                OnRead(this, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
+        }
+
+        public unsafe void Write(SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            if (OnWrite != null)
+                OnWrite(this, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
+        }
+
+        public unsafe void BeforeExecute(SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            if (OnBeforeExecute != null)
+                OnBeforeExecute(this, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
+        }
+
+        public unsafe List<string> GetToRead(SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
+        {
+            return OnGetToRead(this, Session, ConfigID, GroupID, ParameterID, cValueList, pProcessCallBack);
+        }
+
+        public void SetReadData(int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList)
+        {
+            OnSetReadData(this, ConfigID, GroupID, ParameterID, cValueList);
         }
     }
 

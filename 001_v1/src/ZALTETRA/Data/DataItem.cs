@@ -107,7 +107,8 @@ namespace ZALTETRA.Data
         }
 
         /// <summary>
-        /// Значения регистров (класс 3, атрибут 2) obises по порядку - каналы mcFirst..mcLast.
+        /// Значения регистров (класс 3: атрибут 2 - значение, 3 - множитель 10^scaler и единица)
+        /// obises по порядку - каналы mcFirst..mcLast.
         /// </summary>
         public static void ReadRegisters<T>(string[] obises, int tarifIndex, int mcFirst, int mcLast, SESSION Session, List<T> datas)
             where T : CData, new()
@@ -115,9 +116,14 @@ namespace ZALTETRA.Data
             ce308.Prot.dll.dlms_OpenSession(Session);
             for (int k = 0; k < obises.Length && mcFirst + k <= mcLast; k++)
             {
-                ce308.Prot.dll.dlms_SendGetData(Session, new ce308.ExtMeter.ObisCode(obises[k]), 3, 2);
+                ce308.ExtMeter.ObisCode obis = new ce308.ExtMeter.ObisCode(obises[k]);
+                ce308.Prot.dll.dlms_SendGetData(Session, obis, 3, 2);
                 ce308.VARVALUE_CS v = ce308.Prot.dll.dlms_GetData(Session);
-                datas.Add(new T { mcIndex = mcFirst + k, tarifIndex = tarifIndex, value = (long)v.intval });
+                ce308.Prot.dll.dlms_SendGetData(Session, obis, 3, 3);
+                sbyte scaler = (sbyte)ce308.Prot.dll.dlms_GetData(Session).value_p[2];
+                v.doubleval = (long)v.intval * Math.Pow(10, scaler);
+                v.isTransf = true;
+                datas.Add(new T { mcIndex = mcFirst + k, tarifIndex = tarifIndex, value = v.doubleval });
             }
             ce308.Prot.dll.dlms_CloseSession(Session);
         }
