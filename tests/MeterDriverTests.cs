@@ -299,16 +299,12 @@ namespace AdminTools.Tests
             model.CreateConfigSection();
             ZALTETRA_Meter meter = model.Meter;
             var technol = (ConfigItem)meter.Config.FindItem(68);
-            technol.AddGroup((ConfigGroup)typeof(TechnolItem).GetMethod("CreateACSESSGroup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(technol, new object[] { -1, -1, -1, -1 }));
             var cases = new (ConfigItem page, int g, int p, int c, Action<IntPtr> set, string name, int index, string text)[]
             {
                 ((ConfigItem)meter.Config.FindItem(71), 1, 6, 0, v => ((CONFIG_VALUE*)v)->intValue = 5, "MDENRP", 6, "5"),
                 ((ConfigItem)meter.Config.FindItem(75), 0, 0, 0, v => ((CONFIG_VALUE*)v)->intValue = 1, "CCDUS", 0, "1"),
                 (technol, 0, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 0.5, "QUART", 0, "0.5"),
                 (technol, 1, 1, 2, v => ((CONFIG_VALUE*)v)->doubleValue = 1.007, "UGAIN", 2, "1.007"),
-                (technol, 2, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 0x2A, "ADLMS", 0, "2A"),
-                (technol, 2, 3, 0, v => Tools.StrToWchar("222222", ((CONFIG_VALUE*)v)->text), "PSW0", 1, "222222"),
                 (new CTimeOutItem(90, 8180), 0, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 45, "TODLM", 0, "45"),
             };
             foreach (var t in cases)

@@ -237,10 +237,8 @@ unsafe static class Program
         foreach (ConfigItem page in pages)
             PrintPage(page, Values(page), session);
 
-        // по одному значению каждого вида параметра
+        // по одному значению каждого вида параметра, который есть на страницах
         ConfigItem technol = pages.Find(x => x is TechnolItem);
-        technol.AddGroup((ConfigGroup)typeof(TechnolItem).GetMethod("CreateACSESSGroup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .Invoke(technol, new object[] { -1, -1, -1, -1 }));
         WriteAndReadBack(pages.Find(x => x is CControlGenItem), session, 0, 6, 0, v => ((CONFIG_VALUE*)v)->intValue = 5);
         WriteAndReadBack(pages.Find(x => x is CPayItem), session, 2, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 6.125);
         WriteAndReadBack(pages.Find(x => x is CUCHETItem), session, 0, 0, 0, v => ((CONFIG_VALUE*)v)->intValue = 1);
@@ -248,9 +246,6 @@ unsafe static class Program
         WriteAndReadBack(technol, session, 0, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 0.5);
         WriteAndReadBack(technol, session, 1, 1, 2, v => ((CONFIG_VALUE*)v)->doubleValue = 1.007);
         WriteAndReadBack(pages.Find(x => x is v2.CTimeOutItem), session, 0, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 45);
-        WriteAndReadBack(technol, session, 2, 0, 0, v => Tools.StrToWchar("12", ((CONFIG_VALUE*)v)->text));
-        WriteAndReadBack(technol, session, 2, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 0x2A);
-        WriteAndReadBack(technol, session, 2, 3, 0, v => Tools.StrToWchar("222222", ((CONFIG_VALUE*)v)->text));
 
         Console.WriteLine("Данные:");
         Section data = meter.GetSection(SectionType.DATA);
