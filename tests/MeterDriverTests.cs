@@ -343,6 +343,8 @@ namespace AdminTools.Tests
             var iec = (DataItem)model.Meter.GetSection(SectionType.DATA).FindItem(20);
             var dlms = (DataItem)model.Meter.GetSection(SectionType.DATA).FindItem(21);
             iec.GetData(Even, byIec, null, &open);
+            // чтение группой до 120 знаков: 18 запросов QVnnn() (126 знаков), остальные 11 - вторым
+            Assert.Equal(iec.mcs.Skip(18).Select(mc => string.Format("QV{0:D3}", mc.code)), Prot.dll.groupValues.Keys);
             dlms.GetData(Even, byDlms, null, &open);
 
             Assert.Equal(iec.mcs.Count, byIec.Count);
@@ -365,20 +367,6 @@ namespace AdminTools.Tests
             bool open = false;
             item.GetData40(Even, datas, null, &open);
             Assert.Equal(Enumerable.Range(0, item.mcs.Count), datas.Select(d => d.mcIndex));
-        }
-
-        [Fact]
-        public void GroupReadStopsAddingRequestsOnceItReaches120Characters()
-        {
-            Load(ProtocolTypes.BLANCK);
-            var reader = new ReadDataQual();
-            DataItem item = reader.CreateItem(20);
-            var requests = item.mcs.ConvertAll(mc => string.Format("QV{0:D3}()", mc.code));
-            typeof(ReadDataQual).GetField("readParams", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(reader, requests);
-            var read = (bool)typeof(ReadDataQual).GetMethod("DoReadData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(reader, new object[] { Even });
-            Assert.True(read);
-            // 17 запросов по 7 знаков - 119, восемнадцатый еще добавляется
-            Assert.Equal(requests.Take(18).Select(r => r.Replace("()", "")), Prot.dll.groupValues.Keys);
         }
 
         [Fact]

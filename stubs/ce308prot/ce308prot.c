@@ -114,7 +114,7 @@ static struct meter *find_meter(intptr_t address)
         set_param(m, "SCSD_", "0");
         set_param(m, "SUBSC", "");
         set_param(m, "CMDCT", "0");
-        /* Settings pages: modes, tariffs, day types, limits, calibration, access. */
+        /* Settings pages: modes, tariffs, day types, limits, calibration, DLMS protocol. */
         set_param(m, "MDENR", "1)(1)(0)(1)(0)(0)(3");
         set_param(m, "MDENRP", "1)(1)(0)(1)(0)(0)(3");
         set_param(m, "CTE", "5000)(4000)(3000)(2000)(0)(0)(0)(0");
@@ -133,9 +133,6 @@ static struct meter *find_meter(intptr_t address)
         set_param(m, "ROFFS", "0.0)(0.0)(0.0");
         set_param(m, "PRDLM", "0");
         set_param(m, "TODLM", "30");
-        set_param(m, "IDPAS", "0");
-        set_param(m, "ADLMS", "10");
-        set_param(m, "PSW0", "777777)(111111");
         for (int ph = 0; ph < 3; ph++) {
             m->u[ph] = 229.0 + ph + 0.1 * (double)address;
             m->i[ph] = 5.0 + 0.5 * ph;
