@@ -222,15 +222,15 @@ namespace ZALTETRA
         /// <summary>
         /// ItemID must be unique, because Dictionary.Add throws on a repeat.
         /// </summary>
-        public TreeItem GetItem(int itemID)
-        {
-            return itemsDict[itemID];
-        }
-
         public void AddItem(TreeItem item)
         {
             itemsList.Add(item);
             itemsDict.Add(item.ItemID, item);
+        }
+
+        public TreeItem GetItem(int itemID)
+        {
+            return itemsDict[itemID];
         }
 
         #region IDisposable Members
