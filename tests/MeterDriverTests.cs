@@ -276,7 +276,7 @@ namespace AdminTools.Tests
             Load(ProtocolTypes.BLANCK);
             var model = new Ce208Dlmsv1();
             model.CreateConfigSection();
-            var page = (ConfigItem)model.Meter.Config.FindItem(73);
+            var page = (ConfigItem)model.Meter.GetSection(SectionType.CONFIG).FindItem(73);
             var values = Values(page);
             for (int g = 0; g < 4; g++)
                 page.ReadConfig(Odd, g, values, null);
@@ -298,11 +298,11 @@ namespace AdminTools.Tests
             var model = new Ce308DlmsV1();
             model.CreateConfigSection();
             ZALTETRA_Meter meter = model.Meter;
-            var technol = (ConfigItem)meter.Config.FindItem(68);
+            var technol = (ConfigItem)meter.GetSection(SectionType.CONFIG).FindItem(68);
             var cases = new (ConfigItem page, int g, int p, int c, Action<IntPtr> set, string name, int index, string text)[]
             {
-                ((ConfigItem)meter.Config.FindItem(71), 1, 6, 0, v => ((CONFIG_VALUE*)v)->intValue = 5, "MDENRP", 6, "5"),
-                ((ConfigItem)meter.Config.FindItem(75), 0, 0, 0, v => ((CONFIG_VALUE*)v)->intValue = 1, "CCDUS", 0, "1"),
+                ((ConfigItem)meter.GetSection(SectionType.CONFIG).FindItem(71), 1, 6, 0, v => ((CONFIG_VALUE*)v)->intValue = 5, "MDENRP", 6, "5"),
+                ((ConfigItem)meter.GetSection(SectionType.CONFIG).FindItem(75), 0, 0, 0, v => ((CONFIG_VALUE*)v)->intValue = 1, "CCDUS", 0, "1"),
                 (technol, 0, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 0.5, "QUART", 0, "0.5"),
                 (technol, 1, 1, 2, v => ((CONFIG_VALUE*)v)->doubleValue = 1.007, "UGAIN", 2, "1.007"),
                 (new CTimeOutItem(90, 8180), 0, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 45, "TODLM", 0, "45"),

@@ -1,5 +1,4 @@
 using System;
-using ZALTETRA.Config;
 using ZALTETRA.Information;
 
 namespace ZALTETRA
@@ -14,7 +13,6 @@ namespace ZALTETRA
         public ITPO_Time Time;
         // журналы по номеру пункта, для вызовов программы
         public SectionDict Journal = new SectionDict();
-        public ConfigSection Config = new ConfigSection();
 
         // разделы дерева по SectionType
         readonly Section[] sections;
@@ -24,7 +22,6 @@ namespace ZALTETRA
             sections = new Section[Enum.GetValues(typeof(SectionType)).Length];
             for (int i = 0; i < sections.Length; i++)
                 sections[i] = new Section();
-            sections[(int)SectionType.CONFIG] = Config;
         }
 
         public Section GetSection(SectionType sectionType)
