@@ -148,6 +148,13 @@ unsafe static class Program
             int caption, columns, parametrs;
             page.GetGroupDesc(g, out caption, out columns, out parametrs);
             page.ReadConfig(session, g, values, null);
+            var heads = new List<int>();
+            for (int c = 0; c < columns; c++)
+            {
+                int vCaption;
+                page.GetValueDesc(g, c, out vCaption);
+                heads.Add(vCaption);
+            }
             var line = new List<string>();
             for (int p = 0; p < parametrs; p++)
             {
@@ -158,7 +165,7 @@ unsafe static class Program
                     cells.Add(Show(page, values, g, p, c));
                 line.Add(pCaption + "=" + string.Join("/", cells));
             }
-            Console.WriteLine("  страница {0} ({1}), группа {2}: {3}", page.ItemID, page.GetType().Name, caption, string.Join(" ", line));
+            Console.WriteLine("  страница {0} ({1}), группа {2} (колонки {3}): {4}", page.ItemID, page.GetType().Name, caption, string.Join("/", heads), string.Join(" ", line));
         }
     }
 
