@@ -7,7 +7,7 @@ namespace ZALTETRA
     /// Прибор, как его видит программа: информация, разделы дерева по типам, часы и журналы.
     /// Модель (IMeter) заполняет его своими Create...Section.
     /// </summary>
-    class ZALTETRA_Meter : IDisposable
+    class ZALTETRA_Meter
     {
         public Info Info = new Info();
         public ITPO_Time Time;
@@ -40,14 +40,6 @@ namespace ZALTETRA
         public int AddTreeItem(int captionID, bool visible, int parentIndex, SectionType sectionType)
         {
             return GetSection(sectionType).AddTreeItem(captionID, visible, parentIndex, sectionType);
-        }
-
-        public void Dispose()
-        {
-            foreach (Section s in sections)
-                s.Dispose();
-            Journal.Dispose();
-            Info.Dispose();
         }
     }
 }

@@ -17,10 +17,5 @@ namespace ce308.ExtMeter
             for (int i = 0; i < 6; i++)
                 Bytes[i] = byte.Parse(parts[i].Trim());
         }
-
-        public override string ToString()
-        {
-            return string.Join(".", Bytes);
-        }
     }
 }
