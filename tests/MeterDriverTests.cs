@@ -372,39 +372,40 @@ namespace AdminTools.Tests
         [Fact]
         public void EditorsDescribeThemselvesToTheHost()
         {
+            var model = new Ce308DlmsV1();
+            model.CreateConfigSection();
+            var technol = (ConfigItem)model.Meter.GetSection(SectionType.CONFIG).FindItem(68);
             IntPtr desc = Buffer(32);
             IntPtr format = Buffer(64);
-            var dictionary = new z();
-            dictionary.AddItem(4560, 0);
-            dictionary.AddItem(4561, 1);
-            dictionary.GetEditorDesc(desc);
+
+            // словарь режимов модема: заголовки 7950..7957, значения 0..7
+            technol.GetEditor(1).GetEditorDesc(desc);
             Assert.Equal((byte)MyEditors.Dictionary, Marshal.ReadByte(desc, 0));
-            Assert.Equal(2, Marshal.ReadInt32(desc, 4));
-            dictionary.GetEditorItemDesc(1, desc);
-            Assert.Equal(4561, Marshal.ReadInt32(desc, 0));
-            Assert.Equal(1, Marshal.ReadInt64(desc, 8));
+            Assert.Equal(8, Marshal.ReadInt32(desc, 4));
+            technol.GetEditor(1).GetEditorItemDesc(7, desc);
+            Assert.Equal(7957, Marshal.ReadInt32(desc, 0));
+            Assert.Equal(7, Marshal.ReadInt64(desc, 8));
+
+            // словарь доступа (ab): заголовки 7961..7964
+            technol.GetEditor(2).GetViewerDesc(desc);
+            Assert.Equal((byte)MyViewers.Dictionary, Marshal.ReadByte(desc, 0));
+            Assert.Equal(4, Marshal.ReadInt32(desc, 4));
+            int caption = 0;
+            technol.GetEditor(2).GetViewerItemDesc(3, ref caption);
+            Assert.Equal(7964, caption);
 
             Marshal.WriteIntPtr(desc, 24, format);
-            new w(0, 1e6, "F3").GetEditorDesc(desc);
+            technol.GetEditor(6).GetEditorDesc(desc);
             Assert.Equal((byte)MyEditors.Double, Marshal.ReadByte(desc, 0));
-            Assert.Equal(1e6, BitConverter.Int64BitsToDouble(Marshal.ReadInt64(desc, 16)));
+            Assert.Equal(100000.0, BitConverter.Int64BitsToDouble(Marshal.ReadInt64(desc, 16)));
             Assert.Equal("F3", Marshal.PtrToStringUni(format));
 
-            new s(5, 100).GetEditorDesc(desc);
+            new CTimeOutItem(90, 8180).GetEditor(1).GetEditorDesc(desc);
             Assert.Equal((byte)MyEditors.Integer, Marshal.ReadByte(desc, 0));
             Assert.Equal(100, Marshal.ReadInt32(desc, 12));
 
-            var bytes = new ab();
-            bytes.AddItem(7961, 1);
-            bytes.GetViewerDesc(desc);
-            Assert.Equal((byte)MyViewers.Dictionary, Marshal.ReadByte(desc, 0));
-            Assert.Equal(1, Marshal.ReadInt32(desc, 4));
-            int caption = 0;
-            bytes.GetViewerItemDesc(0, ref caption);
-            Assert.Equal(7961, caption);
-
-            new CheckEditor().GetEditorDesc(desc);
-            Assert.Equal(0, Marshal.ReadByte(desc, 0));
+            technol.GetEditor(0).GetEditorDesc(desc);
+            Assert.Equal((byte)MyEditors.Check, Marshal.ReadByte(desc, 0));
         }
 
         [Fact]
