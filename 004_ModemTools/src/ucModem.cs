@@ -129,7 +129,7 @@ namespace ModemTools {
                 // Every action starts with Reset on the shared operation table and then marks only
                 // its own entries before the command runs.
                 fMain.ModemOps.Reset();
-                fMain.ModemOps.Operations[(byte)ModemOpsIndex.DELETE_NODES].ExecuteFl = true;
+                fMain.ModemOps.Operations[(byte)ModemOpsIndex.DELNET].ExecuteFl = true;
 
                 Device.ExecuteModemCmd(-1);
             } //try
@@ -141,21 +141,21 @@ namespace ModemTools {
 
         private void B_StopNet_Click(object sender, EventArgs e) {
             fMain.ModemOps.Reset();
-            fMain.ModemOps.Operations[(byte)ModemOpsIndex.STOP_NET].ExecuteFl = true;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.STOPMT].ExecuteFl = true;
 
             Device.ExecuteModemCmd(-1);
         }
 
         private void B_StartNet_Click(object sender, EventArgs e) {
             fMain.ModemOps.Reset();
-            fMain.ModemOps.Operations[(byte)ModemOpsIndex.START_NET].ExecuteFl = true;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.MTNET].ExecuteFl = true;
 
             Device.ExecuteModemCmd(-1);
         }
 
         private void B_ReadNetStatus_Click(object sender, EventArgs e) {
             fMain.ModemOps.Reset();
-            fMain.ModemOps.Operations[(byte)ModemOpsIndex.NET_STATUS].ExecuteFl = true;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.STATUS].ExecuteFl = true;
 
             Device.ExecuteModemCmd(-1);
         }
@@ -174,9 +174,9 @@ namespace ModemTools {
             }
 
             fMain.ModemOps.Reset();
-            fMain.ModemOps.Operations[(byte)ModemOpsIndex.POWER].ExecuteFl = true;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.SET_LOW_POWER].ExecuteFl = true;
             // The list position is sent, not the displayed text.
-            fMain.ModemOps.Operations[(byte)ModemOpsIndex.POWER].Val = (uint)CB_PowerVal.SelectedIndex;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.SET_LOW_POWER].Val = (uint)CB_PowerVal.SelectedIndex;
 
             Device.ExecuteModemCmd(-1);
         }
@@ -231,10 +231,10 @@ namespace ModemTools {
         /// <param name="index">индекс операции для обработки визуализации</param>
         void SetVisualData(ref TextBox tb, ModemOpsIndex index) {
             // A write leaves the typed text as it is. Only an executed READ with SetVisual set to
-            // ModemNet replaces it.
+            // ModemForm replaces it.
             if (fMain.ModemOps.Operations[(byte)index].ExecuteFl &&
                 fMain.ModemOps.Operations[(byte)index].OperType == OPER_TYPE.READ &&
-                fMain.ModemOps.Operations[(byte)index].SetVisual == SetDataVisual.ModemNet)
+                fMain.ModemOps.Operations[(byte)index].SetVisual == SetDataVisual.ModemForm)
                 tb.Text = fMain.ModemOps.Operations[(byte)index].StrVal;
         } //set_visual_data
 
@@ -249,7 +249,7 @@ namespace ModemTools {
 
             // Version has no OperType check because ReadVerInfo sets only ExecuteFl.
             ModemPar par = fMain.ModemOps.Operations[(byte)ModemOpsIndex.VER];
-            if (par.ExecuteFl && par.SetVisual == SetDataVisual.ModemNet)
+            if (par.ExecuteFl && par.SetVisual == SetDataVisual.ModemForm)
                 RTB_Ver.Text = fMain.ModemOps.Operations[(byte)ModemOpsIndex.VER].StrVal;
         } //setVisualData
 
@@ -290,7 +290,7 @@ namespace ModemTools {
 
             fMain.ModemOps.Operations[(byte)index].OperType  = OPER_TYPE.READ;
             fMain.ModemOps.Operations[(byte)index].ExecuteFl = true;
-            fMain.ModemOps.Operations[(byte)index].SetVisual = SetDataVisual.ModemNet;
+            fMain.ModemOps.Operations[(byte)index].SetVisual = SetDataVisual.ModemForm;
         }
 
         private void B_Read_Click(object sender, EventArgs e) {

@@ -18,6 +18,7 @@ namespace AdminTools
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
             this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.scanWRMNetMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.radiomodemCE831MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuStrip1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -33,7 +34,8 @@ namespace AdminTools
             // toolsMenuItem
             // 
             this.toolsMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.scanWRMNetMenuItem});
+            this.scanWRMNetMenuItem,
+            this.radiomodemCE831MenuItem});
             this.toolsMenuItem.Name = "toolsMenuItem";
             this.toolsMenuItem.Size = new System.Drawing.Size(95, 20);
             this.toolsMenuItem.Text = "Инструменты";
@@ -44,6 +46,13 @@ namespace AdminTools
             this.scanWRMNetMenuItem.Size = new System.Drawing.Size(230, 22);
             this.scanWRMNetMenuItem.Text = "Сканирование сети WMRNet";
             this.scanWRMNetMenuItem.Click += new System.EventHandler(this.scanWRMNetMenuItem_Click);
+            // 
+            // radiomodemCE831MenuItem
+            // 
+            this.radiomodemCE831MenuItem.Name = "radiomodemCE831MenuItem";
+            this.radiomodemCE831MenuItem.Size = new System.Drawing.Size(230, 22);
+            this.radiomodemCE831MenuItem.Text = "Радиомодем CE831";
+            this.radiomodemCE831MenuItem.Click += new System.EventHandler(this.radiomodemCE831MenuItem_Click);
             // 
             // MainForm
             // 
@@ -64,5 +73,6 @@ namespace AdminTools
         private System.Windows.Forms.MenuStrip menuStrip1;
         private System.Windows.Forms.ToolStripMenuItem toolsMenuItem;
         private System.Windows.Forms.ToolStripMenuItem scanWRMNetMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem radiomodemCE831MenuItem;
     }
 }

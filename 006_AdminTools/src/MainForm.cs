@@ -17,5 +17,13 @@ namespace AdminTools
         {
             new ScanWRMNet.ScanForm().Show(this);
         }
+
+        /// <summary>
+        /// Пункт назван по cConst.ID.RADIOMODEM_CE831.
+        /// </summary>
+        private void radiomodemCE831MenuItem_Click(object sender, EventArgs e)
+        {
+            new ModemTools.fMain().Show(this);
+        }
     }
 }
