@@ -7,10 +7,15 @@ namespace ModemTools
     /// </summary>
     public class MeterTypeName
     {
+        /// <summary>
+        /// Тип, как его называет сам счетчик.
+        /// </summary>
+        public string Name;
         public string RusName;
 
-        public MeterTypeName(string rusName)
+        public MeterTypeName(string name, string rusName)
         {
+            Name = name;
             RusName = rusName;
         }
     }
@@ -21,12 +26,22 @@ namespace ModemTools
     public static class Cstr
     {
         /// <summary>
-        /// Типы счетчиков протокола DLP по коду типа; первый - тип по умолчанию.
+        /// Известные типы счетчиков; первый - тип счетчика DLP, не назвавшего свой тип.
         /// </summary>
         public static MeterTypeName[] MeterTypeNames =
         {
-            new MeterTypeName("СЕ208"), new MeterTypeName("СЕ208 (2 тарифа)"), new MeterTypeName("СЕ308")
+            new MeterTypeName("CE208", "СЕ208"), new MeterTypeName("CE102", "СЕ102"),
+            new MeterTypeName("CE301", "СЕ301"), new MeterTypeName("CE303", "СЕ303")
         };
+
+        /// <summary>
+        /// Название типа по имени, которое вернул счетчик; null - тип неизвестен.
+        /// </summary>
+        public static string RusTypeName(string name)
+        {
+            MeterTypeName type = System.Array.Find(MeterTypeNames, t => t.Name == name);
+            return type == null ? null : type.RusName;
+        }
 
         /// <summary>
         /// Столбцы таблицы сети: имя и заголовок.

@@ -723,6 +723,7 @@ namespace ModemTools
             if (ops.Operations[(byte)ModemOpsIndex.DELNET].ExecuteFl)
             {
                 SendAtCommand(CmdDelnet, DeviceAns.OK, ref ansData, ref ansLen);
+                ucNetTable.ServiceCE831obj.DataTableClear(ops);
             }
             if (ops.Operations[(byte)ModemOpsIndex.MTNET].ExecuteFl)
             {
@@ -1027,6 +1028,7 @@ namespace ModemTools
                                         "\rОписание ошибки, которое вренуло устройство:" +
                                         "\r\rМодуль с указанным ID не обнаружен устройством":
                 case "Некорректный ответ устройства":
+                case "Поступили некорректные данные при обмене с удалённым устройством.":
                 case "Некорректный ответ от счётчика":
                 case "МЭК-счётчик вернул NACK.":
                 case "Неизвестный(неподдерживаемый) тип МЭК-счётчика.":
@@ -1106,7 +1108,7 @@ namespace ModemTools
                     {
                         case "Нет ответа от конечного устройства":
                         case "Некорректный ответ устройства":
-                        case "Поступили некорректные данные при обмене с удалённым устройством.":
+                        case "Поступили некорректные данные при тестировании связи с узлом":
                             errMessage = exep.Message;
                             break;
                         case "В процессе обмена с устройством возникла ошибка." +

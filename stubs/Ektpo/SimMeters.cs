@@ -7,7 +7,7 @@ using System.Text;
 /// <summary>
 /// Счетчик МЭК: запрос "/?!" SOH "R1" STX команда "()" ETX BCC на SNUMB (заводской номер) и IDENT
 /// (тип), выбор режима ACK "0" Z "1" CR LF (ответ SOH "P0" STX "(адрес)" ETX BCC). Байты идут с
-/// битом четности; запрос с ошибкой четности или суммы получает NAK.
+/// битом четности; запрос МЭК с ошибкой четности или суммы получает NAK, другие пакеты - молчание.
 /// </summary>
 public class SimIecMeter : SimMeter
 {
@@ -24,15 +24,20 @@ public class SimIecMeter : SimMeter
 
     public override byte[] Answer(byte[] request)
     {
-        if (request.Any(b => Parity(b) != b))
-        {
-            return WithParity(new byte[] { 0x15 });
-        }
+        bool parity = request.All(b => Parity(b) == b);
         request = request.Select(b => (byte)(b & 0x7F)).ToArray();
         string text = Encoding.ASCII.GetString(request);
-        if (text == "\u0006" + "051\r\n")
+        if (parity && text == "\u0006" + "051\r\n")
         {
             return WithParity(Block("\u0001P0\u0002", "(" + Address + ")"));
+        }
+        if (!text.StartsWith("/"))
+        {
+            return null;
+        }
+        if (!parity)
+        {
+            return WithParity(new byte[] { 0x15 });
         }
         int stx = text.IndexOf('\u0002');
         if (!text.StartsWith("/?!\u0001R1") || stx < 0 || !text.EndsWith("()\u0003" + (char)Bcc(request.Take(request.Length - 1), 0x01)))

@@ -26,10 +26,16 @@ namespace ScanWRMNet
         /// </summary>
         protected override byte[] GetSendData()
         {
+            return Frame(address, new Byte[] { 0x35, 0x37, 0x33, 0x37 });
+        }
+
+        /// <summary>
+        /// Кадр чтения (C = 0x11) по адресу счетчика с байтами command (идентификатор данных + 0x33).
+        /// </summary>
+        internal static byte[] Frame(string address, byte[] command)
+        {
             byte[] serNumber = ToBCD(address, 6);
 
-            byte[] command = new Byte[] { 0x35, 0x37, 0x33, 0x37 };
-  
             List<byte> buffer = new List<byte>(16);
             buffer.Add(startCharacter);
             foreach (byte value in serNumber)
@@ -39,7 +45,7 @@ namespace ScanWRMNet
             buffer.Add(startCharacter);
             buffer.Add(CCSend);
             // Must equal the number of command bytes added below.
-            buffer.Add(0x04);
+            buffer.Add((byte)command.Length);
             foreach (byte value in command)
             {
                 buffer.Add(value);
@@ -56,6 +62,11 @@ namespace ScanWRMNet
         /// </summary>
         protected override bool IsAllResive()
         {
+            return IsComplete(receiveBytes);
+        }
+
+        private static bool IsComplete(List<byte> receiveBytes)
+        {
             int start = receiveBytes.IndexOf(startCharacter);
             return start >= 0 && receiveBytes.Count > start + 9
                 && receiveBytes.Count >= start + 12 + receiveBytes[start + 9];
@@ -68,11 +79,25 @@ namespace ScanWRMNet
         protected override void ParseAnswer()
         {
             IsEndExch = true;
-            byte[] frame = receiveBytes.ToArray();
-            int start = Array.IndexOf(frame, startCharacter);
-            if (start < 0 || !IsAllResive())
+            byte[] number = AnswerData(receiveBytes.ToArray(), address);
+            if (number == null)
             {
                 return;
+            }
+            SN = Digits(number);
+            MeterType = "CE208";
+        }
+
+        /// <summary>
+        /// Данные ответа без продолжения (C = 0x91) с адресом счетчика и верной суммой: байты за
+        /// четырьмя байтами идентификатора, каждый - 0x33; null, если ответ не такой.
+        /// </summary>
+        internal static byte[] AnswerData(byte[] frame, string address)
+        {
+            int start = Array.IndexOf(frame, startCharacter);
+            if (start < 0 || !IsComplete(frame.ToList()))
+            {
+                return null;
             }
             int length = frame[start + 9];
             int sumIndex = start + 10 + length;
@@ -81,15 +106,22 @@ namespace ScanWRMNet
                 || frame[sumIndex] != CalcBCC(GetRange(frame, start, 10 + length), (byte)(10 + length))
                 || frame[sumIndex + 1] != terminator)
             {
-                return;
+                return null;
             }
             byte[] number = GetRange(frame, start + 14, length - 4);
             for (int i = 0; i < number.Length; i++)
             {
                 number[i] = (byte)(number[i] - sendAdd);
             }
-            SN = Encoding.ASCII.GetString(FromBCD(Otherwise(number, (byte)number.Length), (byte)number.Length, false));
-            MeterType = "CE208";
+            return number;
+        }
+
+        /// <summary>
+        /// Цифры числа в BCD, младшим байтом вперед.
+        /// </summary>
+        internal static string Digits(byte[] number)
+        {
+            return Encoding.ASCII.GetString(FromBCD(Otherwise(number, (byte)number.Length), (byte)number.Length, false));
         }
 
         /// <summary>

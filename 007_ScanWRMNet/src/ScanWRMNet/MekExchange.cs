@@ -20,7 +20,15 @@ namespace ScanWRMNet
             
             // CntReq picks the command, so it must stay within 0..3. A fifth request in one ReadSN
             // throws IndexOutOfRangeException.
-            string buffer_text = "/?!" + "\u0001" + "R1" + "\u0002" + commands[CntReq] + "()" + "\u0003";
+            return IecRequest(commands[CntReq]);
+        }
+
+        /// <summary>
+        /// Запрос МЭК "/?!" SOH "R1" STX команда "()" ETX и BCC.
+        /// </summary>
+        internal static byte[] IecRequest(string command)
+        {
+            string buffer_text = "/?!" + "\u0001" + "R1" + "\u0002" + command + "()" + "\u0003";
             List<byte> buffer = new List<byte>();
             byte[] buf = Encoding.ASCII.GetBytes(buffer_text);
             foreach (byte value in buf)
@@ -52,17 +60,7 @@ namespace ScanWRMNet
         /// </summary>
         protected override void ParseAnswer()
         {
-            readValue = "";
-            if (ValidationBCC(receiveBytes))
-            {
-                string text = Encoding.ASCII.GetString(receiveBytes.ToArray());
-                int begin = text.IndexOf('(');
-                int end = text.IndexOf(')');
-                if (begin >= 0 && end > begin)
-                {
-                    readValue = text.Substring(begin + 1, end - begin - 1);
-                }
-            }
+            readValue = AnswerValue(receiveBytes);
             if (CntReq == 0)
             {
                 SN = readValue;
@@ -73,6 +71,24 @@ namespace ScanWRMNet
                 MeterType = readValue;
                 IsEndExch = true;
             }
+        }
+
+        /// <summary>
+        /// Значение в скобках ответа с верной BCC, иначе "".
+        /// </summary>
+        internal static string AnswerValue(List<byte> answer)
+        {
+            if (ValidationBCC(answer))
+            {
+                string text = Encoding.ASCII.GetString(answer.ToArray());
+                int begin = text.IndexOf('(');
+                int end = text.IndexOf(')');
+                if (begin >= 0 && end > begin)
+                {
+                    return text.Substring(begin + 1, end - begin - 1);
+                }
+            }
+            return "";
         }
 
         /// <summary>
