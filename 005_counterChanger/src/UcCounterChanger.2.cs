@@ -424,8 +424,6 @@ namespace counterChanger {
 						checkResult = CheckCommand(0, cMain.CheckCount);
 						break;
 					case 11 :
-						// Types 11 and 12 use this control's CheckConfiguration, while 13–15 use
-						// cMain's with storage forced to 1.
 						checkResult = CheckConfiguration(0, storage, 0, cMain.CheckCount);
 						break;
 					case 12 :
@@ -433,12 +431,12 @@ namespace counterChanger {
 						break;
 					case 13 :
 						storage = 1;
-						checkResult = cMain.CheckConfiguration(0, storage, 0, cMain.CheckCount);
+						checkResult = CheckConfiguration(0, storage, 0, cMain.CheckCount);
 						break;
 					case 14 :
 					case 15 :
 						storage = 1;
-						checkResult = cMain.CheckConfiguration(1, storage, 0, cMain.CheckCount);
+						checkResult = CheckConfiguration(1, storage, 0, cMain.CheckCount);
 						break;
 					case 16 :
 					case 17 :

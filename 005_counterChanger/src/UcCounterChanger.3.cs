@@ -159,8 +159,6 @@ namespace counterChanger
                         break;
                     case cConst.REQ_CONFIG_READ:
                     case cConst.REQ_CONFIG_WRITE:
-                        // This unqualified ExecuteConfiguration is a member of this class, unlike
-                        // the cMain one used for firmware below.
                         errorCode = ExecuteConfiguration(session, cConst.II_GETREQUEST, moduleId, mType);
                         break;
                     case cConst.REQ_EXT_CONFIG_READ:
@@ -169,7 +167,7 @@ namespace counterChanger
                         break;
                     case cConst.REQ_FIRMWARE_WRITE:
                         // II_INFO_FIRMWARE is passed where the other requests pass mType.
-                        errorCode = cMain.ExecuteConfiguration(session, cConst.II_SETREQUEST, moduleId, cConst.II_INFO_FIRMWARE);
+                        errorCode = ExecuteConfiguration(session, cConst.II_SETREQUEST, moduleId, cConst.II_INFO_FIRMWARE);
                         break;
                     case cConst.REQ_CALIBR_READ:
                     case cConst.REQ_CALIBR_WRITE:

@@ -167,7 +167,7 @@ namespace counterChanger
                             if ((cGroup.ActiveModule.ModuleIdx >= 0) && (cGroup.ActiveModule.ModuleIdx < cSetting.DeviceDllList.Length) &&
                                 (cGroup.ActiveModule.VersionIdx >= 0) && (cGroup.ActiveModule.VersionIdx < cSetting.DeviceDllList[cGroup.ActiveModule.ModuleIdx].Device.Length))
                             {
-                                Result = cSetting.PrintActivate(cMain.ParentControl.Handle);
+                                Result = cSetting.PrintActivate(ParentControl.Handle);
 
                                 if (Result == 0)
                                 {
@@ -196,7 +196,7 @@ namespace counterChanger
                                             unsafe
                                             {
                                                 fixed (cSetting.REQ_VALUE* pReqValues = ReqValues)
-                                                { Result = cSetting.PrintExecuteValue((byte)1, device, pReqValues, ValueCount, cMain.fProcessCallBack); }
+                                                { Result = cSetting.PrintExecuteValue((byte)1, device, pReqValues, ValueCount, FProcessCallBack); }
                                             }
                                         }
 

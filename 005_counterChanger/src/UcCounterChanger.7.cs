@@ -4,7 +4,6 @@ namespace counterChanger
     using DevExpress.XtraEditors.Repository;
     using DevExpress.XtraGrid.Views.Grid;
     using counterChanger;
-    using counterChanger.Properties;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -222,7 +221,7 @@ namespace counterChanger
             if (cMain.LoadCommandStruct(cSetting.DeviceDllList[cGroup.ActiveModule.ModuleIdx].Device[cGroup.ActiveModule.VersionIdx].ID,
                                   0) == 0)
             {
-                cMain.LoadCommandFromFile(cMain.DeviceDesc.UniqueKey);
+                cMain.LoadCommandFromFile(DeviceDesc.UniqueKey);
             }
             else
             {
@@ -472,21 +471,23 @@ namespace counterChanger
                 var iVersionIdx = cGroup.GetDeviceVersionIdx(iModuleIdx, iObjIdx, iDeviceIdx);
 
                 SetDeviceActive(iObjIdx, iDeviceIdx);
-                if (ChangeActiveDevice(iModuleIdx, 0))
+                // No module counts as loaded (-1), so the device's module DLL is loaded for every
+                // read.
+                if (ChangeActiveDevice(iModuleIdx, -1))
                 {
                     cGroup.ActiveModule.ObjectIndex = iObjIdx;
                     cGroup.ActiveModule.DeviceIndex = iDeviceIdx;
                     cGroup.ActiveModule.VersionIdx = iVersionIdx;
                 }
 
-                _changeResult = cMain.ChangeActiveCommChan(cGroup.ActiveModule.CommChanID, -1);
+                _changeResult = ChangeActiveCommChan(cGroup.ActiveModule.CommChanID, -1);
                 // A non-zero code means the switch failed. The channel id is then set to -1, and
                 // the protocol id is handled the same way below.
                 if (_changeResult.Code != 0)
                 {
                     cGroup.ActiveModule.CommChanID = -1;
                 }
-                _changeResult = cMain.ChangeActiveProtocol(cGroup.ActiveModule.ProtocolID, -1);
+                _changeResult = ChangeActiveProtocol(cGroup.ActiveModule.ProtocolID, -1);
                 if (_changeResult.Code != 0)
                 {
                     cGroup.ActiveModule.ProtocolID = -1;
@@ -628,10 +629,7 @@ namespace counterChanger
         {
             // Each recorded device gets back the channel it had before the settings dialog.
             // Channel changes made through the dialog therefore do not outlast this control.
-            foreach (var t in _changedDeviceses)
-            {
-                cGroup.Network.Objects[t.ObjectIndex].Devices[t.DeviceIndex].CommChanID = t.Channel;
-            }
+            RestoreComChannels();
             if (disposing && (components != null))
             {
                 components.Dispose();

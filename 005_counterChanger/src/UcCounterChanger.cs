@@ -8,7 +8,7 @@ namespace counterChanger
 
 	public partial class UcCounterChanger : UserControl
 	{
-		private cMain.RESULT _changeResult;
+		private Result _changeResult;
 
 		private BindingList<Counters> _listDataSource;
 
@@ -537,15 +537,15 @@ namespace counterChanger
 		{
 			// The protocol and channel IDs chosen here must be read before ClearDeviceParameters
 			// resets both to -1.
-			cGroup.GetDeviceModuleSetting(cSetting.DeviceDllList[newModuleIdx].ModuleName);
+			SetDeviceModuleSetting(cSetting.DeviceDllList[newModuleIdx].ModuleName);
 			int protocolID = AdminTools.cGroup.ActiveModule.ProtocolID;
 			int commChanID = AdminTools.cGroup.ActiveModule.CommChanID;
 			UcCounterChanger.ClearDeviceParameters();
-			if (AdminTools.cMain.ChangeActiveProtocol(AdminTools.cGroup.ActiveModule.ProtocolID, protocolID).Code != 0)
+			if (ChangeActiveProtocol(AdminTools.cGroup.ActiveModule.ProtocolID, protocolID).Code != 0)
 			{
 				AdminTools.cGroup.ActiveModule.ProtocolID = -1;
 			}
-			if (AdminTools.cMain.ChangeActiveCommChan(AdminTools.cGroup.ActiveModule.CommChanID, commChanID).Code != 0)
+			if (ChangeActiveCommChan(AdminTools.cGroup.ActiveModule.CommChanID, commChanID).Code != 0)
 			{
 				AdminTools.cGroup.ActiveModule.CommChanID = -1;
 			}

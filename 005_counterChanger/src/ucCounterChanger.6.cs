@@ -377,7 +377,7 @@ namespace counterChanger
             cGroup.SELECTED_DEVICE tmpSelection;
 
             // Counted on every call, including calls that fail.
-            RequestCount++;
+            cMain.RequestCount++;
             //проверка правильности заполнения полей
             for (i=0;i<cMain.Command.Value.Length;i++)
             {
@@ -559,15 +559,15 @@ namespace counterChanger
                             // The version is reset to -1 for the new module.
                             cGroup.ActiveModule.VersionIdx=-1;
                             //загрузка параметров устройств
-                            cGroup.GetDeviceModuleSetting(tmpModuleName);
+                            SetDeviceModuleSetting(tmpModuleName);
                             //установка текущего протокола
-                            if (cMain.ChangeActiveProtocol(cGroup.ActiveModule.ProtocolID,
+                            if (ChangeActiveProtocol(cGroup.ActiveModule.ProtocolID,
                                 tmpOldProtocolId).Code!=(byte) cConst.res.cSuccess)cGroup.ActiveModule.ProtocolID=-1;
                             //установка текущего канала связи
-                            if (cMain.ChangeActiveCommChan(cGroup.ActiveModule.CommChanID,
+                            if (ChangeActiveCommChan(cGroup.ActiveModule.CommChanID,
                                 tmpOldCommChanId).Code!=(byte) cConst.res.cSuccess)cGroup.ActiveModule.CommChanID=-1;
                             //установка текущего источника
-                            if (cMain.ChangeActiveStorage(cGroup.ActiveModule.StorageID,
+                            if (ChangeActiveStorage(cGroup.ActiveModule.StorageID,
                                 tmpOldStorageId).Code!=(byte) cConst.res.cSuccess)cGroup.ActiveModule.StorageID=-1;
                         }
                         else

@@ -18,6 +18,7 @@ namespace AdminTools
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
             this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.scanWRMNetMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.counterChangerMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuStrip1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -33,7 +34,8 @@ namespace AdminTools
             // toolsMenuItem
             // 
             this.toolsMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.scanWRMNetMenuItem});
+            this.scanWRMNetMenuItem,
+            this.counterChangerMenuItem});
             this.toolsMenuItem.Name = "toolsMenuItem";
             this.toolsMenuItem.Size = new System.Drawing.Size(95, 20);
             this.toolsMenuItem.Text = "Инструменты";
@@ -44,6 +46,13 @@ namespace AdminTools
             this.scanWRMNetMenuItem.Size = new System.Drawing.Size(230, 22);
             this.scanWRMNetMenuItem.Text = "Сканирование сети WMRNet";
             this.scanWRMNetMenuItem.Click += new System.EventHandler(this.scanWRMNetMenuItem_Click);
+            // 
+            // counterChangerMenuItem
+            // 
+            this.counterChangerMenuItem.Name = "counterChangerMenuItem";
+            this.counterChangerMenuItem.Size = new System.Drawing.Size(230, 22);
+            this.counterChangerMenuItem.Text = "Замена счетчиков в УСПД";
+            this.counterChangerMenuItem.Click += new System.EventHandler(this.counterChangerMenuItem_Click);
             // 
             // MainForm
             // 
@@ -64,5 +73,6 @@ namespace AdminTools
         private System.Windows.Forms.MenuStrip menuStrip1;
         private System.Windows.Forms.ToolStripMenuItem toolsMenuItem;
         private System.Windows.Forms.ToolStripMenuItem scanWRMNetMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem counterChangerMenuItem;
     }
 }

@@ -17,5 +17,10 @@ namespace AdminTools
         {
             new ScanWRMNet.ScanForm().Show(this);
         }
+
+        private void counterChangerMenuItem_Click(object sender, EventArgs e)
+        {
+            new CounterChangerForm().Show(this);
+        }
     }
 }
