@@ -19,6 +19,7 @@ namespace AdminTools
             this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.scanWRMNetMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.counterChangerMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.radiomodemCE831MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.menuStrip1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -35,7 +36,8 @@ namespace AdminTools
             // 
             this.toolsMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.scanWRMNetMenuItem,
-            this.counterChangerMenuItem});
+            this.counterChangerMenuItem,
+            this.radiomodemCE831MenuItem});
             this.toolsMenuItem.Name = "toolsMenuItem";
             this.toolsMenuItem.Size = new System.Drawing.Size(95, 20);
             this.toolsMenuItem.Text = "Инструменты";
@@ -53,6 +55,13 @@ namespace AdminTools
             this.counterChangerMenuItem.Size = new System.Drawing.Size(230, 22);
             this.counterChangerMenuItem.Text = "Замена счетчиков в УСПД";
             this.counterChangerMenuItem.Click += new System.EventHandler(this.counterChangerMenuItem_Click);
+            // 
+            // radiomodemCE831MenuItem
+            // 
+            this.radiomodemCE831MenuItem.Name = "radiomodemCE831MenuItem";
+            this.radiomodemCE831MenuItem.Size = new System.Drawing.Size(230, 22);
+            this.radiomodemCE831MenuItem.Text = "Радиомодем CE831";
+            this.radiomodemCE831MenuItem.Click += new System.EventHandler(this.radiomodemCE831MenuItem_Click);
             // 
             // MainForm
             // 
@@ -74,5 +83,6 @@ namespace AdminTools
         private System.Windows.Forms.ToolStripMenuItem toolsMenuItem;
         private System.Windows.Forms.ToolStripMenuItem scanWRMNetMenuItem;
         private System.Windows.Forms.ToolStripMenuItem counterChangerMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem radiomodemCE831MenuItem;
     }
 }

@@ -22,5 +22,13 @@ namespace AdminTools
         {
             new CounterChangerForm().Show(this);
         }
+
+        /// <summary>
+        /// Пункт назван по cConst.ID.RADIOMODEM_CE831.
+        /// </summary>
+        private void radiomodemCE831MenuItem_Click(object sender, EventArgs e)
+        {
+            new ModemTools.fMain().Show(this);
+        }
     }
 }
