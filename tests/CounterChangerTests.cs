@@ -22,6 +22,7 @@ namespace AdminTools.Tests
         private readonly Timer closer = new Timer { Interval = 50 };
         private int channelInDialog;
         private bool stop;
+        private readonly HashSet<Form> applied = new HashSet<Form>();
 
         public CounterChangerTests()
         {
@@ -43,6 +44,11 @@ namespace AdminTools.Tests
                     {
                         ((ComboBox)setting.Controls["cmbCommChan"]).SelectedIndex = channelInDialog;
                         ((Button)setting.Controls["btnOk"]).PerformClick();
+                    }
+                    else if (open is FApplyCounters apply)
+                    {
+                        // Clicked from the dialog's own loop, so that these ticks go on during the write.
+                        if (applied.Add(apply)) apply.BeginInvoke(new Action(((Button)apply.Controls["btnApply"]).PerformClick));
                     }
                     else if (open != form)
                     {
@@ -118,6 +124,8 @@ namespace AdminTools.Tests
             var grid = Find<DevExpress.XtraGrid.GridControl>("dgvCounters");
             Assert.Equal(new[] { true, true, true, false, false, true, true, true }, grid.Columns.Cast<DataGridViewColumn>().Take(8).Select(c => c.ReadOnly));
             Assert.False(grid.Columns[8].Visible);
+            Assert.Equal(20, ((DataGridViewTextBoxColumn)grid.Columns[3]).MaxInputLength);
+            Assert.Equal(16, ((DataGridViewTextBoxColumn)grid.Columns[4]).MaxInputLength);
         }
 
         [Fact]
@@ -251,6 +259,107 @@ namespace AdminTools.Tests
             Assert.False(may(4, 0, 0, 0));  // an unknown user type may do nothing
             Assert.False(may(3, 10, 0, 0)); // nor may anyone an unknown action
             Assert.True(may(0, 5, 10001, 4));
+        }
+    
+        private void Read(string obj, string device)
+        {
+            Select(obj, device);
+            Find<Button>("btnReadFromUSPD").PerformClick();
+        }
+
+        /// <summary>
+        /// Each kind writes a channel of its own that no other test reads.
+        /// </summary>
+        [Theory]
+        [InlineData("CE805 v4.1", 4, "CE102")]
+        [InlineData("CE805M v4.5", 3, "CE208")]
+        [InlineData("УСПД 164-01М v4.0b", 2, "CE303")]
+        public void ATypedReplacementIsWrittenAndReadBack(string device, int row, string type)
+        {
+            Read("Подстанция 1", device);
+            var rows = Rows();
+            string address = "4" + rows[row].Cololdaddress, serial = "777" + rows[row].Cololdsn;
+            rows[row].Colnewaddress = address;
+            rows[row].Colnewsn = serial;
+            // A row whose new address is its old one is not written.
+            rows[row + 1].Colnewaddress = rows[row + 1].Cololdaddress;
+            Find<Button>("btnWriteToUSPD").PerformClick();
+            Assert.Contains("Операция замены СЦИ в УСПД произведена", messages.Single());
+            Assert.Equal(address, rows[row].Cololdaddress);
+            Assert.Equal("", rows[row].Colnewaddress);
+            Assert.Equal(rows[row + 1].Cololdaddress, rows[row + 1].Colnewaddress);
+
+            Read("Подстанция 1", device);
+            Assert.Equal(address, Rows()[row].Cololdaddress);
+            Assert.Equal(serial, Rows()[row].Cololdsn);
+            Assert.Equal(type, Rows()[row].Coltype);
+        }
+
+        [Fact]
+        public void ARefusedWriteLeavesTheConcentratorAsItWas()
+        {
+            Read("Подстанция 1", "УСПД 164-01М v4.0b");
+            Rows()[3].Colnewaddress = "30A04";
+            Rows()[3].Colnewsn = "1";
+            Find<Button>("btnWriteToUSPD").PerformClick();
+            Assert.Contains("УСПД отверг значение", messages[0]);
+            Assert.Contains("Операция замены СЦИ в УСПД не произведена", messages.Last());
+            Read("Подстанция 1", "УСПД 164-01М v4.0b");
+            Assert.Equal("30004", Rows()[3].Cololdaddress);
+            Assert.Equal("164010040103", Rows()[3].Cololdsn);
+        }
+
+        private string Request(int interfaceId, int actionId)
+        {
+            Assert.True(UcCounterChanger.ExecuteInterfaceAction(0, -1, 0));
+            Assert.True(UcCounterChanger.ExecuteInterfaceAction(interfaceId, -1, actionId));
+            string[] audit = File.ReadAllLines(Path.Combine(cMain.DataDir, "audit.log")).Last().Split('\t');
+            Assert.Equal(UcCounterChanger.ExchangeStatusNoError, audit[3] == "0");
+            return audit[2];
+        }
+
+        [Fact]
+        public void AlarmsAreAcknowledged()
+        {
+            Read("Подстанция 2", "CE805M v4.6");
+            Request(2, 0);
+            Assert.Equal(3, cMain.Info.AlarmCount);
+            Assert.True(form.Changer.Action_Confirm());
+            Assert.Equal(cConst.REQ_COM_EXEC.ToString(), File.ReadAllLines(Path.Combine(cMain.DataDir, "audit.log")).Last().Split('\t')[2]);
+            Request(2, 0);
+            Assert.Equal(0, cMain.Info.AlarmCount);
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void TheEngineAnswersTimeAndInformationAndRefusesTheRest()
+        {
+            Read("Подстанция 1", "CE805 v4.1");
+            Assert.Equal("4", Request(1, 0));
+            Assert.InRange((DateTime.Now.AddSeconds(-95) - cMain.DeviceDateTime).TotalSeconds, -5, 5);
+            Assert.Equal("5", Request(1, 2));
+            Assert.InRange((DateTime.Now - cMain.DeviceDateTime).TotalSeconds, -5, 5);
+            cMain.CorrectionSeconds = 60;
+            Assert.Equal("6", Request(1, 1));
+            Assert.InRange((DateTime.Now.AddSeconds(60) - cMain.DeviceDateTime).TotalSeconds, -5, 5);
+            Assert.Equal("7", Request(2, 0));
+            Assert.Equal("805000412", cMain.Info.SerialNumber);
+            Assert.Equal("4.1", cMain.Info.Version);
+            Assert.Equal(6, cMain.Info.MeterCount);
+            Assert.Empty(messages);
+
+            // Calibration, archives and journals the concentrator does not hold.
+            Assert.Equal("16", Request(5, 0));
+            Assert.Equal("19", Request(6, 0));
+            Assert.Equal("23", Request(7, 0));
+            Assert.False(UcCounterChanger.ExchangeStatusNoError);
+            Assert.Equal(3, messages.Count(m => m.Contains("Запрос не поддерживается УСПД")));
+
+            // A user may not set the clock: nothing is sent.
+            cMain.User.Type = 0;
+            int lines = File.ReadAllLines(Path.Combine(cMain.DataDir, "audit.log")).Length;
+            Assert.False(UcCounterChanger.ExecuteInterfaceAction(1, -1, 2));
+            Assert.Equal(lines, File.ReadAllLines(Path.Combine(cMain.DataDir, "audit.log")).Length);
         }
     }
 }

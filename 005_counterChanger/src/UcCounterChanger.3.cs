@@ -158,11 +158,14 @@ namespace counterChanger
                         errorCode = ExecuteCommand(session, moduleId);
                         break;
                     case cConst.REQ_CONFIG_READ:
-                    case cConst.REQ_CONFIG_WRITE:
                         errorCode = ExecuteConfiguration(session, cConst.II_GETREQUEST, moduleId, mType);
                         break;
-                    case cConst.REQ_EXT_CONFIG_READ:
+                    // The writes send II_SETREQUEST, the reads their get request.
+                    case cConst.REQ_CONFIG_WRITE:
                     case cConst.REQ_EXT_CONFIG_WRITE:
+                        errorCode = ExecuteConfiguration(session, cConst.II_SETREQUEST, moduleId, mType);
+                        break;
+                    case cConst.REQ_EXT_CONFIG_READ:
                         errorCode = ExecuteConfiguration(session, cConst.II_EXTGETREQUEST, moduleId, mType);
                         break;
                     case cConst.REQ_FIRMWARE_WRITE:
@@ -170,9 +173,9 @@ namespace counterChanger
                         errorCode = ExecuteConfiguration(session, cConst.II_SETREQUEST, moduleId, cConst.II_INFO_FIRMWARE);
                         break;
                     case cConst.REQ_CALIBR_READ:
-                    case cConst.REQ_CALIBR_WRITE:
                         errorCode = cMain.ExecuteState(session, cConst.II_GETREQUEST, moduleId, mType);
                         break;
+                    case cConst.REQ_CALIBR_WRITE:
                     case cConst.REQ_CALIBR_CLEAR:
                         errorCode = cMain.ExecuteState(session, cConst.II_SETREQUEST, moduleId, mType);
                         break;
@@ -180,11 +183,11 @@ namespace counterChanger
                         errorCode = cMain.ExecuteData(session, cConst.II_GETREQUEST, moduleId, mType);
                         break;
                     case cConst.REQ_ARCH_TIME_WRITE:
-                        errorCode = cMain.ExecuteDataSetting(session, cConst.II_GETREQUEST, moduleId, mType);
+                        errorCode = cMain.ExecuteDataSetting(session, cConst.II_SETREQUEST, moduleId, mType);
                         break;
                     // The archive setting is sent first. The data is read only if that succeeds.
                     case cConst.REQ_ARCH_TIME_WRITECHECK:
-                        errorCode = cMain.ExecuteDataSetting(session, cConst.II_GETREQUEST, moduleId, mType);
+                        errorCode = cMain.ExecuteDataSetting(session, cConst.II_SETREQUEST, moduleId, mType);
                         if (errorCode == cConst.ERR_NULL)
                         {
                             errorCode = cMain.ExecuteData(session, cConst.II_GETREQUEST, moduleId, mType);

@@ -99,8 +99,8 @@ namespace counterChanger
                 // The new address is limited to 16 characters and the new serial number to 20.
                 colnewaddress.MaxLength = 16;
                 newsn.MaxLength = 20;
-                gridView1.Columns[3].ColumnEdit = colnewaddress;
-                gridView1.Columns[4].ColumnEdit = newsn;
+                gridView1.Columns[3].ColumnEdit = newsn;
+                gridView1.Columns[4].ColumnEdit = colnewaddress;
             }
         }
 
@@ -262,17 +262,17 @@ namespace counterChanger
                             {
                                 // Only rows with a non-empty new address that differs exactly from
                                 // the old one are written. This comparison keeps leading zeros,
-                                // unlike the duplicate check. The matching parameter is reset and
-                                // marked with State = 1 for writing.
+                                // unlike the duplicate check. The parameter of the row's channel (Colid
+                                // - 1) is reset and marked with State = 1 for writing.
                                 if (_listDataSource[i].Colnewaddress != "")
                                 {
                                     if (_listDataSource[i].Colnewaddress != _listDataSource[i].Cololdaddress)
                                     {
                                         dataToUpload.Add(_listDataSource[i]);
-                                        Config.Group[0].Parameter[i].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[2].Value = ""; // очищаем tagnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[1].Value = "0";// очищаем addrready на УСПД для записи
-                                        Config.Group[0].Parameter[i].State = 1;
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[2].Value = ""; // очищаем tagnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[1].Value = "0";// очищаем addrready на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].State = 1;
                                     }
                                 }
                             }
@@ -287,11 +287,11 @@ namespace counterChanger
                                     if (_listDataSource[i].Colnewaddress != _listDataSource[i].Cololdaddress)
                                     {
                                         dataToUpload.Add(_listDataSource[i]);
-                                        Config.Group[0].Parameter[i].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[2].Value = ""; // очищаем tagnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[1].Value = "0";// очищаем addrready на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[7].Value = "-";// очищаем MC на УСПД для записи
-                                        Config.Group[0].Parameter[i].State = 1;
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[2].Value = ""; // очищаем tagnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[1].Value = "0";// очищаем addrready на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[7].Value = "-";// очищаем MC на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].State = 1;
                                     }
                                 }
                             }
@@ -306,10 +306,9 @@ namespace counterChanger
                                     if (_listDataSource[i].Colnewaddress != _listDataSource[i].Cololdaddress)
                                     {
                                         dataToUpload.Add(_listDataSource[i]);
-                                        Config.Group[0].Parameter[i].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[2].Value = "0"; // очищаем tagnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[1].Value = "";// очищаем addrready на УСПД для записи
-                                        Config.Group[0].Parameter[i].State = 1;
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[1].Value = "";// очищаем серийный номер на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].State = 1;
                                     }
                                 }
                             }

@@ -138,16 +138,14 @@ namespace AdminTools
         }
 
         /// <summary>
-        /// Сведения об устройстве (II_GETDEVINFO) и его состояние (II_GETINFO).
+        /// Сведения об устройстве и его состояние (число счетчиков и аварий).
         /// </summary>
-        [StructLayout(LayoutKind.Sequential)]
         public struct INFO
         {
-            public fixed byte SerialNumber[32];
-            public fixed byte Version[32];
+            public string SerialNumber;
+            public string Version;
             public int MeterCount;
             public int AlarmCount;
-            public cSetting.DATETIME ExecuteDT;
         }
 
         /// <summary>
@@ -456,9 +454,12 @@ namespace AdminTools
 
         public static int ExecuteInformation(cSetting.SESSION session, byte infoType, int deviceId, byte storageType)
         {
-            INFO info;
+            cSetting.DEVICE_INFO info;
             int result = cSetting.DeviceExecuteRequest(session, deviceId, cConst.REQ_DEVINFO, infoType, &info);
-            if (result == 0) Info = info;
+            if (result == 0)
+            {
+                Info = new INFO { SerialNumber = new string((sbyte*)info.SerialNumber), Version = new string((sbyte*)info.Version), MeterCount = info.MeterCount, AlarmCount = info.AlarmCount };
+            }
             return result;
         }
 

@@ -76,6 +76,17 @@ namespace AdminTools
             public IntPtr SerialNumber;
         }
 
+        /// <summary>
+        /// Ответ устройства на запрос сведений: строки ANSI с нулем в конце.
+        /// </summary>
+        public struct DEVICE_INFO
+        {
+            public fixed byte SerialNumber[32];
+            public fixed byte Version[32];
+            public int MeterCount;
+            public int AlarmCount;
+        }
+
         public struct SESSION
         {
             public uint sNetAddress;

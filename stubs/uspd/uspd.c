@@ -36,7 +36,7 @@ typedef struct { int CaptionID, ParameterCount, ValueCount; } GROUP_DESC;
 typedef struct { int CaptionID; uint8_t ParamType; } PARAMETER_DESC;
 typedef struct { int EditorType, ItemCount; const char *MinLimit, *MaxLimit, *Format; } EDITOR_DESC;
 typedef struct { const char *Value; int CaptionID; } ITEM_DESC;
-typedef struct { char SerialNumber[32], Version[32]; int MeterCount, AlarmCount; DATETIME ExecuteDT; } INFO;
+typedef struct { char SerialNumber[32], Version[32]; int MeterCount, AlarmCount; } INFO;
 
 /* Value editors: status, flag, serial number, meter type, address, number. */
 static const char *statusItems[] = { "Не опрашивается", "Опрашивается", "Нет связи" };
@@ -348,7 +348,6 @@ int ExecuteRequest(const SESSION *s, int device, int request, int action, void *
         snprintf(info->Version, sizeof(info->Version), "%s", K->versions[device]);
         for (int c = 0; c < K->channels; c++) info->MeterCount += text[c][K->address][0] != 0;
         info->AlarmCount = alarms;
-        clockNow(&info->ExecuteDT);
         return 0;
     }
     default:
