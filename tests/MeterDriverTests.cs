@@ -276,7 +276,7 @@ namespace AdminTools.Tests
             Load(ProtocolTypes.BLANCK);
             var model = new Ce208Dlmsv1();
             model.CreateConfigSection();
-            var page = (ConfigItem)model.Meter.Config.FindItem(73);
+            var page = (ConfigItem)model.Meter.GetSection(SectionType.CONFIG).FindItem(73);
             var values = Values(page);
             for (int g = 0; g < 4; g++)
                 page.ReadConfig(Odd, g, values, null);
@@ -298,17 +298,13 @@ namespace AdminTools.Tests
             var model = new Ce308DlmsV1();
             model.CreateConfigSection();
             ZALTETRA_Meter meter = model.Meter;
-            var technol = (ConfigItem)meter.Config.FindItem(68);
-            technol.AddGroup((ConfigGroup)typeof(TechnolItem).GetMethod("CreateACSESSGroup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(technol, new object[] { -1, -1, -1, -1 }));
+            var technol = (ConfigItem)meter.GetSection(SectionType.CONFIG).FindItem(68);
             var cases = new (ConfigItem page, int g, int p, int c, Action<IntPtr> set, string name, int index, string text)[]
             {
-                ((ConfigItem)meter.Config.FindItem(71), 1, 6, 0, v => ((CONFIG_VALUE*)v)->intValue = 5, "MDENRP", 6, "5"),
-                ((ConfigItem)meter.Config.FindItem(75), 0, 0, 0, v => ((CONFIG_VALUE*)v)->intValue = 1, "CCDUS", 0, "1"),
+                ((ConfigItem)meter.GetSection(SectionType.CONFIG).FindItem(71), 1, 6, 0, v => ((CONFIG_VALUE*)v)->intValue = 5, "MDENRP", 6, "5"),
+                ((ConfigItem)meter.GetSection(SectionType.CONFIG).FindItem(75), 0, 0, 0, v => ((CONFIG_VALUE*)v)->intValue = 1, "CCDUS", 0, "1"),
                 (technol, 0, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 0.5, "QUART", 0, "0.5"),
                 (technol, 1, 1, 2, v => ((CONFIG_VALUE*)v)->doubleValue = 1.007, "UGAIN", 2, "1.007"),
-                (technol, 2, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 0x2A, "ADLMS", 0, "2A"),
-                (technol, 2, 3, 0, v => Tools.StrToWchar("222222", ((CONFIG_VALUE*)v)->text), "PSW0", 1, "222222"),
                 (new CTimeOutItem(90, 8180), 0, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 45, "TODLM", 0, "45"),
             };
             foreach (var t in cases)
@@ -347,6 +343,8 @@ namespace AdminTools.Tests
             var iec = (DataItem)model.Meter.GetSection(SectionType.DATA).FindItem(20);
             var dlms = (DataItem)model.Meter.GetSection(SectionType.DATA).FindItem(21);
             iec.GetData(Even, byIec, null, &open);
+            // чтение группой до 120 знаков: 18 запросов QVnnn() (126 знаков), остальные 11 - вторым
+            Assert.Equal(iec.mcs.Skip(18).Select(mc => string.Format("QV{0:D3}", mc.code)), Prot.dll.groupValues.Keys);
             dlms.GetData(Even, byDlms, null, &open);
 
             Assert.Equal(iec.mcs.Count, byIec.Count);
@@ -372,55 +370,42 @@ namespace AdminTools.Tests
         }
 
         [Fact]
-        public void GroupReadStopsAddingRequestsOnceItReaches120Characters()
-        {
-            Load(ProtocolTypes.BLANCK);
-            var reader = new ReadDataQual();
-            DataItem item = reader.CreateItem(20);
-            var requests = item.mcs.ConvertAll(mc => string.Format("QV{0:D3}()", mc.code));
-            typeof(ReadDataQual).GetField("readParams", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(reader, requests);
-            var read = (bool)typeof(ReadDataQual).GetMethod("DoReadData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(reader, new object[] { Even });
-            Assert.True(read);
-            // 17 запросов по 7 знаков - 119, восемнадцатый еще добавляется
-            Assert.Equal(requests.Take(18).Select(r => r.Replace("()", "")), Prot.dll.groupValues.Keys);
-        }
-
-        [Fact]
         public void EditorsDescribeThemselvesToTheHost()
         {
+            var model = new Ce308DlmsV1();
+            model.CreateConfigSection();
+            var technol = (ConfigItem)model.Meter.GetSection(SectionType.CONFIG).FindItem(68);
             IntPtr desc = Buffer(32);
             IntPtr format = Buffer(64);
-            var dictionary = new z();
-            dictionary.AddItem(4560, 0);
-            dictionary.AddItem(4561, 1);
-            dictionary.GetEditorDesc(desc);
+
+            // словарь режимов модема: заголовки 7950..7957, значения 0..7
+            technol.GetEditor(1).GetEditorDesc(desc);
             Assert.Equal((byte)MyEditors.Dictionary, Marshal.ReadByte(desc, 0));
-            Assert.Equal(2, Marshal.ReadInt32(desc, 4));
-            dictionary.GetEditorItemDesc(1, desc);
-            Assert.Equal(4561, Marshal.ReadInt32(desc, 0));
-            Assert.Equal(1, Marshal.ReadInt64(desc, 8));
+            Assert.Equal(8, Marshal.ReadInt32(desc, 4));
+            technol.GetEditor(1).GetEditorItemDesc(7, desc);
+            Assert.Equal(7957, Marshal.ReadInt32(desc, 0));
+            Assert.Equal(7, Marshal.ReadInt64(desc, 8));
+
+            // словарь доступа (ab): заголовки 7961..7964
+            technol.GetEditor(2).GetViewerDesc(desc);
+            Assert.Equal((byte)MyViewers.Dictionary, Marshal.ReadByte(desc, 0));
+            Assert.Equal(4, Marshal.ReadInt32(desc, 4));
+            int caption = 0;
+            technol.GetEditor(2).GetViewerItemDesc(3, ref caption);
+            Assert.Equal(7964, caption);
 
             Marshal.WriteIntPtr(desc, 24, format);
-            new w(0, 1e6, "F3").GetEditorDesc(desc);
+            technol.GetEditor(6).GetEditorDesc(desc);
             Assert.Equal((byte)MyEditors.Double, Marshal.ReadByte(desc, 0));
-            Assert.Equal(1e6, BitConverter.Int64BitsToDouble(Marshal.ReadInt64(desc, 16)));
+            Assert.Equal(100000.0, BitConverter.Int64BitsToDouble(Marshal.ReadInt64(desc, 16)));
             Assert.Equal("F3", Marshal.PtrToStringUni(format));
 
-            new s(5, 100).GetEditorDesc(desc);
+            new CTimeOutItem(90, 8180).GetEditor(1).GetEditorDesc(desc);
             Assert.Equal((byte)MyEditors.Integer, Marshal.ReadByte(desc, 0));
             Assert.Equal(100, Marshal.ReadInt32(desc, 12));
 
-            var bytes = new ab();
-            bytes.AddItem(7961, 1);
-            bytes.GetViewerDesc(desc);
-            Assert.Equal((byte)MyViewers.Dictionary, Marshal.ReadByte(desc, 0));
-            Assert.Equal(1, Marshal.ReadInt32(desc, 4));
-            int caption = 0;
-            bytes.GetViewerItemDesc(0, ref caption);
-            Assert.Equal(7961, caption);
-
-            new CheckEditor().GetEditorDesc(desc);
-            Assert.Equal(0, Marshal.ReadByte(desc, 0));
+            technol.GetEditor(0).GetEditorDesc(desc);
+            Assert.Equal((byte)MyEditors.Check, Marshal.ReadByte(desc, 0));
         }
 
         [Fact]

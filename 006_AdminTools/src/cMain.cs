@@ -205,11 +205,14 @@ namespace AdminTools
             cGroup.Network = setting.Network;
         }
 
-        public static void SessionStructInit() { SessionParam.TimeOut = SessionParam.TimeOut == 0 ? 100 : SessionParam.TimeOut; }
+        // Начальные значения данных запросов. Общие параметры сессии берутся из настроек; без
+        // тайм-аута в них - 100.
+        public static void SessionStructInit() { if (SessionParam.TimeOut == 0) SessionParam.TimeOut = 100; }
         public static void DateTimeStructInit() { DeviceDateTime = DateTime.MinValue; CorrectionSeconds = 0; }
-        public static void InfoStructInit() { Info = default(INFO); }
+        public static void InfoStructInit() { Info = new INFO { SerialNumber = "", Version = "" }; }
         public static void CommandStructInit() { Command = new COMMAND { ID = -1, Value = new COMMAND_VALUE[0], ExecuteDT = DateTime.MinValue }; }
-        public static void StateStructInit() { Info.AlarmCount = 0; }
+        // Состояние устройства - число его счетчиков и аварий в сведениях.
+        public static void StateStructInit() { Info.MeterCount = 0; Info.AlarmCount = 0; }
         public static void DataStructInit() { Data = new INTERVAL { ExecuteType = 1, Deep = 1 }; }
         public static void JournalStructInit() { Journal = new INTERVAL { ExecuteType = 1, Deep = 1 }; }
 

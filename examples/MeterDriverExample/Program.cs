@@ -12,7 +12,8 @@ using ZALTETRA.Journal;
 
 /// <summary>
 /// Часть программы, которая загружает драйвер: строит модели 208 и 308 на ZALTETRA_Meter,
-/// читает их дерево, информацию, часы, выполняет команду и читает журналы из прибора.
+/// читает их дерево, информацию, часы, выполняет команды, читает и пишет настройки, читает
+/// данные и журналы из прибора.
 /// </summary>
 unsafe static class Program
 {
@@ -148,6 +149,13 @@ unsafe static class Program
             int caption, columns, parametrs;
             page.GetGroupDesc(g, out caption, out columns, out parametrs);
             page.ReadConfig(session, g, values, null);
+            var heads = new List<int>();
+            for (int c = 0; c < columns; c++)
+            {
+                int vCaption;
+                page.GetValueDesc(g, c, out vCaption);
+                heads.Add(vCaption);
+            }
             var line = new List<string>();
             for (int p = 0; p < parametrs; p++)
             {
@@ -158,7 +166,7 @@ unsafe static class Program
                     cells.Add(Show(page, values, g, p, c));
                 line.Add(pCaption + "=" + string.Join("/", cells));
             }
-            Console.WriteLine("  страница {0} ({1}), группа {2}: {3}", page.ItemID, page.GetType().Name, caption, string.Join(" ", line));
+            Console.WriteLine("  страница {0} ({1}), группа {2} (колонки {3}): {4}", page.ItemID, page.GetType().Name, caption, string.Join("/", heads), string.Join(" ", line));
         }
     }
 
@@ -237,10 +245,8 @@ unsafe static class Program
         foreach (ConfigItem page in pages)
             PrintPage(page, Values(page), session);
 
-        // по одному значению каждого вида параметра
+        // по одному значению каждого вида параметра, который есть на страницах
         ConfigItem technol = pages.Find(x => x is TechnolItem);
-        technol.AddGroup((ConfigGroup)typeof(TechnolItem).GetMethod("CreateACSESSGroup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .Invoke(technol, new object[] { -1, -1, -1, -1 }));
         WriteAndReadBack(pages.Find(x => x is CControlGenItem), session, 0, 6, 0, v => ((CONFIG_VALUE*)v)->intValue = 5);
         WriteAndReadBack(pages.Find(x => x is CPayItem), session, 2, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 6.125);
         WriteAndReadBack(pages.Find(x => x is CUCHETItem), session, 0, 0, 0, v => ((CONFIG_VALUE*)v)->intValue = 1);
@@ -248,9 +254,6 @@ unsafe static class Program
         WriteAndReadBack(technol, session, 0, 0, 0, v => ((CONFIG_VALUE*)v)->doubleValue = 0.5);
         WriteAndReadBack(technol, session, 1, 1, 2, v => ((CONFIG_VALUE*)v)->doubleValue = 1.007);
         WriteAndReadBack(pages.Find(x => x is v2.CTimeOutItem), session, 0, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 45);
-        WriteAndReadBack(technol, session, 2, 0, 0, v => Tools.StrToWchar("12", ((CONFIG_VALUE*)v)->text));
-        WriteAndReadBack(technol, session, 2, 1, 0, v => ((CONFIG_VALUE*)v)->intValue = 0x2A);
-        WriteAndReadBack(technol, session, 2, 3, 0, v => Tools.StrToWchar("222222", ((CONFIG_VALUE*)v)->text));
 
         Console.WriteLine("Данные:");
         Section data = meter.GetSection(SectionType.DATA);

@@ -1,5 +1,4 @@
 using System;
-using ZALTETRA.Config;
 using ZALTETRA.Information;
 
 namespace ZALTETRA
@@ -8,13 +7,12 @@ namespace ZALTETRA
     /// Прибор, как его видит программа: информация, разделы дерева по типам, часы и журналы.
     /// Модель (IMeter) заполняет его своими Create...Section.
     /// </summary>
-    class ZALTETRA_Meter : IDisposable
+    class ZALTETRA_Meter
     {
         public Info Info = new Info();
         public ITPO_Time Time;
         // журналы по номеру пункта, для вызовов программы
         public SectionDict Journal = new SectionDict();
-        public ConfigSection Config = new ConfigSection();
 
         // разделы дерева по SectionType
         readonly Section[] sections;
@@ -24,7 +22,6 @@ namespace ZALTETRA
             sections = new Section[Enum.GetValues(typeof(SectionType)).Length];
             for (int i = 0; i < sections.Length; i++)
                 sections[i] = new Section();
-            sections[(int)SectionType.CONFIG] = Config;
         }
 
         public Section GetSection(SectionType sectionType)
@@ -43,14 +40,6 @@ namespace ZALTETRA
         public int AddTreeItem(int captionID, bool visible, int parentIndex, SectionType sectionType)
         {
             return GetSection(sectionType).AddTreeItem(captionID, visible, parentIndex, sectionType);
-        }
-
-        public void Dispose()
-        {
-            foreach (Section s in sections)
-                s.Dispose();
-            Journal.Dispose();
-            Info.Dispose();
         }
     }
 }
