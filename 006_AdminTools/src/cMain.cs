@@ -138,16 +138,14 @@ namespace AdminTools
         }
 
         /// <summary>
-        /// Сведения об устройстве (II_GETDEVINFO) и его состояние (II_GETINFO).
+        /// Сведения об устройстве и его состояние (число счетчиков и аварий).
         /// </summary>
-        [StructLayout(LayoutKind.Sequential)]
         public struct INFO
         {
-            public fixed byte SerialNumber[32];
-            public fixed byte Version[32];
+            public string SerialNumber;
+            public string Version;
             public int MeterCount;
             public int AlarmCount;
-            public cSetting.DATETIME ExecuteDT;
         }
 
         /// <summary>
@@ -207,11 +205,14 @@ namespace AdminTools
             cGroup.Network = setting.Network;
         }
 
-        public static void SessionStructInit() { SessionParam.TimeOut = SessionParam.TimeOut == 0 ? 100 : SessionParam.TimeOut; }
+        // Начальные значения данных запросов. Общие параметры сессии берутся из настроек; без
+        // тайм-аута в них - 100.
+        public static void SessionStructInit() { if (SessionParam.TimeOut == 0) SessionParam.TimeOut = 100; }
         public static void DateTimeStructInit() { DeviceDateTime = DateTime.MinValue; CorrectionSeconds = 0; }
-        public static void InfoStructInit() { Info = default(INFO); }
+        public static void InfoStructInit() { Info = new INFO { SerialNumber = "", Version = "" }; }
         public static void CommandStructInit() { Command = new COMMAND { ID = -1, Value = new COMMAND_VALUE[0], ExecuteDT = DateTime.MinValue }; }
-        public static void StateStructInit() { Info.AlarmCount = 0; }
+        // Состояние устройства - число его счетчиков и аварий в сведениях.
+        public static void StateStructInit() { Info.MeterCount = 0; Info.AlarmCount = 0; }
         public static void DataStructInit() { Data = new INTERVAL { ExecuteType = 1, Deep = 1 }; }
         public static void JournalStructInit() { Journal = new INTERVAL { ExecuteType = 1, Deep = 1 }; }
 
@@ -456,9 +457,12 @@ namespace AdminTools
 
         public static int ExecuteInformation(cSetting.SESSION session, byte infoType, int deviceId, byte storageType)
         {
-            INFO info;
+            cSetting.DEVICE_INFO info;
             int result = cSetting.DeviceExecuteRequest(session, deviceId, cConst.REQ_DEVINFO, infoType, &info);
-            if (result == 0) Info = info;
+            if (result == 0)
+            {
+                Info = new INFO { SerialNumber = new string((sbyte*)info.SerialNumber), Version = new string((sbyte*)info.Version), MeterCount = info.MeterCount, AlarmCount = info.AlarmCount };
+            }
             return result;
         }
 
