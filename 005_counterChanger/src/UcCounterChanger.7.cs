@@ -331,7 +331,7 @@ namespace counterChanger
                         for (var i = 0; i < dataToUpload.Count; i++)
                         {
                             //очищаем ячейки с нолым адресом и перемещаем измененные данные в ячейку со старыми адресами
-                            var tmpId = dataToUpload[i].Colid - 1;
+                            var tmpId = _listDataSource.IndexOf(dataToUpload[i]);
                             // After a successful write, the new address and serial number become
                             // the old ones, and the input cells are emptied.
                             _listDataSource[tmpId].Cololdaddress = _listDataSource[tmpId].Colnewaddress;
