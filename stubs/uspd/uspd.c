@@ -103,9 +103,6 @@ __attribute__((constructor)) static void init(void)
     }
 }
 
-int GetDllType(void) { return 2; }
-const char *GetDllDescription(void) { return K->file; }
-
 const char *GetErrorDescription(unsigned code)
 {
     switch (code) {

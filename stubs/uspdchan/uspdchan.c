@@ -12,9 +12,6 @@ static char setting[128];
 static int open;
 static long connected = -1;
 
-int GetDllType(void) { return 4; }
-const char *GetDllDescription(void) { return "Канал связи"; }
-
 const char *GetErrorDescription(unsigned code)
 {
     switch (code) {

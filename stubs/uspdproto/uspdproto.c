@@ -11,9 +11,6 @@ enum { ERR_NO_CHANNEL = 201 };
 static char setting[128];
 static int (*channelConnected)(unsigned address);
 
-int GetDllType(void) { return 3; }
-const char *GetDllDescription(void) { return "Протокол УСПД"; }
-
 const char *GetErrorDescription(unsigned code)
 {
     return code == ERR_NO_CHANNEL ? "Протоколу не задан канал связи" : NULL;
