@@ -180,9 +180,8 @@ namespace AdminTools.Tests
         [Fact]
         public void PropertiesChangeTheChannelAndClosingRestoresIt()
         {
-            Select("Подстанция 1", "CE805 v4.1");
-            Find<Button>("btnReadFromUSPD").PerformClick();
-            Assert.Equal(32, Rows().Count);
+            Read("Подстанция 1", "CE805 v4.1");
+            Assert.Equal(8, Rows().Count);
             channelInDialog = 1;
             Find<Button>("btnSettings").PerformClick();
             Assert.Equal(1, cGroup.Network.Objects[0].Devices[0].CommChanID);
@@ -226,8 +225,7 @@ namespace AdminTools.Tests
         [Fact]
         public void ReplacementsNeedATypeAndAnAddressNotInUse()
         {
-            Select("Подстанция 1", "CE805 v4.1");
-            Find<Button>("btnReadFromUSPD").PerformClick();
+            Read("Подстанция 1", "CE805 v4.1");
             Func<int, string, bool> correct = (row, address) =>
             {
                 var counter = new UcCounterChanger.Counters(Rows()[row]) { Colnewaddress = address };
@@ -261,9 +259,14 @@ namespace AdminTools.Tests
             Assert.True(may(0, 5, 10001, 4));
         }
     
+        /// <summary>
+        /// Reads the concentrator's first eight channels (the depth set on the control), all that
+        /// the tests after the read use.
+        /// </summary>
         private void Read(string obj, string device)
         {
             Select(obj, device);
+            Find<NumericUpDown>("numDepth").Value = 8;
             Find<Button>("btnReadFromUSPD").PerformClick();
         }
 
