@@ -168,12 +168,10 @@ namespace AdminTools.Tests
                 tree.SelectedNode = tree.Nodes[2];
             }
             Assert.Equal(new[] { "CE805 v4.1", "CE805M v4.5", "CE805M v4.6", "УСПД 164-01М v4.0b" }, tree.Nodes[2].Nodes.Cast<TreeNode>().Select(n => n.Text));
-            Assert.False(cGroup.AddNewDevice(2, "ce806", "7_4.1", "CE806"));
-            Assert.False(cGroup.AddNewDevice(2, "ce805", "7_5.0", "CE805 v5.0"));
 
             Select("Объект 3", "CE805M v4.6");
             Find<Button>("btnReadFromUSPD").PerformClick();
-            Assert.Empty(messages.Skip(4));
+            Assert.Empty(messages.Skip(2));
             Assert.Equal(16, Rows().Count);
         }
 

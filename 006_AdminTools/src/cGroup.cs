@@ -221,18 +221,11 @@ namespace AdminTools
         }
 
         /// <summary>
-        /// Добавляет устройство модуля moduleName версии versionDesc в объект objIdx. Модуль и
-        /// версия должны быть известны (cSetting.DeviceDllList), подпись - непустой.
+        /// Добавляет устройство модуля moduleName версии versionDesc (или заполнителя версии) в
+        /// объект objIdx.
         /// </summary>
-        public static bool AddNewDevice(int objIdx, string moduleName, string versionDesc, string caption)
+        public static void AddNewDevice(int objIdx, string moduleName, string versionDesc, string caption)
         {
-            int module = Array.FindIndex(cSetting.DeviceDllList, m => m.ModuleName == moduleName);
-            if (objIdx < 0 || objIdx >= Network.Objects.Length || module < 0 || string.IsNullOrWhiteSpace(caption)
-                || !Array.Exists(cSetting.DeviceDllList[module].Device, v => v.Desc == versionDesc))
-            {
-                MessageBox.Show(cConst.INCORRECT_NAME_CAP + ": \"" + moduleName + " " + versionDesc + "\"", cConst.ERROR_CAPTION, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return false;
-            }
             ref OBJECT obj = ref Network.Objects[objIdx];
             Array.Resize(ref obj.Devices, obj.Devices.Length + 1);
             obj.Devices[obj.Devices.Length - 1] = new DEVICE
@@ -241,7 +234,6 @@ namespace AdminTools
                 UniqueKey = Guid.NewGuid().ToString("N"), Address = 1, ProtocolID = -1, CommChanID = -1, StorageID = -1,
                 UserName = "", UserPass = "", SessionTimeOut = 100, ErrorDescription = ""
             };
-            return true;
         }
 
         public static void SetVersionDesc(int objIdx, int devIdx, string value) { if (Valid(objIdx, devIdx)) Network.Objects[objIdx].Devices[devIdx].VersionDesc = value; }
