@@ -158,23 +158,24 @@ namespace counterChanger
                         errorCode = ExecuteCommand(session, moduleId);
                         break;
                     case cConst.REQ_CONFIG_READ:
-                    case cConst.REQ_CONFIG_WRITE:
-                        // This unqualified ExecuteConfiguration is a member of this class, unlike
-                        // the cMain one used for firmware below.
                         errorCode = ExecuteConfiguration(session, cConst.II_GETREQUEST, moduleId, mType);
                         break;
-                    case cConst.REQ_EXT_CONFIG_READ:
+                    // The writes send II_SETREQUEST, the reads their get request.
+                    case cConst.REQ_CONFIG_WRITE:
                     case cConst.REQ_EXT_CONFIG_WRITE:
+                        errorCode = ExecuteConfiguration(session, cConst.II_SETREQUEST, moduleId, mType);
+                        break;
+                    case cConst.REQ_EXT_CONFIG_READ:
                         errorCode = ExecuteConfiguration(session, cConst.II_EXTGETREQUEST, moduleId, mType);
                         break;
                     case cConst.REQ_FIRMWARE_WRITE:
                         // II_INFO_FIRMWARE is passed where the other requests pass mType.
-                        errorCode = cMain.ExecuteConfiguration(session, cConst.II_SETREQUEST, moduleId, cConst.II_INFO_FIRMWARE);
+                        errorCode = ExecuteConfiguration(session, cConst.II_SETREQUEST, moduleId, cConst.II_INFO_FIRMWARE);
                         break;
                     case cConst.REQ_CALIBR_READ:
-                    case cConst.REQ_CALIBR_WRITE:
                         errorCode = cMain.ExecuteState(session, cConst.II_GETREQUEST, moduleId, mType);
                         break;
+                    case cConst.REQ_CALIBR_WRITE:
                     case cConst.REQ_CALIBR_CLEAR:
                         errorCode = cMain.ExecuteState(session, cConst.II_SETREQUEST, moduleId, mType);
                         break;
@@ -182,11 +183,11 @@ namespace counterChanger
                         errorCode = cMain.ExecuteData(session, cConst.II_GETREQUEST, moduleId, mType);
                         break;
                     case cConst.REQ_ARCH_TIME_WRITE:
-                        errorCode = cMain.ExecuteDataSetting(session, cConst.II_GETREQUEST, moduleId, mType);
+                        errorCode = cMain.ExecuteDataSetting(session, cConst.II_SETREQUEST, moduleId, mType);
                         break;
                     // The archive setting is sent first. The data is read only if that succeeds.
                     case cConst.REQ_ARCH_TIME_WRITECHECK:
-                        errorCode = cMain.ExecuteDataSetting(session, cConst.II_GETREQUEST, moduleId, mType);
+                        errorCode = cMain.ExecuteDataSetting(session, cConst.II_SETREQUEST, moduleId, mType);
                         if (errorCode == cConst.ERR_NULL)
                         {
                             errorCode = cMain.ExecuteData(session, cConst.II_GETREQUEST, moduleId, mType);

@@ -4,7 +4,6 @@ namespace counterChanger
     using DevExpress.XtraEditors.Repository;
     using DevExpress.XtraGrid.Views.Grid;
     using counterChanger;
-    using counterChanger.Properties;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -100,8 +99,8 @@ namespace counterChanger
                 // The new address is limited to 16 characters and the new serial number to 20.
                 colnewaddress.MaxLength = 16;
                 newsn.MaxLength = 20;
-                gridView1.Columns[3].ColumnEdit = colnewaddress;
-                gridView1.Columns[4].ColumnEdit = newsn;
+                gridView1.Columns[3].ColumnEdit = newsn;
+                gridView1.Columns[4].ColumnEdit = colnewaddress;
             }
         }
 
@@ -222,7 +221,7 @@ namespace counterChanger
             if (cMain.LoadCommandStruct(cSetting.DeviceDllList[cGroup.ActiveModule.ModuleIdx].Device[cGroup.ActiveModule.VersionIdx].ID,
                                   0) == 0)
             {
-                cMain.LoadCommandFromFile(cMain.DeviceDesc.UniqueKey);
+                cMain.LoadCommandFromFile(DeviceDesc.UniqueKey);
             }
             else
             {
@@ -263,17 +262,17 @@ namespace counterChanger
                             {
                                 // Only rows with a non-empty new address that differs exactly from
                                 // the old one are written. This comparison keeps leading zeros,
-                                // unlike the duplicate check. The matching parameter is reset and
-                                // marked with State = 1 for writing.
+                                // unlike the duplicate check. The parameter of the row's channel (Colid
+                                // - 1) is reset and marked with State = 1 for writing.
                                 if (_listDataSource[i].Colnewaddress != "")
                                 {
                                     if (_listDataSource[i].Colnewaddress != _listDataSource[i].Cololdaddress)
                                     {
                                         dataToUpload.Add(_listDataSource[i]);
-                                        Config.Group[0].Parameter[i].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[2].Value = ""; // очищаем tagnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[1].Value = "0";// очищаем addrready на УСПД для записи
-                                        Config.Group[0].Parameter[i].State = 1;
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[2].Value = ""; // очищаем tagnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[1].Value = "0";// очищаем addrready на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].State = 1;
                                     }
                                 }
                             }
@@ -288,11 +287,11 @@ namespace counterChanger
                                     if (_listDataSource[i].Colnewaddress != _listDataSource[i].Cololdaddress)
                                     {
                                         dataToUpload.Add(_listDataSource[i]);
-                                        Config.Group[0].Parameter[i].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[2].Value = ""; // очищаем tagnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[1].Value = "0";// очищаем addrready на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[7].Value = "-";// очищаем MC на УСПД для записи
-                                        Config.Group[0].Parameter[i].State = 1;
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[2].Value = ""; // очищаем tagnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[1].Value = "0";// очищаем addrready на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[7].Value = "-";// очищаем MC на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].State = 1;
                                     }
                                 }
                             }
@@ -307,10 +306,9 @@ namespace counterChanger
                                     if (_listDataSource[i].Colnewaddress != _listDataSource[i].Cololdaddress)
                                     {
                                         dataToUpload.Add(_listDataSource[i]);
-                                        Config.Group[0].Parameter[i].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[2].Value = "0"; // очищаем tagnumber на УСПД для записи
-                                        Config.Group[0].Parameter[i].Value[1].Value = "";// очищаем addrready на УСПД для записи
-                                        Config.Group[0].Parameter[i].State = 1;
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[4].Value = ""; // очищаем serialnumber на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].Value[1].Value = "";// очищаем серийный номер на УСПД для записи
+                                        Config.Group[0].Parameter[_listDataSource[i].Colid - 1].State = 1;
                                     }
                                 }
                             }
@@ -333,7 +331,7 @@ namespace counterChanger
                         for (var i = 0; i < dataToUpload.Count; i++)
                         {
                             //очищаем ячейки с нолым адресом и перемещаем измененные данные в ячейку со старыми адресами
-                            var tmpId = dataToUpload[i].Colid - 1;
+                            var tmpId = _listDataSource.IndexOf(dataToUpload[i]);
                             // After a successful write, the new address and serial number become
                             // the old ones, and the input cells are emptied.
                             _listDataSource[tmpId].Cololdaddress = _listDataSource[tmpId].Colnewaddress;
@@ -472,21 +470,23 @@ namespace counterChanger
                 var iVersionIdx = cGroup.GetDeviceVersionIdx(iModuleIdx, iObjIdx, iDeviceIdx);
 
                 SetDeviceActive(iObjIdx, iDeviceIdx);
-                if (ChangeActiveDevice(iModuleIdx, 0))
+                // No module counts as loaded (-1), so the device's module DLL is loaded for every
+                // read.
+                if (ChangeActiveDevice(iModuleIdx, -1))
                 {
                     cGroup.ActiveModule.ObjectIndex = iObjIdx;
                     cGroup.ActiveModule.DeviceIndex = iDeviceIdx;
                     cGroup.ActiveModule.VersionIdx = iVersionIdx;
                 }
 
-                _changeResult = cMain.ChangeActiveCommChan(cGroup.ActiveModule.CommChanID, -1);
+                _changeResult = ChangeActiveCommChan(cGroup.ActiveModule.CommChanID, -1);
                 // A non-zero code means the switch failed. The channel id is then set to -1, and
                 // the protocol id is handled the same way below.
                 if (_changeResult.Code != 0)
                 {
                     cGroup.ActiveModule.CommChanID = -1;
                 }
-                _changeResult = cMain.ChangeActiveProtocol(cGroup.ActiveModule.ProtocolID, -1);
+                _changeResult = ChangeActiveProtocol(cGroup.ActiveModule.ProtocolID, -1);
                 if (_changeResult.Code != 0)
                 {
                     cGroup.ActiveModule.ProtocolID = -1;
@@ -628,10 +628,7 @@ namespace counterChanger
         {
             // Each recorded device gets back the channel it had before the settings dialog.
             // Channel changes made through the dialog therefore do not outlast this control.
-            foreach (var t in _changedDeviceses)
-            {
-                cGroup.Network.Objects[t.ObjectIndex].Devices[t.DeviceIndex].CommChanID = t.Channel;
-            }
+            RestoreComChannels();
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -18,6 +18,11 @@ namespace AdminTools
             new ScanWRMNet.ScanForm().Show(this);
         }
 
+        private void counterChangerMenuItem_Click(object sender, EventArgs e)
+        {
+            new CounterChangerForm().Show(this);
+        }
+
         /// <summary>
         /// Пункт назван по cConst.ID.RADIOMODEM_CE831.
         /// </summary>
