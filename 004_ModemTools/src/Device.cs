@@ -1320,14 +1320,14 @@ namespace ModemTools
         }
 
         /// <summary>
-        /// Uses PortModem rather than EktpoObj. Only READ is supported, and the port is closed on
-        /// both the success path and the failure path.
+        /// Opens the channel that RD goes through (EktpoObj). Only READ is supported, and the port
+        /// is closed on both the success path and the failure path.
         /// </summary>
         public static void ExecuteModuleCmd_Proc(object op)
         {
             try
             {
-                PortModem.OpenPort();
+                EktpoObj.OpenCommChan();
                 OPER_TYPE oper = (OPER_TYPE)op;
                 if (oper == OPER_TYPE.READ)
                 {

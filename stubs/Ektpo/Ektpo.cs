@@ -21,7 +21,7 @@ public static class PortModem
     private static bool opened;
     private static readonly LinkedList<string> input = new LinkedList<string>();
 
-    public static void OpenPort()
+    internal static void OpenPort()
     {
         lock (input)
         {
