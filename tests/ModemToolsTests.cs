@@ -476,7 +476,7 @@ namespace AdminTools.Tests
             try
             {
                 ClosedXML.Excel.IXLWorksheet sheet = new ClosedXML.Excel.XLWorkbook(file).Worksheet(1);
-                Assert.Equal("ModuleId", sheet.Cell(1, 2).GetString());
+                Assert.Equal("Адрес модуля", sheet.Cell(1, 2).GetString());
                 Assert.Equal(new[] { "000000101002", "180412345678", "000000101002", "СЕ208", "OK" },
                     new[] { 2, 4, 5, 6, 10 }.Select(c => sheet.Cell(3, c).GetString()));
                 Assert.Equal(7, sheet.LastRowUsed().RowNumber());

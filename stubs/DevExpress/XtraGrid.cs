@@ -4,6 +4,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using ClosedXML.Excel;
@@ -39,7 +40,8 @@ namespace DevExpress.XtraGrid
 
         /// <summary>
         /// A DataTable or a list; the columns are made here, one per property of its rows (a table's
-        /// columns, a class's public properties), headed by the property's display name.
+        /// columns, a class's public properties), headed by the table column's caption or the
+        /// property's display name.
         /// </summary>
         public new object DataSource
         {
@@ -48,9 +50,11 @@ namespace DevExpress.XtraGrid
             {
                 base.DataSource = null;
                 Columns.Clear();
+                DataColumnCollection tableColumns = (value as DataTable)?.Columns;
                 if (value != null)
                     foreach (PropertyDescriptor p in ListBindingHelper.GetListItemProperties(value))
-                        Columns.Add(new DataGridViewTextBoxColumn { Name = p.Name, DataPropertyName = p.Name, HeaderText = p.DisplayName, ReadOnly = p.IsReadOnly });
+                        Columns.Add(new DataGridViewTextBoxColumn { Name = p.Name, DataPropertyName = p.Name,
+                            HeaderText = tableColumns != null && tableColumns.Contains(p.Name) ? tableColumns[p.Name].Caption : p.DisplayName, ReadOnly = p.IsReadOnly });
                 base.DataSource = value;
             }
         }
