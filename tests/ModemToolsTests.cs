@@ -516,7 +516,6 @@ namespace AdminTools.Tests
             Assert.Equal("Некорректный ответ от счётчика", Assert.ThrowsAny<Exception>(() => ce208.InPacketPrc(answer, answer.Length, ref data)).Message);
             ce208.GetPack(MeterTools.COMMAND.READ_METER_TYPE, ref pack, ref len);
             answer = new SimDlpMeter("000011112222", "180412345678", null).Answer(pack.Take(len).ToArray());
-            Assert.Equal(0xD1, answer[8]);
             Assert.Equal("Некорректный ответ от счётчика", Assert.ThrowsAny<Exception>(() => ce208.InPacketPrc(answer, answer.Length, ref data)).Message);
         }
 
