@@ -48,6 +48,9 @@ namespace DevExpress.XtraGrid
             get { return base.DataSource; }
             set
             {
+                // The same table again keeps its columns (and their widths): its rows show as they change.
+                if (value is IListSource && value == base.DataSource)
+                    return;
                 base.DataSource = null;
                 Columns.Clear();
                 DataColumnCollection tableColumns = (value as DataTable)?.Columns;
