@@ -346,14 +346,20 @@ namespace AdminTools.Tests
             // чтение группой до 120 знаков: 18 запросов QVnnn() (126 знаков), остальные 11 - вторым
             Assert.Equal(iec.mcs.Skip(18).Select(mc => string.Format("QV{0:D3}", mc.code)), Prot.dll.groupValues.Keys);
             dlms.GetData(Even, byDlms, null, &open);
+            var byDlms40 = new List<CData40>();
+            dlms.GetData40(Even, byDlms40, null, &open);
 
             Assert.Equal(iec.mcs.Count, byIec.Count);
             Assert.Equal(dlms.mcs.Count, byDlms.Count);
+            Assert.Equal(dlms.mcs.Count, byDlms40.Count);
             // по коду канала: 27 - напряжение фазы 1
             Func<DataItem, List<CData>, int, double> value = (item, datas, code) => datas.Single(d => item.mcs[d.mcIndex].code == code).value;
             Assert.Equal(229.2, value(iec, byIec, 27), 3);
             foreach (DataMC mc in dlms.mcs)
+            {
                 Assert.Equal(value(iec, byIec, mc.code), value(dlms, byDlms, mc.code), 2);
+                Assert.Equal(value(dlms, byDlms, mc.code), value(dlms, byDlms40.ToList<CData>(), mc.code), 2);
+            }
             foreach (CData d in byIec.Concat(byDlms))
                 Assert.InRange((d.DT - new DateTime(2026, 1, 15, 10, 20, 30)).TotalSeconds, 0, 3);
         }

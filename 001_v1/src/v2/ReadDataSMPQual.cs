@@ -117,8 +117,6 @@ namespace v2
       cur.AddMC(new DataMC(2425, 3, 25, 0, false));	   //	 0u
       cur.AddMC(new DataMC(2440, 3, 40, 0, false));	   //	 частота
 
-      // GetQualData308 reads 19 codes while GetQualData308_40 reads 21, so the two result kinds
-      // don't cover the same set.
       cur.OnGetData += new GetDataItemEventHandler(this.GetQualData308);
       cur.OnGetData40 += new GetDataItem40EventHandler(this.GetQualData308_40);
       cur.OnGetDataLastIndex += new GetDataLastIndexEventHandler(this.GetDataLastIndex);
@@ -252,33 +250,30 @@ namespace v2
     }
 
     /// <summary>
-    /// Unlike GetQualData308, this also reads codes 2 and 4 (at numbers 4 and 9), so every later
-    /// number here is higher than in GetQualData308.
+    /// Reads the same codes, with the same numbers, as GetQualData308.
     /// </summary>
     private void GetQualData308_40(SESSION Session, List<CData40> datas, void* pProcessCallBack, Boolean* IsOpenSes)
     {
-      // The numbers run from 0 to 20 in call order, and each code appears only once.
+      // The numbers run from 0 to 18 in call order, and each code appears only once.
       GetDLMSDatasByGroupMCID40(new String[] { "1.0.1.7.0.255" }, 0, 0, 0, Session, datas, pProcessCallBack, IsOpenSes);
       GetDLMSDatasByGroupMCID40(new String[] { "1.0.21.7.0.255" }, 0, 1, 1, Session, datas, pProcessCallBack, IsOpenSes);
       GetDLMSDatasByGroupMCID40(new String[] { "1.0.41.7.0.255" }, 0, 2, 2, Session, datas, pProcessCallBack, IsOpenSes);
       GetDLMSDatasByGroupMCID40(new String[] { "1.0.61.7.0.255" }, 0, 3, 3, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.2.7.0.255" }, 0, 4, 4, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.3.7.0.255" }, 0, 5, 5, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.23.7.0.255" }, 0, 6, 6, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.43.7.0.255" }, 0, 7, 7, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.63.7.0.255" }, 0, 8, 8, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.4.7.0.255" }, 0, 9, 9, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.31.7.0.255" }, 0, 10, 10, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.51.7.0.255" }, 0, 11, 11, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.71.7.0.255" }, 0, 12, 12, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.32.7.0.255" }, 0, 13, 13, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.52.7.0.255" }, 0, 14, 14, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.72.7.0.255" }, 0, 15, 15, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.13.7.0.255" }, 0, 16, 16, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.33.7.0.255" }, 0, 17, 17, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.53.7.0.255" }, 0, 18, 18, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.73.7.0.255" }, 0, 19, 19, Session, datas, pProcessCallBack, IsOpenSes);
-      GetDLMSDatasByGroupMCID40(new String[] { "1.0.14.7.0.255" }, 0, 20, 20, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.3.7.0.255" }, 0, 4, 4, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.23.7.0.255" }, 0, 5, 5, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.43.7.0.255" }, 0, 6, 6, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.63.7.0.255" }, 0, 7, 7, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.31.7.0.255" }, 0, 8, 8, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.51.7.0.255" }, 0, 9, 9, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.71.7.0.255" }, 0, 10, 10, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.32.7.0.255" }, 0, 11, 11, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.52.7.0.255" }, 0, 12, 12, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.72.7.0.255" }, 0, 13, 13, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.13.7.0.255" }, 0, 14, 14, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.33.7.0.255" }, 0, 15, 15, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.53.7.0.255" }, 0, 16, 16, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.73.7.0.255" }, 0, 17, 17, Session, datas, pProcessCallBack, IsOpenSes);
+      GetDLMSDatasByGroupMCID40(new String[] { "1.0.14.7.0.255" }, 0, 18, 18, Session, datas, pProcessCallBack, IsOpenSes);
 
       // Дата и время преобразования
       DateTime curDT = ReadDataTools.GetCurrentDTTime(Session);
