@@ -189,6 +189,9 @@ namespace AdminTools.Tests
             Assert.Contains("Подстанция 1\\CE805 v4.1 - Канал связи не настроен", messages.Single());
             form.Close();
             Assert.Equal(-1, cGroup.Network.Objects[0].Devices[0].CommChanID);
+            // The read saved the network with the dialog's channel; closing saves it back.
+            cMain.LoadSetting();
+            Assert.Equal(-1, cGroup.Network.Objects[0].Devices[0].CommChanID);
         }
 
         [Fact]
@@ -308,6 +311,25 @@ namespace AdminTools.Tests
             Read("Подстанция 1", "УСПД 164-01М v4.0b");
             Assert.Equal("30004", Rows()[3].Cololdaddress);
             Assert.Equal("164010040103", Rows()[3].Cololdsn);
+        }
+
+        [Fact]
+        public void ARefusedReplacementIsNotWrittenWithTheNextOne()
+        {
+            Read("Подстанция 1", "CE805 v4.1");
+            var rows = Rows();
+            string address = rows[3].Cololdaddress, serial = rows[3].Cololdsn;
+            rows[3].Colnewaddress = "010002";
+            Find<Button>("btnWriteToUSPD").PerformClick();
+            Assert.Contains("уже настроен", messages.Single());
+            rows[3].Colnewaddress = "";
+            rows[5].Colnewaddress = "6" + rows[5].Cololdaddress;
+            rows[5].Colnewsn = "666" + rows[5].Cololdsn;
+            Find<Button>("btnWriteToUSPD").PerformClick();
+            Assert.Contains("Операция замены СЦИ в УСПД произведена", messages.Last());
+            Read("Подстанция 1", "CE805 v4.1");
+            Assert.Equal(address, Rows()[3].Cololdaddress);
+            Assert.Equal(serial, Rows()[3].Cololdsn);
         }
 
         private string Request(int interfaceId, int actionId)

@@ -252,6 +252,7 @@ namespace counterChanger
                 var dataToUpload = new BindingList<Counters>();
                 var iObjIdx = int.Parse(trvDevices.SelectedNode.Tag.ToString().Split(',')[0]);
                 var iDeviceIdx = int.Parse(trvDevices.SelectedNode.Tag.ToString().Split(',')[1]);
+                var states = Array.ConvertAll(Config.Group[0].Parameter, parameter => parameter.State);
 
                 //Формируем лист для записи на УСПД
                 switch (dUSPDS[ModuleType].Name)
@@ -316,9 +317,13 @@ namespace counterChanger
                         }
                 }
 
-                // The reset parameter values are already set in Config before this check. They
-                // remain in Config whether the check passes or fails.
-                if (CountersToUploadCorrect(dataToUpload))
+                // The reset parameter values are already set in Config before this check. When it
+                // fails, the parameters get their states back, so a later write sends none of them.
+                if (!CountersToUploadCorrect(dataToUpload))
+                {
+                    for (var i = 0; i < states.Length; i++) Config.Group[0].Parameter[i].State = states[i];
+                }
+                else
                 {
                     var fApply = new FApplyCounters(dataToUpload, iObjIdx, iDeviceIdx);
                     // ParentControl points to the apply dialog while it is open and is set back to
@@ -627,8 +632,10 @@ namespace counterChanger
         protected override void Dispose(bool disposing)
         {
             // Each recorded device gets back the channel it had before the settings dialog.
-            // Channel changes made through the dialog therefore do not outlast this control.
+            // Channel changes made through the dialog therefore do not outlast this control, in
+            // the settings file (which each read saves) as in memory.
             RestoreComChannels();
+            if (disposing && _changedDeviceses.Count > 0) cMain.SaveDeviceParameters();
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -7,7 +7,7 @@ namespace AdminTools
     /// <summary>
     /// Окно замены счетчиков в УСПД: сеть из настроек программы, запросы к считанному УСПД (время,
     /// сведения, квитирование аварий) и кнопка "Закрыть" (btnClose), которую панель запрещает на
-    /// время обмена.
+    /// время обмена; запросы запрещены вместе с ней.
     /// </summary>
     public class CounterChangerForm : Form
     {
@@ -35,6 +35,7 @@ namespace AdminTools
             requests.Controls.Add(lblResult);
             var btnClose = new Button { Name = "btnClose", Text = "Закрыть", Dock = DockStyle.Bottom };
             btnClose.Click += (sender, e) => Close();
+            btnClose.EnabledChanged += (sender, e) => requests.Enabled = btnClose.Enabled;
             Controls.Add(Changer);
             Controls.Add(requests);
             Controls.Add(btnClose);
