@@ -224,7 +224,7 @@ namespace AdminTools.Tests
         public void ModulesAreMovedInBatchesOfEightAfterTheListIsChecked()
         {
             RichTextBox list = Find<RichTextBox>("Rtb_Regnode");
-            string[] ids = Enumerable.Range(1, 17).Select(i => (100000 + i).ToString()).ToArray();
+            string[] ids = Enumerable.Range(1, 17).Select(i => (180412345660 + i).ToString()).ToArray();
             list.Text = string.Join("\n", ids);
             Click("B_RegnodeExecute");
             Assert.Equal(new[] { 8, 8, 1 }, modem.Received.Select(c => c.Split(' ').Length - 1));
@@ -419,7 +419,7 @@ namespace AdminTools.Tests
             ReadNodes();
             Select(0, 4);
             ClickItem("Определить маршруты выделенных узлов");
-            Assert.Equal(new[] { "000000000001 > 000000101001\r\n", "", "", "", "000000000001 > 000000101001 > 000000101003 > 000000101005\r\n", "" },
+            Assert.Equal(new[] { "000000000001 > 000000101001", "", "", "", "000000000001 > 000000101001 > 000000101003 > 000000101005", "" },
                 Column("MeterRote"));
         }
 

@@ -204,7 +204,7 @@ public class CE831Modem
     /// </summary>
     private IEnumerable<string> Regnode(string[] p)
     {
-        if (p.Length < 2 || p.Length > 9 || !p.Skip(1).All(id => id.Length <= 12 && Number(id, out _)))
+        if (p.Length < 2 || p.Length > 9 || !p.Skip(1).All(id => id.Length > 0 && id.Length <= 12 && id.All(char.IsDigit)))
         {
             return Err(1);
         }
@@ -318,6 +318,6 @@ public class CE831Modem
             }
         }
         route.Add(node.Id);
-        return new[] { string.Join(" > ", route) + End };
+        return new[] { string.Join(" > ", route) };
     }
 }
