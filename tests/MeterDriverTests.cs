@@ -353,12 +353,12 @@ namespace AdminTools.Tests
             Assert.Equal(dlms.mcs.Count, byDlms.Count);
             Assert.Equal(dlms.mcs.Count, byDlms40.Count);
             // по коду канала: 27 - напряжение фазы 1
-            Func<DataItem, List<CData>, int, double> value = (item, datas, code) => datas.Single(d => item.mcs[d.mcIndex].code == code).value;
+            Func<DataItem, IEnumerable<CData>, int, double> value = (item, datas, code) => datas.Single(d => item.mcs[d.mcIndex].code == code).value;
             Assert.Equal(229.2, value(iec, byIec, 27), 3);
             foreach (DataMC mc in dlms.mcs)
             {
                 Assert.Equal(value(iec, byIec, mc.code), value(dlms, byDlms, mc.code), 2);
-                Assert.Equal(value(dlms, byDlms, mc.code), value(dlms, byDlms40.ToList<CData>(), mc.code), 2);
+                Assert.Equal(value(dlms, byDlms, mc.code), value(dlms, byDlms40, mc.code), 2);
             }
             foreach (CData d in byIec.Concat(byDlms))
                 Assert.InRange((d.DT - new DateTime(2026, 1, 15, 10, 20, 30)).TotalSeconds, 0, 3);
