@@ -187,6 +187,11 @@ namespace AdminTools.Tests
             // The channel chosen has no setting: the read fails and says why.
             Find<Button>("btnReadFromUSPD").PerformClick();
             Assert.Contains("Подстанция 1\\CE805 v4.1 - Канал связи не настроен", messages.Single());
+            // A second change of the same device: closing still restores the channel from before the first.
+            channelInDialog = 0;
+            Find<Button>("btnSettings").PerformClick();
+            Find<Button>("btnReadFromUSPD").PerformClick();
+            Assert.Equal(8, Rows().Count);
             form.Close();
             Assert.Equal(-1, cGroup.Network.Objects[0].Devices[0].CommChanID);
             // The read saved the network with the dialog's channel; closing saves it back.

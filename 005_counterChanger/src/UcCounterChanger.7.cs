@@ -181,11 +181,11 @@ namespace counterChanger
             var iDeviceIdx = int.Parse(trvDevices.SelectedNode.Tag.ToString().Split(',')[1]);
 
             SetDeviceActive(iObjIdx, iDeviceIdx);
-            // The channel in use before the dialog is recorded. Dispose writes these recorded
-            // channels back to the devices.
+            // The channel in use before the first dialog on this device is recorded. Dispose writes
+            // these recorded channels back to the devices.
             int commChanIdBefDialog = cGroup.Network.Objects[iObjIdx].Devices[iDeviceIdx].CommChanID;
             var tmpChangedDev = new ChangedDevices {Channel = commChanIdBefDialog, ObjectIndex = iObjIdx, DeviceIndex = iDeviceIdx};
-            if (!_changedDeviceses.Contains(tmpChangedDev))
+            if (!_changedDeviceses.Exists(d => d.ObjectIndex == iObjIdx && d.DeviceIndex == iDeviceIdx))
                 _changedDeviceses.Add(tmpChangedDev);
             var fSettings = new FSetting(iObjIdx, iDeviceIdx);
             // Cancel is preset so that closing the dialog without an explicit choice counts as a

@@ -389,8 +389,7 @@ namespace counterChanger
 		{
 			foreach (ChangedDevices changedDeviceses in _changedDeviceses)
 			{
-				// Puts back the channel IDs recorded in _changedDeviceses, in list order, so a
-				// later entry for the same device wins.
+				// Puts back the channel IDs recorded in _changedDeviceses, one entry per device.
 				cGroup.Network.Objects[changedDeviceses.ObjectIndex].Devices[changedDeviceses.DeviceIndex].CommChanID = changedDeviceses.Channel;
 			}
 		}
