@@ -40,10 +40,10 @@ namespace ScanWRMNet
             {
                 int i = progressBar1.Value;
                 
-                for (; i < progressBar1.Maximum; i++)
+                for (; i <= progressBar1.Maximum; i++)
                 {
                     progressBar1.Value = i;
-                    // A 1 ms pause every ten steps; going from 0 to 100 gives ten pauses.
+                    // A 1 ms pause every ten steps; going from 0 to 100 gives eleven pauses.
                     if ((i % 10) == 0)
                         Thread.Sleep(1);
                     Application.DoEvents();

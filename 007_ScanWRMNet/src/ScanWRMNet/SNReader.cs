@@ -318,8 +318,10 @@ namespace ScanWRMNet
                 txtF.WriteLine(Exchange.Time.ToString());
                 txtF.WriteLine(Exchange.Request.ToString());
             }
-            catch (Exception)
-            { }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.Message);
+            }
             finally
             {
                 if (txtF != null)
@@ -399,8 +401,6 @@ namespace ScanWRMNet
                     txtF.Write(bytesArray[i]);
                 }
             }
-            catch (Exception)
-            { }
             finally
             {
                 if (txtF != null)
