@@ -365,14 +365,21 @@ namespace AdminTools.Tests
         }
 
         [Fact]
-        public void SmpSliceGivesEveryChannelItsOwnIndex()
+        public void SmpSliceGivesEveryChannelItsOwnIndexAndTheMetersTime()
         {
             Load(ProtocolTypes.DLMS);
+            var set = new DATETIME { year = 2026, month = 1, day = 15, hour = 10, minute = 20, second = 30 };
+            new TimeIecDlms().SetDateTime(Even, set, set);
             DataItem item = new ReadDataSMPQual().CreateItem308smp(1);
-            var datas = new List<CData40>();
+            var datas = new List<CData>();
+            var datas40 = new List<CData40>();
             bool open = false;
-            item.GetData40(Even, datas, null, &open);
+            item.GetData(Even, datas, null, &open);
+            item.GetData40(Even, datas40, null, &open);
             Assert.Equal(Enumerable.Range(0, item.mcs.Count), datas.Select(d => d.mcIndex));
+            Assert.Equal(Enumerable.Range(0, item.mcs.Count), datas40.Select(d => d.mcIndex));
+            foreach (CData d in datas.Concat(datas40))
+                Assert.InRange((d.DT - new DateTime(2026, 1, 15, 10, 20, 30)).TotalSeconds, 0, 3);
         }
 
         [Fact]

@@ -71,6 +71,7 @@ namespace v0
             dll.OpenSesWhithIdentif(Session, true);
 
             dll.Read("WATCH()");
+            dll.CloseSes();
             char[] cc = { ':', '-', '.', ',' };
             // Expects "hh:mm:ss" followed by four separated fields, of which index 3 is skipped
             // (day, month and two-digit year follow). A short reply throws IndexOutOfRange and a
@@ -83,7 +84,6 @@ namespace v0
             day = int.Parse(s[4]);
             month = int.Parse(s[5]);
             y = int.Parse(s[6]);
-            dll.CloseSes();
 
             // A two-digit year is offset by 2000, so "24" becomes 2024.
             dt2 = new System.DateTime(y + 2000, month, day, h, mi, sec);

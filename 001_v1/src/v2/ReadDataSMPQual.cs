@@ -345,6 +345,12 @@ namespace v2
       GetDLMSDatasByGroupMCID(new String[] { "1.0.53.7.0.255" }, 0, 18, 18, Session, datas, pProcessCallBack, IsOpenSes);
       GetDLMSDatasByGroupMCID(new String[] { "1.0.73.7.0.255" }, 0, 19, 19, Session, datas, pProcessCallBack, IsOpenSes);
       GetDLMSDatasByGroupMCID(new String[] { "1.0.14.7.0.255" }, 0, 20, 20, Session, datas, pProcessCallBack, IsOpenSes);
+
+      // Дата и время преобразования
+      DateTime curDT = ReadDataTools.GetCurrentDTTime(Session);
+
+      for (Int32 i = 0; i < datas.Count; i++)
+        datas[i].DT = curDT;
     }
   }
 }
