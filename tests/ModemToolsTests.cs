@@ -247,6 +247,12 @@ namespace AdminTools.Tests
         {
             Click("B_Ver");
             Assert.Equal(modem.Version.Replace("\r\n", "\n").TrimEnd('\n'), Find<RichTextBox>("RTB_Ver").Text.Replace("\r\n", "\n").TrimEnd('\n'));
+
+            // NO ANS is reported as no answer, not shown as the version.
+            modem.Version = "NO ANS\r\n";
+            Click("B_Ver");
+            Assert.Equal(new[] { NoAnswer }, messages);
+            Assert.Equal("", Find<RichTextBox>("RTB_Ver").Text);
         }
 
         [Fact]
@@ -405,6 +411,8 @@ namespace AdminTools.Tests
             Assert.Equal(1, fMain.Settings.TestBytesN);
             value.SetValue(testBytes, "500");
             Assert.Equal(180, fMain.Settings.TestBytesN);
+            value.SetValue(testBytes, "5a");
+            Assert.Equal(1, fMain.Settings.TestBytesN);
             value.SetValue(testBytes, "16");
             Select(1, 2, 3, 5);
             ClickItem("Тест связи");

@@ -509,7 +509,7 @@ namespace ModemTools
                 {
                     pathProc = true;
                     DeviceAns ansDef = CommonCmdParcer(ref startIndex, ref endIndex, ref ansData, ref ansLen);
-                    if (ansDef == DeviceAns.ERR)
+                    if (ansDef == DeviceAns.ERR || ansDef == DeviceAns.NO_ANS)
                     {
                         return ansDef;
                     } 
@@ -1590,11 +1590,13 @@ namespace ModemTools
         /// </summary>
         public static void CheckThreads()
         {
-            if (ThreadModemCmd == null)
+            // The worker clears the field in its finally block, so it is read once.
+            Thread thread = ThreadModemCmd;
+            if (thread == null)
             {
                 return;
             }
-            ThreadModemCmd.Abort();
+            thread.Abort();
         }
     }
 

@@ -214,14 +214,15 @@ namespace ModemTools
         }
 
         /// <summary>
-        /// Keeps the test length in 1..180. Empty or "0" becomes 1, and anything above 180 becomes
-        /// 180. Assigning EditValue here raises this handler again. The second pass finds the value
-        /// in range and only stores it. With MaxLength 3, the largest typed value is 999, which is
-        /// clamped to 180.
+        /// Keeps the test length in 1..180. Empty, "0" or anything but digits becomes 1, and
+        /// anything above 180 becomes 180. Assigning EditValue here raises this handler again. The
+        /// second pass finds the value in range and only stores it. With MaxLength 3, the largest
+        /// typed value is 999, which is clamped to 180.
         /// </summary>
         private void Bei_TestBytesN_EditValueChanged(object sender, EventArgs e)
         {
-            if (Bei_TestBytesN.EditValue.ToString() == "" || Bei_TestBytesN.EditValue.ToString() == "0")
+            if (Bei_TestBytesN.EditValue.ToString() == "" || Bei_TestBytesN.EditValue.ToString() == "0"
+                || !Device.ArrayChekOnlyNum(Bei_TestBytesN.EditValue.ToString().ToCharArray(), Bei_TestBytesN.EditValue.ToString().Length))
             {
                 Bei_TestBytesN.EditValue = 1.ToString();
             }
@@ -665,7 +666,7 @@ namespace ModemTools
 
         void ExportToExcel(DevExpress.XtraGrid.GridControl gridControl, string fileName = "")
         {
-            SaveFileDialog F = new SaveFileDialog()
+            using SaveFileDialog F = new SaveFileDialog()
             {
                 Filter = "Excel files (*.xlsx)|*.xlsx",
                 FilterIndex = 0,
