@@ -126,6 +126,11 @@ namespace AdminTools.Tests
             Assert.False(grid.Columns[8].Visible);
             Assert.Equal(20, ((DataGridViewTextBoxColumn)grid.Columns[3]).MaxInputLength);
             Assert.Equal(16, ((DataGridViewTextBoxColumn)grid.Columns[4]).MaxInputLength);
+            // A caption written back, as the grid writes the cell it shows, is kept as its index.
+            rows[0].Coltype = rows[1].Coltype;
+            rows[0].Colstatus = rows[0].Colstatus;
+            Assert.Equal(rows[1].ColTypeInt, rows[0].ColTypeInt);
+            Assert.Equal("Опрашивается", rows[0].Colstatus);
         }
 
         [Fact]
@@ -142,6 +147,10 @@ namespace AdminTools.Tests
             Assert.Equal(0, cGroup.ActiveModule.ObjectIndex);
             Assert.Equal(1, cGroup.ActiveModule.DeviceIndex);
             Assert.Equal("CE805M", cGroup.ActiveModule.ModuleName);
+            // Switching the module takes the protocol and channel of the module's settings.
+            form.Changer.ChangeActiveDevice2(cGroup.ActiveModule.ModuleIdx, cGroup.ActiveModule.ModuleIdx);
+            Assert.Equal(0, cGroup.ActiveModule.ProtocolID);
+            Assert.Equal(0, cGroup.ActiveModule.CommChanID);
             Assert.True(Find<Button>("btnReadFromUSPD").Enabled);
             Select("Подстанция 1", null);
             Assert.False(Find<Button>("btnReadFromUSPD").Enabled);

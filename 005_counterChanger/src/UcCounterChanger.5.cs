@@ -230,7 +230,7 @@ namespace counterChanger
                                     ((cMain.tmpConfig.Group[i].Parameter[j].ParamType == 2)))
                                 {											
                                     IsDone = true;
-                                    for (int k = 0; k < Config.Group[i].Parameter[j].Value.Length; k++)
+                                    for (int k = 0; k < cMain.tmpConfig.Group[i].Parameter[j].Value.Length; k++)
                                     {
                                         // Only State 1 counts as success. On a read, a failed
                                         // value has its text cleared instead of keeping the

@@ -347,9 +347,8 @@ namespace counterChanger
                         this.ColTypeInt = "0";
                     return CounterType[int.Parse(this.ColTypeInt)];
                 }
-                // Stores whatever string it is given as the index, so assigning a caption here
-                // leaves a value the getter cannot parse.
-                set { this.ColTypeInt = value as string; }
+                // Takes a caption, as the getter gives it, and stores that caption's index.
+                set { this.ColTypeInt = CounterType.IndexOf(value).ToString(); }
             }
 
             /// <summary>
@@ -369,8 +368,8 @@ namespace counterChanger
                     return CounterStatus[int.Parse(this._colStatus)];
 
                 }
-                // Stores the given string as the index, not as a caption.
-                set { this._colStatus = value as string; }
+                // Takes a caption and stores its index in CounterStatus.
+                set { this._colStatus = CounterStatus.IndexOf(value).ToString(); }
             }
             private string _colStatus;
         }

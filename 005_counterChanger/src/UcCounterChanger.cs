@@ -534,12 +534,12 @@ namespace counterChanger
 
 		public void ChangeActiveDevice2(int newModuleIdx, int currentModuleIdx)
 		{
-			// The protocol and channel IDs chosen here must be read before ClearDeviceParameters
-			// resets both to -1.
-			SetDeviceModuleSetting(cSetting.DeviceDllList[newModuleIdx].ModuleName);
+			// The protocol and channel IDs in use are read before ClearDeviceParameters resets both
+			// to -1, so each change call below gets the new ID and the one in use.
 			int protocolID = AdminTools.cGroup.ActiveModule.ProtocolID;
 			int commChanID = AdminTools.cGroup.ActiveModule.CommChanID;
 			UcCounterChanger.ClearDeviceParameters();
+			SetDeviceModuleSetting(cSetting.DeviceDllList[newModuleIdx].ModuleName);
 			if (ChangeActiveProtocol(AdminTools.cGroup.ActiveModule.ProtocolID, protocolID).Code != 0)
 			{
 				AdminTools.cGroup.ActiveModule.ProtocolID = -1;

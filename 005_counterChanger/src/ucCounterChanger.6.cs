@@ -170,7 +170,7 @@ namespace counterChanger
                         if (tmpCharArray.Length < tmpDateTimeArray.Length) break;
                         for (i = 0; i < tmpDateTimeArray.Length; i++)
                         {
-                            if (tmpCharArray[i] == '+') tmpDateTimeArray[i] = DateTime.Parse(cMain.Editor[Config.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value);
+                            if (tmpCharArray[i] == '+') tmpDateTimeArray[i] = DateTime.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value);
                         }                            
                         break;
                 }
