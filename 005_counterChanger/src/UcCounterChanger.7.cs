@@ -192,6 +192,7 @@ namespace counterChanger
             // cancel.
             fSettings.DialogResult = DialogResult.Cancel;
             var dialogResult = fSettings.ShowDialog(this);
+            fSettings.Dispose();
             if (dialogResult == DialogResult.OK)
             {
                 ResetDeviceModuleSetting();
@@ -329,9 +330,10 @@ namespace counterChanger
                     // ParentControl points to the apply dialog while it is open and is set back to
                     // this control afterwards.
                     ParentControl = fApply;
-                    fApply.ShowDialog();
+                    var applyResult = fApply.ShowDialog();
+                    fApply.Dispose();
                     ParentControl = this;
-                    if (fApply.DialogResult == DialogResult.Yes)
+                    if (applyResult == DialogResult.Yes)
                     {
                         for (var i = 0; i < dataToUpload.Count; i++)
                         {
