@@ -127,7 +127,7 @@ namespace AdminTools
         /// </summary>
         public static readonly string[] DllSetting = new string[7];
 
-        private static void* F(int slot, string name)
+        private static void* DllFunction(int slot, string name)
         {
             return dll[slot] == null ? null : dll[slot].Function(name);
         }
@@ -174,7 +174,7 @@ namespace AdminTools
 
         public static void SetDllSetting(int slot, int index)
         {
-            var f = (delegate* unmanaged[Cdecl]<IntPtr, int>)F(slot, "SetSetting");
+            var f = (delegate* unmanaged[Cdecl]<IntPtr, int>)DllFunction(slot, "SetSetting");
             if (f == null) return;
             IntPtr s = Marshal.StringToHGlobalAnsi(DllSetting[slot] ?? "");
             f(s);
@@ -183,7 +183,7 @@ namespace AdminTools
 
         public static byte CheckConnection(int slot)
         {
-            var f = (delegate* unmanaged[Cdecl]<int>)F(slot, "IsOpen");
+            var f = (delegate* unmanaged[Cdecl]<int>)DllFunction(slot, "IsOpen");
             return (byte)(f != null && f() != 0 ? 1 : 0);
         }
 
@@ -192,7 +192,7 @@ namespace AdminTools
         /// </summary>
         public static int SetConnection(byte close, int slot, bool showSetting, bool showError, IntPtr handle)
         {
-            var f = (delegate* unmanaged[Cdecl]<int>)F(slot, close == 0 ? "Open" : "Close");
+            var f = (delegate* unmanaged[Cdecl]<int>)DllFunction(slot, close == 0 ? "Open" : "Close");
             return f == null ? ERR_NO_DLL : f();
         }
 
@@ -201,7 +201,7 @@ namespace AdminTools
         /// </summary>
         public static int CommConnectToDevice(byte open, SESSION session, IntPtr handle)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, uint, int>)F(4, "Connect");
+            var f = (delegate* unmanaged[Cdecl]<int, uint, int>)DllFunction(4, "Connect");
             return f == null ? ERR_NO_DLL : f(open, session.dAddress);
         }
 
@@ -210,10 +210,10 @@ namespace AdminTools
         /// </summary>
         public static int SetProtocolAndCommChan(int protocolId, int commChanId, bool showError)
         {
-            var setChan = (delegate* unmanaged[Cdecl]<void*, int>)F(3, "SetCommChan");
-            var setProtocol = (delegate* unmanaged[Cdecl]<void*, int>)F(2, "SetProtocol");
-            void* chan = F(4, "IsConnected");
-            void* protocol = F(3, "IsConnected");
+            var setChan = (delegate* unmanaged[Cdecl]<void*, int>)DllFunction(3, "SetCommChan");
+            var setProtocol = (delegate* unmanaged[Cdecl]<void*, int>)DllFunction(2, "SetProtocol");
+            void* chan = DllFunction(4, "IsConnected");
+            void* protocol = DllFunction(3, "IsConnected");
             if (setChan == null || setProtocol == null || chan == null || protocol == null) return ERR_NO_DLL;
             int result = setChan(chan);
             return result != 0 ? result : setProtocol(protocol);
@@ -225,61 +225,61 @@ namespace AdminTools
         /// </summary>
         public static void SetStorageDeviceDll(byte option)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, void>)F(2, "SetLinkRequired");
+            var f = (delegate* unmanaged[Cdecl]<int, void>)DllFunction(2, "SetLinkRequired");
             if (f != null) f(option);
         }
 
         public static int DeviceGetConfigDesc(int deviceId, int configId, CONFIG_DESC* desc)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int, CONFIG_DESC*, int>)F(2, "GetConfigDesc");
+            var f = (delegate* unmanaged[Cdecl]<int, int, CONFIG_DESC*, int>)DllFunction(2, "GetConfigDesc");
             return f == null ? ERR_NO_DLL : f(deviceId, configId, desc);
         }
 
         public static int DeviceGetGroupDesc(int deviceId, int configId, int groupId, GROUP_DESC* desc)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int, int, GROUP_DESC*, int>)F(2, "GetGroupDesc");
+            var f = (delegate* unmanaged[Cdecl]<int, int, int, GROUP_DESC*, int>)DllFunction(2, "GetGroupDesc");
             return f == null ? ERR_NO_DLL : f(deviceId, configId, groupId, desc);
         }
 
         public static int DeviceGetParameterDesc(int deviceId, int configId, int groupId, int paramId, PARAMETER_DESC* desc)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int, int, int, PARAMETER_DESC*, int>)F(2, "GetParameterDesc");
+            var f = (delegate* unmanaged[Cdecl]<int, int, int, int, PARAMETER_DESC*, int>)DllFunction(2, "GetParameterDesc");
             return f == null ? ERR_NO_DLL : f(deviceId, configId, groupId, paramId, desc);
         }
 
         public static int DeviceGetValueEditor(int deviceId, int configId, int groupId, int paramId, int valueId, int* editorId)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int, int, int, int, int*, int>)F(2, "GetValueEditor");
+            var f = (delegate* unmanaged[Cdecl]<int, int, int, int, int, int*, int>)DllFunction(2, "GetValueEditor");
             return f == null ? ERR_NO_DLL : f(deviceId, configId, groupId, paramId, valueId, editorId);
         }
 
         public static int DeviceGetParameterSubGroupIndex(int deviceId, int configId, int groupId, int paramId, int* subGroup)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int, int, int, int*, int>)F(2, "GetParameterSubGroupIndex");
+            var f = (delegate* unmanaged[Cdecl]<int, int, int, int, int*, int>)DllFunction(2, "GetParameterSubGroupIndex");
             return f == null ? ERR_NO_DLL : f(deviceId, configId, groupId, paramId, subGroup);
         }
 
         public static int DeviceGetValueDesc(int deviceId, int configId, int groupId, int valueId, int* captionId)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int, int, int, int*, int>)F(2, "GetValueDesc");
+            var f = (delegate* unmanaged[Cdecl]<int, int, int, int, int*, int>)DllFunction(2, "GetValueDesc");
             return f == null ? ERR_NO_DLL : f(deviceId, configId, groupId, valueId, captionId);
         }
 
         public static int DeviceGetEditorCount(int deviceId, int* count)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int*, int>)F(2, "GetEditorCount");
+            var f = (delegate* unmanaged[Cdecl]<int, int*, int>)DllFunction(2, "GetEditorCount");
             return f == null ? ERR_NO_DLL : f(deviceId, count);
         }
 
         public static int DeviceGetEditor(int deviceId, int editorId, EDITOR_DESC* desc)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int, EDITOR_DESC*, int>)F(2, "GetEditor");
+            var f = (delegate* unmanaged[Cdecl]<int, int, EDITOR_DESC*, int>)DllFunction(2, "GetEditor");
             return f == null ? ERR_NO_DLL : f(deviceId, editorId, desc);
         }
 
         public static int DeviceGetEditorItem(int deviceId, int editorId, int itemId, ITEM_DESC* desc)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int, int, ITEM_DESC*, int>)F(2, "GetEditorItem");
+            var f = (delegate* unmanaged[Cdecl]<int, int, int, ITEM_DESC*, int>)DllFunction(2, "GetEditorItem");
             return f == null ? ERR_NO_DLL : f(deviceId, editorId, itemId, desc);
         }
 
@@ -288,7 +288,7 @@ namespace AdminTools
         /// </summary>
         public static int DeviceGetCommandValue(int deviceId, int commandId, int valueId, int* count, int* editorId, int* captionId)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, int, int, int*, int*, int*, int>)F(2, "GetCommandValue");
+            var f = (delegate* unmanaged[Cdecl]<int, int, int, int*, int*, int*, int>)DllFunction(2, "GetCommandValue");
             return f == null ? ERR_NO_DLL : f(deviceId, commandId, valueId, count, editorId, captionId);
         }
 
@@ -298,13 +298,13 @@ namespace AdminTools
         /// </summary>
         public static int DeviceExecuteValue(SESSION session, int deviceId, byte action, REQ_VALUE* values, uint count, ptrProcessCallBack callBack)
         {
-            var f = (delegate* unmanaged[Cdecl]<SESSION*, int, int, REQ_VALUE*, uint, IntPtr, int>)F(2, "ExecuteValue");
+            var f = (delegate* unmanaged[Cdecl]<SESSION*, int, int, REQ_VALUE*, uint, IntPtr, int>)DllFunction(2, "ExecuteValue");
             return f == null ? ERR_NO_DLL : f(&session, deviceId, action, values, count, Marshal.GetFunctionPointerForDelegate(callBack));
         }
 
         public static int DeviceExecuteCommand(SESSION session, int deviceId, int commandId, COMMAND_VALUE* values, uint count)
         {
-            var f = (delegate* unmanaged[Cdecl]<SESSION*, int, int, COMMAND_VALUE*, uint, int>)F(2, "ExecuteCommand");
+            var f = (delegate* unmanaged[Cdecl]<SESSION*, int, int, COMMAND_VALUE*, uint, int>)DllFunction(2, "ExecuteCommand");
             return f == null ? ERR_NO_DLL : f(&session, deviceId, commandId, values, count);
         }
 
@@ -313,55 +313,55 @@ namespace AdminTools
         /// </summary>
         public static int DeviceExecuteRequest(SESSION session, int deviceId, int reqType, byte action, void* data)
         {
-            var f = (delegate* unmanaged[Cdecl]<SESSION*, int, int, int, void*, int>)F(2, "ExecuteRequest");
+            var f = (delegate* unmanaged[Cdecl]<SESSION*, int, int, int, void*, int>)DllFunction(2, "ExecuteRequest");
             return f == null ? ERR_NO_DLL : f(&session, deviceId, reqType, action, data);
         }
 
         public static int StorageExecuteDeviceInfo(byte action, STORAGE_DEVICE device, DEVICE_INFORMATION* info)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, STORAGE_DEVICE*, DEVICE_INFORMATION*, int>)F(5, "ExecuteDeviceInfo");
+            var f = (delegate* unmanaged[Cdecl]<int, STORAGE_DEVICE*, DEVICE_INFORMATION*, int>)DllFunction(5, "ExecuteDeviceInfo");
             return f == null ? ERR_NO_DLL : f(action, &device, info);
         }
 
         public static int StorageExecuteValue(byte action, STORAGE_DEVICE device, REQ_VALUE* values, uint count, ptrProcessCallBack callBack)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, STORAGE_DEVICE*, REQ_VALUE*, uint, IntPtr, int>)F(5, "ExecuteValue");
+            var f = (delegate* unmanaged[Cdecl]<int, STORAGE_DEVICE*, REQ_VALUE*, uint, IntPtr, int>)DllFunction(5, "ExecuteValue");
             return f == null ? ERR_NO_DLL : f(action, &device, values, count, Marshal.GetFunctionPointerForDelegate(callBack));
         }
 
         public static int PrintActivate(IntPtr handle)
         {
-            var f = (delegate* unmanaged[Cdecl]<IntPtr, int>)F(6, "Activate");
+            var f = (delegate* unmanaged[Cdecl]<IntPtr, int>)DllFunction(6, "Activate");
             return f == null ? ERR_NO_DLL : f(handle);
         }
 
         public static int PrintLoadDevice(IntPtr version)
         {
-            var f = (delegate* unmanaged[Cdecl]<IntPtr, int>)F(6, "LoadDevice");
+            var f = (delegate* unmanaged[Cdecl]<IntPtr, int>)DllFunction(6, "LoadDevice");
             return f == null ? ERR_NO_DLL : f(version);
         }
 
         public static int PrintExecuteDeviceInfo(byte action, STORAGE_DEVICE device, DEVICE_INFORMATION* info)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, STORAGE_DEVICE*, DEVICE_INFORMATION*, int>)F(6, "ExecuteDeviceInfo");
+            var f = (delegate* unmanaged[Cdecl]<int, STORAGE_DEVICE*, DEVICE_INFORMATION*, int>)DllFunction(6, "ExecuteDeviceInfo");
             return f == null ? ERR_NO_DLL : f(action, &device, info);
         }
 
         public static int PrintExecuteValue(byte action, STORAGE_DEVICE device, REQ_VALUE* values, uint count, ptrProcessCallBack callBack)
         {
-            var f = (delegate* unmanaged[Cdecl]<int, STORAGE_DEVICE*, REQ_VALUE*, uint, IntPtr, int>)F(6, "ExecuteValue");
+            var f = (delegate* unmanaged[Cdecl]<int, STORAGE_DEVICE*, REQ_VALUE*, uint, IntPtr, int>)DllFunction(6, "ExecuteValue");
             return f == null ? ERR_NO_DLL : f(action, &device, values, count, Marshal.GetFunctionPointerForDelegate(callBack));
         }
 
         public static int PrintFreeDevice()
         {
-            var f = (delegate* unmanaged[Cdecl]<int>)F(6, "FreeDevice");
+            var f = (delegate* unmanaged[Cdecl]<int>)DllFunction(6, "FreeDevice");
             return f == null ? ERR_NO_DLL : f();
         }
 
         public static int PrintDeActivate()
         {
-            var f = (delegate* unmanaged[Cdecl]<int>)F(6, "DeActivate");
+            var f = (delegate* unmanaged[Cdecl]<int>)DllFunction(6, "DeActivate");
             return f == null ? ERR_NO_DLL : f();
         }
 
@@ -378,7 +378,7 @@ namespace AdminTools
             }
             for (int slot = 2; slot <= 5; slot++)
             {
-                var f = (delegate* unmanaged[Cdecl]<uint, IntPtr>)F(slot, "GetErrorDescription");
+                var f = (delegate* unmanaged[Cdecl]<uint, IntPtr>)DllFunction(slot, "GetErrorDescription");
                 IntPtr text = f == null ? IntPtr.Zero : f((uint)code);
                 if (text != IntPtr.Zero) return Marshal.PtrToStringAnsi(text);
             }
@@ -390,7 +390,7 @@ namespace AdminTools
         /// </summary>
         public static string GetCaption(byte module, byte captionType, int captionId)
         {
-            var f = (delegate* unmanaged[Cdecl]<uint, IntPtr>)F(module, "GetCaptionDescription");
+            var f = (delegate* unmanaged[Cdecl]<uint, IntPtr>)DllFunction(module, "GetCaptionDescription");
             IntPtr text = f == null ? IntPtr.Zero : f((uint)captionId);
             return text == IntPtr.Zero ? "" : Marshal.PtrToStringAnsi(text);
         }
