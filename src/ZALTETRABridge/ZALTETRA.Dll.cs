@@ -26,7 +26,7 @@ namespace ZALTETRABridge
 		public unsafe void LoadDll(string fileName)
 		{
 			FreeDll();
-			hdll = Module1.LoadLibrary(fileName);
+			hdll = NativeMethods.LoadLibrary(fileName);
 			if (hdll == null)
 			{
 				throw new Exception("Не удалось загрузить " + fileName);
@@ -37,7 +37,7 @@ namespace ZALTETRABridge
 
 		protected unsafe void* GetFunction(string name)
 		{
-			return Module1.GetProcAddress(hdll, name);
+			return NativeMethods.GetProcAddress(hdll, name);
 		}
 
 		/// <summary>

@@ -39,7 +39,7 @@ namespace ZALTETRABridge
 		{
 			if (hdll != null)
 			{
-				Module1.FreeLibrary(hdll);
+				NativeMethods.FreeLibrary(hdll);
 				// Clearing the handle makes later FreeDll calls, including from Dispose, skip the
 				// native free.
 				hdll = null;

@@ -28,7 +28,7 @@ namespace ce308
         public void LoadLib(string fileName, ProtocolTypes protType)
         {
             ReleaseLib();
-            hProt = (IntPtr)ZALTETRABridge.Module1.LoadLibrary(fileName);
+            hProt = (IntPtr)ZALTETRABridge.NativeMethods.LoadLibrary(fileName);
             if (hProt == IntPtr.Zero)
                 throw new Exception("Не удалось загрузить " + fileName);
 
@@ -47,7 +47,7 @@ namespace ce308
 
         nint Function(string name)
         {
-            nint f = (nint)ZALTETRABridge.Module1.GetProcAddress((void*)hProt, name);
+            nint f = (nint)ZALTETRABridge.NativeMethods.GetProcAddress((void*)hProt, name);
             if (f == 0)
                 throw new Exception("Нет функции " + name);
             return f;

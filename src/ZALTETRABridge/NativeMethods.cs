@@ -5,7 +5,7 @@ namespace ZALTETRABridge
 	/// <summary>
 	/// Функции kernel32 для загрузки DLL.
 	/// </summary>
-	internal static unsafe class Module1
+	internal static unsafe class NativeMethods
 	{
 		[DllImport("kernel32.dll", EntryPoint = "LoadLibraryA", CharSet = CharSet.Ansi)]
 		public static extern void* LoadLibrary(string fileName);
