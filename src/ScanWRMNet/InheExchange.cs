@@ -15,7 +15,7 @@ namespace ScanWRMNet
   
         static byte CCSend = 0x11;
         static byte startCharacter = 0x68;
-        static byte adrresLength = 12;
+        static byte addressLength = 12;
         static byte terminator = 0x16;
         static byte sendAdd = 0x33;
         static byte CCWithoutNext = 145;
@@ -102,7 +102,7 @@ namespace ScanWRMNet
             int length = frame[start + 9];
             int sumIndex = start + 10 + length;
             if (frame[start + 7] != startCharacter || frame[start + 8] != CCWithoutNext || length <= 4
-                || !GetRange(frame, start + 1, adrresLength / 2).SequenceEqual(ToAddress(address))
+                || !GetRange(frame, start + 1, addressLength / 2).SequenceEqual(ToAddress(address))
                 || frame[sumIndex] != CalcBCC(GetRange(frame, start, 10 + length), (byte)(10 + length))
                 || frame[sumIndex + 1] != terminator)
             {
@@ -121,15 +121,15 @@ namespace ScanWRMNet
         /// </summary>
         internal static string Digits(byte[] number)
         {
-            return Encoding.ASCII.GetString(FromBCD(Otherwise(number, (byte)number.Length), (byte)number.Length, false));
+            return Encoding.ASCII.GetString(FromBCD(Reverse(number, (byte)number.Length), (byte)number.Length, false));
         }
 
         /// <summary>
         /// Packs pairs of hex-digit characters into bytes, high nibble first. For odd length the
         /// first character stands alone with a zero high nibble: "123" gives 0x01, 0x23, or 0x23,
-        /// 0x01 with isotherwise.
+        /// 0x01 when reversed.
         /// </summary>
-        private static byte[] ToBCD(byte[] buffer, byte length, bool isotherwise)
+        private static byte[] ToBCD(byte[] buffer, byte length, bool reversed)
         {
             int i = 0;
             List<byte> result = new List<byte>();
@@ -161,7 +161,7 @@ namespace ScanWRMNet
                 // Only the low four bits of each converted character are kept, so a character that
                 // is not a hex digit contributes its raw low bits.
                 value = (byte)((low & 15) + highPart);
-                if (isotherwise)
+                if (reversed)
                 {
                     result.Insert(0, value);
                 }
@@ -236,7 +236,7 @@ namespace ScanWRMNet
       
 
 
-        static private byte[] Otherwise(byte[] buffer, byte length)
+        static private byte[] Reverse(byte[] buffer, byte length)
         {
             int i;
             List<byte> result = new List<byte>();
@@ -262,7 +262,7 @@ namespace ScanWRMNet
             }
         }
 
-        static private byte[] FromBCD(byte[] buffer, byte length, bool isotherwise)
+        static private byte[] FromBCD(byte[] buffer, byte length, bool reversed)
         {
             List<byte> result = new List<byte>();
             byte low;
@@ -275,7 +275,7 @@ namespace ScanWRMNet
                 value = buffer[i];
                 low = (byte)(value & 15);
                 high = (byte)(value >> 4);
-                if (isotherwise)
+                if (reversed)
                 {
                     result.Insert(0, (byte)(low + 0x30));
                     result.Insert(0, (byte)(high + 0x30));

@@ -102,7 +102,7 @@ namespace ScanWRMNet
             for (i = 0; i < buffer.Count; i += 1)
             {
                 result += buffer[i];
-                if (buffer[i] == SON)
+                if (buffer[i] == SOH)
                 {
                     result = 0;
                 }
@@ -139,7 +139,7 @@ namespace ScanWRMNet
         private static byte NAK = 0x15;
         private static byte STX = 0x02;
         private static string readValue = "";
-        private static byte SON = 0x01;
+        private static byte SOH = 0x01;
         private static byte EOT = 0x04;
         private static byte ETX = 0x03;
 
