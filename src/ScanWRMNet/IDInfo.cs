@@ -21,10 +21,9 @@ namespace ScanWRMNet
 
         public IDInfo() 
         {
-            string defVal = "";
-            id = defVal;
-            this.sn = defVal;
-            state = defVal;
+            id = "";
+            this.sn = "";
+            state = "";
             index = -1;
         }
 

@@ -139,8 +139,7 @@ namespace ScanWRMNet
                 int index;
                 byte value;
                 int highPart;
-                int Length = length;
-                if ((Length % 2) != 0)
+                if ((length % 2) != 0)
                 {
                     index = i - 1;
                 }
@@ -148,8 +147,8 @@ namespace ScanWRMNet
                 {
                     index = i;
                 }
-                byte high = index >= 0 ? (byte)ToByte(buffer[index]) : (byte)0;
-                byte low = (byte)ToByte(buffer[index+1]);
+                byte high = index >= 0 ? ToByte(buffer[index]) : (byte)0;
+                byte low = ToByte(buffer[index+1]);
                 if (index >= 0)
                 {
                     highPart = (high & 15) << 4;
