@@ -500,7 +500,6 @@ namespace ScanWRMNet
             List<IDInfo> lst = new List<IDInfo>();
             int i;
             string[] strs = null;
-            Exception e = null;
             string s = null;
             lst.Clear();
             try
@@ -528,9 +527,8 @@ namespace ScanWRMNet
                     }
                 }
             }
-            catch (Exception err)
+            catch (Exception e)
             {
-                e = err;
                 error = e.Message;
                 MessageBox.Show(e.Message, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 list = lst.ToArray();
@@ -580,12 +578,9 @@ namespace ScanWRMNet
         private static void GetSN(Communication comm, string id)
         {
             string sn = null;
-            Exception e;
             string meterType;
-            Exception err = null;
             string mType = null;
 
-            e = null;
             meterType = null;
 
             scanID.ID = id;
@@ -618,9 +613,8 @@ namespace ScanWRMNet
                     scanID.State = "OK";
                 }
             }
-            catch (Exception err2)
+            catch (Exception err)
             {
-                err = err2;
                 scanID.State = err.Message;
             }
             // sn was reset to "" before the first attempt, so InheExchange runs both when the
@@ -641,9 +635,8 @@ namespace ScanWRMNet
                         scanID.State = "OK";
                     }
                 }
-                catch (Exception e2)
+                catch (Exception e)
                 {
-                    e = e2;
                     // If both protocols throw, State keeps the second exception's message.
                     scanID.State = e.Message;
                 }
@@ -674,9 +667,6 @@ namespace ScanWRMNet
             ClosedXML.Excel.XLWorkbook wb;
             ClosedXML.Excel.IXLStyle style;
             string Mtype=null;
-            Exception e = null;
-            style = null;
-            e = null;
             try
             {
                 wb = new ClosedXML.Excel.XLWorkbook();
@@ -729,9 +719,8 @@ namespace ScanWRMNet
                 ws.Columns().AdjustToContents();
                 wb.SaveAs(filename);
             }
-            catch (Exception err)
+            catch (Exception e)
             {
-                e = err;
                 MessageBox.Show(e.Message, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
