@@ -450,9 +450,9 @@ namespace ScanWRMNet
                     // comm.GetName().
                     SaveByteArray(fileName, comm.GetSettings());
                 }
-                catch (Exception s)
+                catch (Exception e)
                 {
-                    MessageBox.Show(s.Message);
+                    MessageBox.Show(e.Message);
                 }
             }
         }
@@ -478,9 +478,9 @@ namespace ScanWRMNet
                             comm.SetSettings(bA);
                         }
                     }
-                    catch (Exception s)
+                    catch (Exception e)
                     {
-                        MessageBox.Show(s.Message);
+                        MessageBox.Show(e.Message);
                     }
                 }
             }
