@@ -412,7 +412,7 @@ namespace ModemTools
                                     }
                                     // Characters 2..13 of the line are the node address. It is
                                     // kept for the paging check above.
-                                    nodesId = new string(ansData, 2, 12);
+                                    nodesId = new string(ansData, 2, AddrMaxSymbols);
                                     // The first line of each next page repeats the last node of
                                     // the previous page, so that line is skipped to avoid
                                     // duplicates.

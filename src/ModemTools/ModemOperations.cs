@@ -3,8 +3,7 @@ using System.Collections.Generic;
 namespace ModemTools
 {
     /// <summary>
-    /// Места операций в ModemOperations.Operations. DELNET, NET_TABLE, FREQ, NET_ID, TEST, PATH и
-    /// PNP_OP стоят на местах, которые ucNetTable задает числами; N - число операций.
+    /// Места операций в ModemOperations.Operations; N - число операций.
     /// </summary>
     public enum ModemOpsIndex
     {

@@ -82,11 +82,11 @@ namespace ModemTools {
             L_DataRate.Text         = CstrDataRate;
             // Write sends each item's index, so the order of these lists is part of what is
             // written. Only the first 7 data rates, 5 serial rates and 4 power values are offered.
-            for (byte i = 0; i < 7; i++)
+            for (byte i = 0; i < Device.DataRatesN; i++)
                 CB_DataRate.Items.Add(Device.DataRates[i]);
             CB_DataRate.Text        = Device.DataRates[0];
             L_SerialRate.Text       = CstrSerialRate;
-            for (byte i = 0; i < 5; i++)
+            for (byte i = 0; i < Device.SerialRatesN; i++)
                 CB_SerialRate.Items.Add(Device.SerialRates[i]);
             CB_SerialRate.Text      = Device.SerialRates[0];
             L_IOdelay.Text          = CstrIOdelay;
@@ -108,7 +108,7 @@ namespace ModemTools {
             GrB_Power.Text      = CstrPowerControl;
             B_SetLowPower.Text  = CstrSetLowPower;
             L_PowerVal.Text    = "Индекс мощности:";
-            for (byte i = 0; i < 4; i++)
+            for (byte i = 0; i < Device.PowerValsN; i++)
                 CB_PowerVal.Items.Add(Device.PowerVals[i]);
             // The last power value is preselected.
             CB_PowerVal.Text    = Device.PowerVals[Device.PowerVals.Length-1];
@@ -399,7 +399,7 @@ namespace ModemTools {
                 } //if
 
                 // An address may have at most 12 characters.
-                if (strs[i].Length > 12) {
+                if (strs[i].Length > Device.AddrMaxSymbols) {
                     Rtb_Regnode.Focus();
                     Rtb_Regnode.Select(start_pos, strs[i].Length);
                     Main.ThrowErr("В строке номер " + (i + 1).ToString() + " указан модуль с адресом из более чем 12 цифр.");

@@ -359,17 +359,17 @@ namespace ModemTools
 
             fMain.ModemOps.Reset();
 
-            ModemPar Par = fMain.ModemOps.Operations[3];
+            ModemPar Par = fMain.ModemOps.Operations[(byte)ModemOpsIndex.NET_TABLE];
             Par.ExecuteFl = true;
             Par.Val = Convert.ToUInt32(Bei_NodesInPack.EditValue);
             Par.SetVisual = SetDataVisual.NetTable;
 
-            Par = fMain.ModemOps.Operations[8];
+            Par = fMain.ModemOps.Operations[(byte)ModemOpsIndex.FREQ];
             Par.OperType = OPER_TYPE.READ;
             Par.ExecuteFl = true;
             Par.SetVisual = SetDataVisual.NetTable;
 
-            Par = fMain.ModemOps.Operations[9];
+            Par = fMain.ModemOps.Operations[(byte)ModemOpsIndex.NET_ID];
             Par.OperType = OPER_TYPE.READ;
             Par.ExecuteFl = true;
             Par.SetVisual = SetDataVisual.NetTable;
@@ -399,12 +399,12 @@ namespace ModemTools
 
         private void DelAllModemNodes()
         {
-            // Clears the grid and flags only operation 2. No confirmation is asked.
+            // Clears the grid and flags only DELNET. No confirmation is asked.
             DataTableNet.Rows.Clear();
 
             fMain.ModemOps.Reset();
 
-            fMain.ModemOps.Operations[2].ExecuteFl = true;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.DELNET].ExecuteFl = true;
 
             Device.ExecuteModemCmd(-1);
         }
@@ -439,17 +439,17 @@ namespace ModemTools
 
             fMain.ModemOps.Reset();
 
-            fMain.ModemOps.Operations[10].OperType = OPER_TYPE.EXECUTE;
-            fMain.ModemOps.Operations[10].StrList = CheckedModuleIds;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.TEST].OperType = OPER_TYPE.EXECUTE;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.TEST].StrList = CheckedModuleIds;
             // Read from Settings, not the editor. The EditValueChanged handler keeps the two in
             // step.
-            fMain.ModemOps.Operations[10].StrVal1 = fMain.Settings.TestBytesN.ToString();
-            fMain.ModemOps.Operations[10].SetVisual = SetDataVisual.NetTable;
-            fMain.ModemOps.Operations[10].ExecuteFl = true;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.TEST].StrVal1 = fMain.Settings.TestBytesN.ToString();
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.TEST].SetVisual = SetDataVisual.NetTable;
+            fMain.ModemOps.Operations[(byte)ModemOpsIndex.TEST].ExecuteFl = true;
 
 
            
-            // Called after operation 10 is configured and before the command starts.
+            // Called after the TEST operation is configured and before the command starts.
             ServiceCE831obj.CheckNodesTest(fMain.ModemOps);
 
             Device.ExecuteModemCmd(CheckedModuleIds.Count());
@@ -505,12 +505,12 @@ namespace ModemTools
         {
             fMain.ModemOps.Reset();
 
-            ModemPar Par = fMain.ModemOps.Operations[13];
+            ModemPar Par = fMain.ModemOps.Operations[(byte)ModemOpsIndex.PATH];
             Par.StrList = new List<string>();
 
-            // Passing the field by ref puts the id list straight into operation 13. The list
+            // Passing the field by ref puts the id list straight into the PATH operation. The list
             // created just above is replaced. On an empty selection the method returns after Reset
-            // with operation 13 left unflagged, so nothing runs.
+            // with PATH left unflagged, so nothing runs.
             if (!GetSelectedNetModulesIds(ref Par.StrList))
                 return;
             
@@ -557,7 +557,7 @@ namespace ModemTools
 
         /// <summary>
         /// ReadNetNodes must run first. It resets ModemOps and flags the node read, then the
-        /// overload adds operation 15 without another Reset, so whole-network PnP runs together
+        /// overload adds PNP_OP without another Reset, so whole-network PnP runs together
         /// with a fresh read. Reversing the order would wipe the PnP flag.
         /// </summary>
         protected void ExecutePnp()
@@ -636,9 +636,9 @@ namespace ModemTools
             }
 
 
-            modemOps.Operations[15].OperType = OPER_TYPE.EXECUTE;
-            modemOps.Operations[15].PnpPars = pars;
-            modemOps.Operations[15].ExecuteFl = true;
+            modemOps.Operations[(byte)ModemOpsIndex.PNP_OP].OperType = OPER_TYPE.EXECUTE;
+            modemOps.Operations[(byte)ModemOpsIndex.PNP_OP].PnpPars = pars;
+            modemOps.Operations[(byte)ModemOpsIndex.PNP_OP].ExecuteFl = true;
 
             ServiceCE831obj.PnpParams = pars;
             ServiceCE831obj.PnpModulesIds = modulesIds;
