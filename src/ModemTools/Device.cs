@@ -304,7 +304,6 @@ namespace ModemTools
                                     ansLen = parcedLen;
                                     return ans;
                                 }
-                                new string(ansData, 0, CmdEnd.Length);
                                 // Drops the acknowledgement line together with its CRLF, so that
                                 // stage 1 sees only what followed it. endIndex here is relative to
                                 // the data that was already shifted by CommonCmdParcer.
@@ -472,7 +471,6 @@ namespace ModemTools
                                     ansLen = parcedLen;
                                     return ans;
                                 }
-                                new string(ansData, 0, CmdEnd.Length);
                                 Memmove(ref ansData, endIndex + CmdEnd.Length, ref ansLen);
                                 timeOut = TstAnsTimeout;
                                 i++;

@@ -361,7 +361,7 @@ namespace ModemTools {
                 // allowed keys arrives.
                 Color CR;
 
-                CR = (Color)RTB.BackColor;
+                CR = RTB.BackColor;
 
                 RTB.ReadOnly = true;
                 RTB.BackColor = CR;
