@@ -220,7 +220,7 @@ namespace ModemTools
             int endIndex = 0;
             // The parsing stage persists across reads. After a partial answer, the next chunk
             // resumes at the same stage.
-            int i = 0;
+            int stage = 0;
             int nodesCnt = 0;
             string nodesId = "";
             bool pathProc = false;
@@ -236,7 +236,7 @@ namespace ModemTools
             EktpoObj.ExecuteCommSendString(cmd);
             ansLen = 0;
 
-            int c;
+            int readLen;
             long sysTick = Environment.TickCount;
 
             do
@@ -249,7 +249,7 @@ namespace ModemTools
                 {
                     // Appends after the bytes already received. The remaining capacity is passed
                     // so that a read cannot overrun the buffer.
-                    c = EktpoObj.ExecuteCommGetString(ansData, ansLen, MaxAnsLen - ansLen);
+                    readLen = EktpoObj.ExecuteCommGetString(ansData, ansLen, MaxAnsLen - ansLen);
                 }
                 catch (TimeoutException)
                 {
@@ -262,7 +262,7 @@ namespace ModemTools
                     continue;
                 }
 
-                if (c == 0)
+                if (readLen == 0)
                 {
                     if (pathProc)
                     {
@@ -270,7 +270,7 @@ namespace ModemTools
                     }
                     continue;
                 }
-                ansLen += c;
+                ansLen += readLen;
                 if (ansLen > MaxAnsLen)
                 {
                     Main.ThrowErr("Некорректный ответ устройства");
@@ -280,13 +280,13 @@ namespace ModemTools
                 // an "ANS ..." line carrying the remote data.
                 if (cmd.IndexOf(CmdTest) != -1 || cmd.IndexOf(CmdData) != -1)
                 {
-                    bool to = false;
-                    while (i <= 3)
+                    bool waitMore = false;
+                    while (stage <= 3)
                     {
                         int parcedLen;
                         DeviceAns ans;
 
-                        switch (i)
+                        switch (stage)
                         {
                             case 0:
                                 // A copy of the length is parsed, so that when the result is
@@ -296,7 +296,7 @@ namespace ModemTools
                                 ans = CommonCmdParcer(ref startIndex, ref endIndex, ref ansData, ref parcedLen);
                                 if (ans == DeviceAns.NOT_FIND)
                                 {
-                                    to = true;
+                                    waitMore = true;
                                     break;
                                 }
                                 if (ans != DeviceAns.OK_PAR)
@@ -309,7 +309,7 @@ namespace ModemTools
                                 // the data that was already shifted by CommonCmdParcer.
                                 Memmove(ref ansData, endIndex + CmdEnd.Length, ref ansLen);
                                 timeOut = TstAnsTimeout;
-                                i++;
+                                stage++;
                                 if (ansLen != 0)
                                 {
                                     // The ANS line may have arrived in the same chunk as the
@@ -319,14 +319,14 @@ namespace ModemTools
                                 }
                                 else
                                 {
-                                    to = true;
+                                    waitMore = true;
                                     break;
                                 }
                             case 1:
                                 ans = CommonCmdParcer(ref startIndex, ref endIndex, ref ansData, ref ansLen);
                                 if (ans == DeviceAns.NOT_FIND)
                                 {
-                                    to = true;
+                                    waitMore = true;
                                     break;
                                 }
                                 if (ans != DeviceAns.ANS)
@@ -335,12 +335,12 @@ namespace ModemTools
                                 }
                                 return DeviceAns.DONE_ALL;
                         }
-                        if (to)
+                        if (waitMore)
                         {
                             break;
                         }
                     }
-                    if (to)
+                    if (waitMore)
                     {
                         // Progress was made, so the timeout window restarts. A slow but
                         // still-arriving reply does not time out.
@@ -349,17 +349,17 @@ namespace ModemTools
                 }
                 else if (cmd.IndexOf(CmdRdNode + " ") != -1)
                 {
-                    bool to = false;
-                    while (i <= 1)
+                    bool waitMore = false;
+                    while (stage <= 1)
                     {
                         DeviceAns ans;
-                        switch (i)
+                        switch (stage)
                         {
                             case 0:
                                 ans = CommonCmdParcer(ref startIndex, ref endIndex, ref ansData, ref ansLen);
                                 if (ans == DeviceAns.NOT_FIND)
                                 {
-                                    to = true;
+                                    waitMore = true;
                                     break;
                                 }
                                 if (ans != DeviceAns.OK)
@@ -369,9 +369,9 @@ namespace ModemTools
                                 Memmove(ref ansData, endIndex + CmdEnd.Length, ref ansLen);
                                 if (ansLen == 0)
                                 {
-                                    to = true;
+                                    waitMore = true;
                                 }
-                                i++;
+                                stage++;
                                 break;
                             case 1:
                                 // Consumes whole node lines as they complete. A partial line waits
@@ -381,15 +381,15 @@ namespace ModemTools
                                     int end = ComFunc.Substring(ansData, ansLen, CmdEnd);
                                     if (end == -1)
                                     {
-                                        to = true;
+                                        waitMore = true;
                                         break;
                                     }
                                     if (end < ReadNodesElementSize)
                                     {
                                         Main.ThrowErr("Некорректный ответ устройства");
                                     }
-                                    int f = ComFunc.Substring(ansData, end, ReadNodesEnd);
-                                    if (f != -1)
+                                    int listEnd = ComFunc.Substring(ansData, end, ReadNodesEnd);
+                                    if (listEnd != -1)
                                     {
                                         // A short page, or a page whose only node repeats the
                                         // previous last id, means the table is exhausted.
@@ -439,31 +439,31 @@ namespace ModemTools
                                 }
                                 break;
                         }
-                        if (to)
+                        if (waitMore)
                         {
                             break;
                         }
                     }
-                    if (to)
+                    if (waitMore)
                     {
                         sysTick = Environment.TickCount;
                     }
                 }
                 else if (cmd.IndexOf(CmdRegnode + " ") != -1)
                 {
-                    bool to = false;
-                    while (i <= 3)
+                    bool waitMore = false;
+                    while (stage <= 3)
                     {
                         int parcedLen;
                         DeviceAns ans;
-                        switch (i)
+                        switch (stage)
                         {
                             case 0:
                                 parcedLen = ansLen;
                                 ans = CommonCmdParcer(ref startIndex, ref endIndex, ref ansData, ref parcedLen);
                                 if (ans == DeviceAns.NOT_FIND)
                                 {
-                                    to = true;
+                                    waitMore = true;
                                     break;
                                 }
                                 if (ans != DeviceAns.OK_PAR)
@@ -473,18 +473,18 @@ namespace ModemTools
                                 }
                                 Memmove(ref ansData, endIndex + CmdEnd.Length, ref ansLen);
                                 timeOut = TstAnsTimeout;
-                                i++;
+                                stage++;
                                 if (ansLen != 0)
                                 {
                                     goto case 1;
                                 }
-                                to = true;
+                                waitMore = true;
                                 break;
                             case 1:
                                 ans = CommonCmdParcer(ref startIndex, ref endIndex, ref ansData, ref ansLen);
                                 if (ans == DeviceAns.NOT_FIND)
                                 {
-                                    to = true;
+                                    waitMore = true;
                                     break;
                                 }
                                 if (ans != DeviceAns.BC_END)
@@ -493,12 +493,12 @@ namespace ModemTools
                                 }
                                 return DeviceAns.BC_END;
                         }
-                        if (to)
+                        if (waitMore)
                         {
                             break;
                         }
                     }
-                    if (to)
+                    if (waitMore)
                     {
                         sysTick = Environment.TickCount;
                     }
@@ -1545,8 +1545,8 @@ namespace ModemTools
         /// </summary>
         private static uint HexToDec(char[] source)
         {
-            byte System = 16;
-            uint out_x = 0;
+            byte radix = 16;
+            uint result = 0;
             uint degreeSystem = 1;
             byte sourceLast = (byte)(source.Length - 1);
             int[] symbVal = new int[source.Length];
@@ -1575,11 +1575,11 @@ namespace ModemTools
                 }
                 if (i < sourceLast)
                 {
-                    degreeSystem *= System;
+                    degreeSystem *= radix;
                 }
-                out_x += (uint)(symbVal[i] * degreeSystem);
+                result += (uint)(symbVal[i] * degreeSystem);
             }
-            return out_x;
+            return result;
         }
 
         /// <summary>

@@ -359,12 +359,12 @@ namespace ModemTools {
                 // Setting ReadOnly on a RichTextBox changes its BackColor, so the colour is saved
                 // first and put back. ReadOnly swallows the key and stays on until one of the
                 // allowed keys arrives.
-                Color CR;
+                Color backColor;
 
-                CR = RTB.BackColor;
+                backColor = RTB.BackColor;
 
                 RTB.ReadOnly = true;
-                RTB.BackColor = CR;
+                RTB.BackColor = backColor;
             }
         }
 

@@ -666,7 +666,7 @@ namespace ModemTools
 
         void ExportToExcel(DevExpress.XtraGrid.GridControl gridControl, string fileName = "")
         {
-            using SaveFileDialog F = new SaveFileDialog()
+            using SaveFileDialog dialog = new SaveFileDialog()
             {
                 Filter = "Excel files (*.xlsx)|*.xlsx",
                 FilterIndex = 0,
@@ -677,18 +677,18 @@ namespace ModemTools
             };
 
             // Cancelling the dialog writes nothing.
-            if (F.ShowDialog() != DialogResult.OK)
+            if (dialog.ShowDialog() != DialogResult.OK)
                 return;
 
             try
             {
                 // WYSIWYG exports the grid as shown. Write errors are reported here, not passed to
                 // Main.ExceptionCommonProc.
-                gridControl.ExportToXlsx(F.FileName, new XlsxExportOptionsEx() { ExportType = ExportType.WYSIWYG });
+                gridControl.ExportToXlsx(dialog.FileName, new XlsxExportOptionsEx() { ExportType = ExportType.WYSIWYG });
             }
             catch (Exception E)
             {
-                XtraMessageBox.Show("Невозможно сохранить в файл " + F.FileName + Environment.NewLine + "Возможно он занят другим приложением!" + Environment.NewLine + "Подробности: " + E.Message, "ВНИМАНИЕ!", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                XtraMessageBox.Show("Невозможно сохранить в файл " + dialog.FileName + Environment.NewLine + "Возможно он занят другим приложением!" + Environment.NewLine + "Подробности: " + E.Message, "ВНИМАНИЕ!", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
