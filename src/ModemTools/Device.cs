@@ -378,7 +378,7 @@ namespace ModemTools
                                 // for more data.
                                 while (nodesCnt <= MaxNodesRequest)
                                 {
-                                    int end = ComFunc.Substring(ansData, ansLen, CmdEnd);
+                                    int end = ComFunc.IndexOf(ansData, ansLen, CmdEnd);
                                     if (end == -1)
                                     {
                                         waitMore = true;
@@ -388,7 +388,7 @@ namespace ModemTools
                                     {
                                         Main.ThrowErr("Некорректный ответ устройства");
                                     }
-                                    int listEnd = ComFunc.Substring(ansData, end, ReadNodesEnd);
+                                    int listEnd = ComFunc.IndexOf(ansData, end, ReadNodesEnd);
                                     if (listEnd != -1)
                                     {
                                         // A short page, or a page whose only node repeats the
@@ -536,14 +536,14 @@ namespace ModemTools
         /// </summary>
         private static DeviceAns CommonCmdParcer(ref int startIndex, ref int endIndex, ref char[] ansData, ref int ansLen)
         {
-            endIndex = ComFunc.Substring(ansData, ansLen, CmdEnd);
+            endIndex = ComFunc.IndexOf(ansData, ansLen, CmdEnd);
             if (endIndex == -1)
             {
                 return DeviceAns.NOT_FIND;
             }
             for (DeviceAns j = DeviceAns.OK; j < DeviceAns.MODEM_ANS_N; j++)
             {
-                startIndex = ComFunc.Substring(ansData, ansLen, Answers[(byte)j]);
+                startIndex = ComFunc.IndexOf(ansData, ansLen, Answers[(byte)j]);
                 if (startIndex != -1)
                 {
                     startIndex += Answers[(byte)j].Length;
@@ -992,11 +992,11 @@ namespace ModemTools
         /// Renders bytes as upper-case, two-digit hex separated by spaces. For example, {0x0A,
         /// 0xFF} gives "0A FF".
         /// </summary>
-        private static string FormMeterDataPack(byte[] meterCmd, int ansLen)
+        private static string FormMeterDataPack(byte[] meterCmd, int packLen)
         {
             string ret = "";
             string nPart = "";
-            for (int i = 0; i < ansLen; i++)
+            for (int i = 0; i < packLen; i++)
             {
                 nPart = Convert.ToString(meterCmd[i], 16);
                 if (nPart.Length == 1)
@@ -1005,7 +1005,7 @@ namespace ModemTools
                 }
                 CheckRegister(ref nPart);
                 ret += nPart;
-                if (i + 1 < ansLen)
+                if (i + 1 < packLen)
                 {
                     ret += " ";
                 }
