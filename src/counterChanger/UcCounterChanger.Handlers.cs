@@ -185,8 +185,8 @@ namespace counterChanger
             // these recorded channels back to the devices.
             int commChanIdBefDialog = cGroup.Network.Objects[iObjIdx].Devices[iDeviceIdx].CommChanID;
             var tmpChangedDev = new ChangedDevices {Channel = commChanIdBefDialog, ObjectIndex = iObjIdx, DeviceIndex = iDeviceIdx};
-            if (!_changedDeviceses.Exists(d => d.ObjectIndex == iObjIdx && d.DeviceIndex == iDeviceIdx))
-                _changedDeviceses.Add(tmpChangedDev);
+            if (!_changedDevices.Exists(d => d.ObjectIndex == iObjIdx && d.DeviceIndex == iDeviceIdx))
+                _changedDevices.Add(tmpChangedDev);
             var fSettings = new FSetting(iObjIdx, iDeviceIdx);
             // Cancel is preset so that closing the dialog without an explicit choice counts as a
             // cancel.
@@ -637,7 +637,7 @@ namespace counterChanger
             // Channel changes made through the dialog therefore do not outlast this control, in
             // the settings file (which each read saves) as in memory.
             RestoreComChannels();
-            if (disposing && _changedDeviceses.Count > 0) cMain.SaveDeviceParameters();
+            if (disposing && _changedDevices.Count > 0) cMain.SaveDeviceParameters();
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -60,7 +60,7 @@ namespace counterChanger
 
 		public string settingsDir = "";
 
-		private List<ChangedDevices> _changedDeviceses = new List<ChangedDevices>();
+		private List<ChangedDevices> _changedDevices = new List<ChangedDevices>();
 
 		public UcCounterChanger()
 		{
@@ -387,10 +387,10 @@ namespace counterChanger
 
 		public void RestoreComChannels()
 		{
-			foreach (ChangedDevices changedDeviceses in _changedDeviceses)
+			foreach (ChangedDevices changedDevice in _changedDevices)
 			{
-				// Puts back the channel IDs recorded in _changedDeviceses, one entry per device.
-				cGroup.Network.Objects[changedDeviceses.ObjectIndex].Devices[changedDeviceses.DeviceIndex].CommChanID = changedDeviceses.Channel;
+				// Puts back the channel IDs recorded in _changedDevices, one entry per device.
+				cGroup.Network.Objects[changedDevice.ObjectIndex].Devices[changedDevice.DeviceIndex].CommChanID = changedDevice.Channel;
 			}
 		}
 
@@ -399,13 +399,13 @@ namespace counterChanger
 			Network = nt;
 			for (int i = 0; i < Network.Objects.Length; i++)
 			{
-				TreeNode treeNode = new TreeNode(Network.Objects[i].Caption);
+				TreeNode objectNode = new TreeNode(Network.Objects[i].Caption);
 				for (int j = 0; j < Network.Objects[i].Devices.Length; j++)
 				{
-					TreeNode treeNode2 = new TreeNode(Network.Objects[i].Devices[j].Caption);
+					TreeNode deviceNode = new TreeNode(Network.Objects[i].Devices[j].Caption);
 					// The device node tag holds "objectIndex,deviceIndex" into Network.Objects,
 					// and the object node tag holds the object index alone.
-					treeNode2.Tag = string.Format("{0},{1}", i.ToString(), j.ToString());
+					deviceNode.Tag = string.Format("{0},{1}", i.ToString(), j.ToString());
 					// Only these module and version pairs are listed: ce805 with 7_4.1, CE805M
 					// with 8_4.5 or 8_4.6, and uspd164_01m_un with 5_4.0.
 					if (Network.Objects[i].Devices[j].ModuleDesc != "ce805" || Network.Objects[i].Devices[j].VersionDesc != "7_4.1")
@@ -426,12 +426,12 @@ namespace counterChanger
 							}
 						}
 					}
-					treeNode.Nodes.Add(treeNode2);
+					objectNode.Nodes.Add(deviceNode);
 				}
-				treeNode.Tag = i.ToString();
+				objectNode.Tag = i.ToString();
 				// An object node is added even when none of its devices pass the filter. Nodes are
 				// appended to whatever the tree already holds.
-				trvDevices.Nodes.Add(treeNode);
+				trvDevices.Nodes.Add(objectNode);
 			}
 			trvDevices.ExpandAll();
 		}
@@ -559,12 +559,12 @@ namespace counterChanger
 			{
 				if (newProtocolId != currentProtocolId)
 				{
-					string typeDesctiptionByID = cGroup.GetTypeDesctiptionByID(cGroup.Network.Protocol, newProtocolId);
-					string typeDesctiptionByID2 = cGroup.GetTypeDesctiptionByID(cGroup.Network.Protocol, currentProtocolId);
+					string newTypeDesc = cGroup.GetTypeDesctiptionByID(cGroup.Network.Protocol, newProtocolId);
+					string currentTypeDesc = cGroup.GetTypeDesctiptionByID(cGroup.Network.Protocol, currentProtocolId);
 					// Two IDs with the same type description share one DLL, so only its settings
 					// are reloaded. A different type frees the loaded module and loads the new
 					// one.
-					if (typeDesctiptionByID != typeDesctiptionByID2)
+					if (newTypeDesc != currentTypeDesc)
 					{
 						cGroup.ActiveModule.SettingSet = false;
 						if (currentProtocolId >= 0)
@@ -573,7 +573,7 @@ namespace counterChanger
 							// current ID says one was loaded.
 							cSetting.FreeDll(3, 0);
 						}
-						if (cSetting.LoadActiveDll(3, cMain.GetDllPathByName(3, typeDesctiptionByID), false))
+						if (cSetting.LoadActiveDll(3, cMain.GetDllPathByName(3, newTypeDesc), false))
 						{
 							// If the network settings cannot be read, the new DLL stays loaded and
 							// the result code stays 0.
@@ -618,9 +618,9 @@ namespace counterChanger
 			{
 				if (newCommChanId != currentCommChanId)
 				{
-					string typeDesctiptionByID = cGroup.GetTypeDesctiptionByID(AdminTools.cGroup.Network.CommChan, newCommChanId);
-					string typeDesctiptionByID2 = cGroup.GetTypeDesctiptionByID(AdminTools.cGroup.Network.CommChan, currentCommChanId);
-					if (typeDesctiptionByID != typeDesctiptionByID2)
+					string newTypeDesc = cGroup.GetTypeDesctiptionByID(AdminTools.cGroup.Network.CommChan, newCommChanId);
+					string currentTypeDesc = cGroup.GetTypeDesctiptionByID(AdminTools.cGroup.Network.CommChan, currentCommChanId);
+					if (newTypeDesc != currentTypeDesc)
 					{
 						AdminTools.cGroup.ActiveModule.SettingSet = false;
 						if (currentCommChanId >= 0)
