@@ -86,7 +86,7 @@ namespace counterChanger
             this.cmsItmAddObject.Name = "cmsItmAddObject";
             this.cmsItmAddObject.Size = new System.Drawing.Size(167, 22);
             this.cmsItmAddObject.Text = "Добавить объект";
-            this.cmsItmAddObject.Click += new System.EventHandler(this.добавитьОбъектToolStripMenuItem_Click);
+            this.cmsItmAddObject.Click += new System.EventHandler(this.cmsItmAddObject_Click);
             // 
             // cmsItmAddDevice
             // 
@@ -105,7 +105,7 @@ namespace counterChanger
             this.cmsItmAddUSPD41.Name = "cmsItmAddUSPD41";
             this.cmsItmAddUSPD41.Size = new System.Drawing.Size(186, 22);
             this.cmsItmAddUSPD41.Text = "УСПД СЕ805 4.1";
-            this.cmsItmAddUSPD41.Click += new System.EventHandler(this.уСПДToolStripMenuItem_Click);
+            this.cmsItmAddUSPD41.Click += new System.EventHandler(this.cmsItmAddUSPD41_Click);
             // 
             // cmsItmAddUSPD45
             // 
@@ -138,7 +138,7 @@ namespace counterChanger
             this.btnSettings.TabIndex = 6;
             this.btnSettings.Text = "Свойства";
             this.btnSettings.UseVisualStyleBackColor = true;
-            this.btnSettings.Click += new System.EventHandler(this.button1_Click);
+            this.btnSettings.Click += new System.EventHandler(this.btnSettings_Click);
             // 
             // btnReadFromUSPD
             // 
@@ -150,7 +150,7 @@ namespace counterChanger
             this.btnReadFromUSPD.TabIndex = 7;
             this.btnReadFromUSPD.Text = "Считать";
             this.btnReadFromUSPD.UseVisualStyleBackColor = true;
-            this.btnReadFromUSPD.Click += new System.EventHandler(this.button2_Click);
+            this.btnReadFromUSPD.Click += new System.EventHandler(this.btnReadFromUSPD_Click);
             // 
             // gridLookUpEdit1
             // 

@@ -170,7 +170,7 @@ namespace counterChanger
             LoadNetwork(cGroup.Network);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnSettings_Click(object sender, EventArgs e)
         {
             if (!NodeSelected()) return;
 
@@ -430,7 +430,7 @@ namespace counterChanger
             return true;
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btnReadFromUSPD_Click(object sender, EventArgs e)
         {
             if (!NodeSelected()) return;
 
@@ -576,12 +576,12 @@ namespace counterChanger
 
         }
 
-        private void добавитьОбъектToolStripMenuItem_Click(object sender, EventArgs e)
+        private void cmsItmAddObject_Click(object sender, EventArgs e)
         {
             AddObject();
         }
 
-        private void уСПДToolStripMenuItem_Click(object sender, EventArgs e)
+        private void cmsItmAddUSPD41_Click(object sender, EventArgs e)
         {
             // The first module with a matching name is used. If no module matches, nothing is
             // added and no message is shown.
