@@ -148,7 +148,7 @@ namespace AdminTools.Tests
             Assert.Equal(1, cGroup.ActiveModule.DeviceIndex);
             Assert.Equal("CE805M", cGroup.ActiveModule.ModuleName);
             // Switching the module takes the protocol and channel of the module's settings.
-            form.Changer.ChangeActiveDevice2(cGroup.ActiveModule.ModuleIdx, cGroup.ActiveModule.ModuleIdx);
+            form.Changer.ChangeActiveDeviceSetting(cGroup.ActiveModule.ModuleIdx, cGroup.ActiveModule.ModuleIdx);
             Assert.Equal(0, cGroup.ActiveModule.ProtocolID);
             Assert.Equal(0, cGroup.ActiveModule.CommChanID);
             Assert.True(Find<Button>("btnReadFromUSPD").Enabled);

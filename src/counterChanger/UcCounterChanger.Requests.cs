@@ -68,7 +68,7 @@ namespace counterChanger {
 			return result;
 		}
 
-		#region DoActionByActiveMenuItem
+		#region ExecuteInterfaceAction
 		/// <summary>
 		/// Maps an interface/action pair to a request type and runs it. Returns false for an
 		/// unknown pair or when access is denied. A request that runs but fails still returns true
@@ -275,7 +275,7 @@ namespace counterChanger {
 			}
 			return result;
 		}
-		#endregion DoActionByActiveMenuItem
+		#endregion ExecuteInterfaceAction
 
 		#region ChangeActiveStorage
 		/// <summary>

@@ -380,7 +380,7 @@ namespace counterChanger
 			}
 		}
 
-		public void ReadDataFromUSDP()
+		public void ReadDataFromUSPD()
 		{
 			btnReadFromUSPD.PerformClick();
 		}
@@ -532,7 +532,7 @@ namespace counterChanger
 			AllStructInit();
 		}
 
-		public void ChangeActiveDevice2(int newModuleIdx, int currentModuleIdx)
+		public void ChangeActiveDeviceSetting(int newModuleIdx, int currentModuleIdx)
 		{
 			// The protocol and channel IDs in use are read before ClearDeviceParameters resets both
 			// to -1, so each change call below gets the new ID and the one in use.
