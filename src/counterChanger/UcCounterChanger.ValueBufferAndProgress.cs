@@ -25,14 +25,14 @@ namespace counterChanger
             int tmpInt=0;
             byte tmpByte=0;
             long tmpLong=0;
-            double tmpSingle=0;
+            double tmpDouble=0;
             string tmpString="";
             DateTime tmpDateTime=new DateTime(2001,1,1);
-            cSetting.DATETIME tmpNextVarDateTime=new cSetting.DATETIME();
+            cSetting.DATETIME tmpNativeDateTime=new cSetting.DATETIME();
             char[] tmpCharArray;
             byte[] tmpByteArray=new byte[0];
             long[] tmpLongArray=new long[0];
-            double[] tmpSingleArray=new double[0];
+            double[] tmpDoubleArray=new double[0];
             DateTime[] tmpDateTimeArray=new DateTime[0];
 
             //получение текущего значений         
@@ -61,7 +61,7 @@ namespace counterChanger
                         tmpInt = int.Parse(cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].Value);
                         if (tmpInt >= 0 && tmpInt < cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length)
                         {
-                            try{tmpSingle = double.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[tmpInt].Value);}
+                            try{tmpDouble = double.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[tmpInt].Value);}
                             catch{}
                         }
                         break;
@@ -81,13 +81,13 @@ namespace counterChanger
                         }
                         // The date is split into ushort fields because the native side receives
                         // the DATETIME struct, not a .NET DateTime.
-                        tmpNextVarDateTime.Year = (ushort) tmpDateTime.Year;
-                        tmpNextVarDateTime.Month = (ushort) tmpDateTime.Month;
-                        tmpNextVarDateTime.Day = (ushort) tmpDateTime.Day;
-                        tmpNextVarDateTime.Hour = (ushort) tmpDateTime.Hour;
-                        tmpNextVarDateTime.Min = (ushort) tmpDateTime.Minute;
-                        tmpNextVarDateTime.Sec = (ushort) tmpDateTime.Second;
-                        tmpNextVarDateTime.MSec = (ushort) tmpDateTime.Millisecond;                        
+                        tmpNativeDateTime.Year = (ushort) tmpDateTime.Year;
+                        tmpNativeDateTime.Month = (ushort) tmpDateTime.Month;
+                        tmpNativeDateTime.Day = (ushort) tmpDateTime.Day;
+                        tmpNativeDateTime.Hour = (ushort) tmpDateTime.Hour;
+                        tmpNativeDateTime.Min = (ushort) tmpDateTime.Minute;
+                        tmpNativeDateTime.Sec = (ushort) tmpDateTime.Second;
+                        tmpNativeDateTime.MSec = (ushort) tmpDateTime.Millisecond;                        
                         break;
                     case (byte)cConst.editorType.Int:
                         //целое
@@ -96,7 +96,7 @@ namespace counterChanger
                         break;
                     case (byte)cConst.editorType.Float:
                         //вещественное
-                        try{tmpSingle = double.Parse(cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].Value);}
+                        try{tmpDouble = double.Parse(cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].Value);}
                         catch{}
                         break;
                     case (byte)cConst.editorType.String:
@@ -108,13 +108,13 @@ namespace counterChanger
                         //дата/время
                         try{tmpDateTime = DateTime.Parse(cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].Value);}
                         catch{}
-                        tmpNextVarDateTime.Year = (ushort) tmpDateTime.Year;
-                        tmpNextVarDateTime.Month = (ushort) tmpDateTime.Month;
-                        tmpNextVarDateTime.Day = (ushort) tmpDateTime.Day;
-                        tmpNextVarDateTime.Hour = (ushort) tmpDateTime.Hour;
-                        tmpNextVarDateTime.Min = (ushort) tmpDateTime.Minute;
-                        tmpNextVarDateTime.Sec = (ushort) tmpDateTime.Second;
-                        tmpNextVarDateTime.MSec = (ushort) tmpDateTime.Millisecond;
+                        tmpNativeDateTime.Year = (ushort) tmpDateTime.Year;
+                        tmpNativeDateTime.Month = (ushort) tmpDateTime.Month;
+                        tmpNativeDateTime.Day = (ushort) tmpDateTime.Day;
+                        tmpNativeDateTime.Hour = (ushort) tmpDateTime.Hour;
+                        tmpNativeDateTime.Min = (ushort) tmpDateTime.Minute;
+                        tmpNativeDateTime.Sec = (ushort) tmpDateTime.Second;
+                        tmpNativeDateTime.MSec = (ushort) tmpDateTime.Millisecond;
                         break;
                     case (byte)cConst.editorType.ArrBool:
                         //массив булевых величин
@@ -151,14 +151,14 @@ namespace counterChanger
                     case (byte)cConst.editorType.ArrFloat:
                         //массив вещественных величин
                         tmpCharArray = cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].Value.ToCharArray();
-                        tmpSingleArray = new double[cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length];
-                        for (i=0;i<tmpSingleArray.Length;i++)
-                            tmpSingleArray[i]=double.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].MinLimit);
-                        if (tmpCharArray.Length < tmpSingleArray.Length) break;
-                        for (i = 0; i < tmpSingleArray.Length; i++)
+                        tmpDoubleArray = new double[cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length];
+                        for (i=0;i<tmpDoubleArray.Length;i++)
+                            tmpDoubleArray[i]=double.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].MinLimit);
+                        if (tmpCharArray.Length < tmpDoubleArray.Length) break;
+                        for (i = 0; i < tmpDoubleArray.Length; i++)
                         {
                             if (tmpCharArray[i] == '+') 
-                                tmpSingleArray[i] = double.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value);
+                                tmpDoubleArray[i] = double.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value);
                         }                            
                         break;
                     case (byte)cConst.editorType.ArrDateTime:
@@ -195,12 +195,12 @@ namespace counterChanger
                 case (byte) cConst.editorType.EnumFloat:
                 case (byte)cConst.editorType.Float:
                     tmpValue.VType = (byte) cConst.varType.Float;
-                    tmpValue.VSize = Marshal.SizeOf(tmpSingle);
+                    tmpValue.VSize = Marshal.SizeOf(tmpDouble);
                     tmpBuffer = new string('\0', tmpValue.VSize);
                     tmpValue.VBuffer = Marshal.StringToBSTR(tmpBuffer);
                     if (actionType == (byte)cConst.setGet.Set)                    
-                        for (i = 0; i < Marshal.SizeOf(tmpSingle); i++)                         
-                            Marshal.WriteByte(tmpValue.VBuffer,i,((byte*)&tmpSingle)[i]);                                                                      
+                        for (i = 0; i < Marshal.SizeOf(tmpDouble); i++)                         
+                            Marshal.WriteByte(tmpValue.VBuffer,i,((byte*)&tmpDouble)[i]);                                                                      
                     break;
                 case (byte) cConst.editorType.EnumString:
                 case (byte) cConst.editorType.String:
@@ -218,12 +218,12 @@ namespace counterChanger
                 case (byte) cConst.editorType.EnumDateTime:
                 case (byte) cConst.editorType.DateTime:
                     tmpValue.VType = (byte) cConst.varType.DateTime;
-                    tmpValue.VSize = Marshal.SizeOf(tmpNextVarDateTime);
+                    tmpValue.VSize = Marshal.SizeOf(tmpNativeDateTime);
                     tmpBuffer = new string('\0', tmpValue.VSize);
                     tmpValue.VBuffer = Marshal.StringToBSTR(tmpBuffer);                    
                     if (actionType == (byte)cConst.setGet.Set)                    
-                        for (i = 0; i < Marshal.SizeOf(tmpNextVarDateTime); i++) 
-                            Marshal.WriteByte(tmpValue.VBuffer,i,((byte*)&tmpNextVarDateTime)[i]);                             
+                        for (i = 0; i < Marshal.SizeOf(tmpNativeDateTime); i++) 
+                            Marshal.WriteByte(tmpValue.VBuffer,i,((byte*)&tmpNativeDateTime)[i]);                             
                     break;
                 case (byte) cConst.editorType.ArrBool:
                     tmpValue.VType = (byte) cConst.varType.Array;
@@ -250,37 +250,37 @@ namespace counterChanger
                     break;
                 case (byte) cConst.editorType.ArrFloat:
                     tmpValue.VType = (byte) cConst.varType.Array;
-                    tmpValue.VSize = cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length*Marshal.SizeOf(tmpSingle);                    
+                    tmpValue.VSize = cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length*Marshal.SizeOf(tmpDouble);                    
                     tmpBuffer = new string('\0', tmpValue.VSize);
                     tmpValue.VBuffer = Marshal.StringToBSTR(tmpBuffer);
                     if (actionType == (byte)cConst.setGet.Set)                    
-                        for (i = 0; i < tmpSingleArray.Length; i++) 
+                        for (i = 0; i < tmpDoubleArray.Length; i++) 
                         {
-                            tmpSingle = tmpSingleArray[i];
-                            for (j = 0; j < Marshal.SizeOf(tmpSingle); j++) 
-                                Marshal.WriteByte(tmpValue.VBuffer,i*Marshal.SizeOf(tmpSingle)+j,((byte*)&tmpSingle)[j]);                               
+                            tmpDouble = tmpDoubleArray[i];
+                            for (j = 0; j < Marshal.SizeOf(tmpDouble); j++) 
+                                Marshal.WriteByte(tmpValue.VBuffer,i*Marshal.SizeOf(tmpDouble)+j,((byte*)&tmpDouble)[j]);                               
                         }
                     break;
                 case (byte) cConst.editorType.ArrDateTime:
                     tmpValue.VType = (byte) cConst.varType.Array;
-                    tmpValue.VSize = cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length*Marshal.SizeOf(tmpNextVarDateTime);                    
+                    tmpValue.VSize = cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length*Marshal.SizeOf(tmpNativeDateTime);                    
                     tmpBuffer = new string('\0', tmpValue.VSize);
                     tmpValue.VBuffer = Marshal.StringToBSTR(tmpBuffer);
                     if (actionType == (byte)cConst.setGet.Set)                                        
                         for (i = 0; i < tmpDateTimeArray.Length; i++) 
                         {
-                            tmpNextVarDateTime.Year = (ushort) tmpDateTimeArray[i].Year;
-                            tmpNextVarDateTime.Month = (ushort) tmpDateTimeArray[i].Month;
-                            tmpNextVarDateTime.Day = (ushort) tmpDateTimeArray[i].Day;
-                            tmpNextVarDateTime.Hour = (ushort) tmpDateTimeArray[i].Hour;
-                            tmpNextVarDateTime.Min = (ushort) tmpDateTimeArray[i].Minute;
-                            tmpNextVarDateTime.Sec = (ushort) tmpDateTimeArray[i].Second;
-                            tmpNextVarDateTime.MSec = (ushort) tmpDateTimeArray[i].Millisecond;
+                            tmpNativeDateTime.Year = (ushort) tmpDateTimeArray[i].Year;
+                            tmpNativeDateTime.Month = (ushort) tmpDateTimeArray[i].Month;
+                            tmpNativeDateTime.Day = (ushort) tmpDateTimeArray[i].Day;
+                            tmpNativeDateTime.Hour = (ushort) tmpDateTimeArray[i].Hour;
+                            tmpNativeDateTime.Min = (ushort) tmpDateTimeArray[i].Minute;
+                            tmpNativeDateTime.Sec = (ushort) tmpDateTimeArray[i].Second;
+                            tmpNativeDateTime.MSec = (ushort) tmpDateTimeArray[i].Millisecond;
                             // Each date is packed as a DATETIME struct at offset
                             // i*SizeOf(DATETIME), with the same field order as the single date
                             // case.
-                            for (j = 0; j < Marshal.SizeOf(tmpNextVarDateTime); j++) 
-                            Marshal.WriteByte(tmpValue.VBuffer,i*Marshal.SizeOf(tmpNextVarDateTime)+j,((byte*)&tmpNextVarDateTime)[j]);                            
+                            for (j = 0; j < Marshal.SizeOf(tmpNativeDateTime); j++) 
+                            Marshal.WriteByte(tmpValue.VBuffer,i*Marshal.SizeOf(tmpNativeDateTime)+j,((byte*)&tmpNativeDateTime)[j]);                            
                         }
                     break;
             }
