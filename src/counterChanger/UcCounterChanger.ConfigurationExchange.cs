@@ -196,7 +196,7 @@ namespace counterChanger
                                             unsafe
                                             {
                                                 fixed (cSetting.REQ_VALUE* pReqValues = ReqValues)
-                                                { Result = cSetting.PrintExecuteValue((byte)1, device, pReqValues, ValueCount, FProcessCallBack); }
+                                                { Result = cSetting.PrintExecuteValue(1, device, pReqValues, ValueCount, FProcessCallBack); }
                                             }
                                         }
 

@@ -632,7 +632,7 @@ namespace counterChanger
                 case cConst.FT_EDITNUMBER:
                     {
                         valueWrite.VType = cConst.VT_INT64;
-                        valueWrite.VSize = (int)System.Runtime.InteropServices.Marshal.SizeOf(b8);
+                        valueWrite.VSize = System.Runtime.InteropServices.Marshal.SizeOf(b8);
                         // StringToBSTR of VSize zero characters allocates 2*VSize zeroed bytes.
                         // For an int64 that is 16 bytes, of which only the first 8 are written.
                         // The BSTR is used only as an allocator that FreeBSTR can release.
@@ -640,11 +640,11 @@ namespace counterChanger
                         valueWrite.VBuffer = System.Runtime.InteropServices.Marshal.StringToBSTR(buffString);
                         unsafe
                         {
-                            for (int i = 0; i < (int)System.Runtime.InteropServices.Marshal.SizeOf(b8); i++)
+                            for (int i = 0; i < System.Runtime.InteropServices.Marshal.SizeOf(b8); i++)
                             {
                                 // Copies b8 in memory order, which is little-endian on x86. For
                                 // example, 1 becomes 01 00 00 00 00 00 00 00.
-                                System.Runtime.InteropServices.Marshal.WriteByte(valueWrite.VBuffer, (int)i, ((byte*)&b8)[i]);
+                                System.Runtime.InteropServices.Marshal.WriteByte(valueWrite.VBuffer, i, ((byte*)&b8)[i]);
                             }
                         }
                     }
@@ -653,14 +653,14 @@ namespace counterChanger
                 case cConst.FT_EDITFLOAT:
                     {
                         valueWrite.VType = cConst.VT_DOUBLE;
-                        valueWrite.VSize = (int)System.Runtime.InteropServices.Marshal.SizeOf(b8float);
+                        valueWrite.VSize = System.Runtime.InteropServices.Marshal.SizeOf(b8float);
                         buffString = new string((char)0, valueWrite.VSize);
                         valueWrite.VBuffer = System.Runtime.InteropServices.Marshal.StringToBSTR(buffString);
                         unsafe
                         {
-                            for (int i = 0; i < (int)System.Runtime.InteropServices.Marshal.SizeOf(b8float); i++)
+                            for (int i = 0; i < System.Runtime.InteropServices.Marshal.SizeOf(b8float); i++)
                             {
-                                System.Runtime.InteropServices.Marshal.WriteByte(valueWrite.VBuffer, (int)i, ((byte*)&b8float)[i]);
+                                System.Runtime.InteropServices.Marshal.WriteByte(valueWrite.VBuffer, i, ((byte*)&b8float)[i]);
                             }
                         }
                     }
@@ -680,14 +680,14 @@ namespace counterChanger
                 case cConst.FT_EDITDATETIME:
                     {
                         valueWrite.VType = cConst.VT_DATETIME;
-                        valueWrite.VSize = (int)System.Runtime.InteropServices.Marshal.SizeOf(dt);
+                        valueWrite.VSize = System.Runtime.InteropServices.Marshal.SizeOf(dt);
                         buffString = new string((char)0, valueWrite.VSize);
                         valueWrite.VBuffer = System.Runtime.InteropServices.Marshal.StringToBSTR(buffString);
                         unsafe
                         {
-                            for (int i = 0; i < (int)System.Runtime.InteropServices.Marshal.SizeOf(dt); i++)
+                            for (int i = 0; i < System.Runtime.InteropServices.Marshal.SizeOf(dt); i++)
                             {
-                                System.Runtime.InteropServices.Marshal.WriteByte(valueWrite.VBuffer, (int)i, ((byte*)&dt)[i]);
+                                System.Runtime.InteropServices.Marshal.WriteByte(valueWrite.VBuffer, i, ((byte*)&dt)[i]);
                             }
                         }
                     }
@@ -698,7 +698,7 @@ namespace counterChanger
                         // One byte per item. For example, 5 items give VSize 5. Only
                         // buffByte.Length bytes are written, and that equals the item count set
                         // above.
-                        valueWrite.VSize = cMain.CommandEditor[cMain.Command.Value[valueId].EditorID].Item.Length * (int)System.Runtime.InteropServices.Marshal.SizeOf(b);
+                        valueWrite.VSize = cMain.CommandEditor[cMain.Command.Value[valueId].EditorID].Item.Length * System.Runtime.InteropServices.Marshal.SizeOf(b);
                         buffString = new string((char)0, valueWrite.VSize);
 
                         valueWrite.VBuffer = System.Runtime.InteropServices.Marshal.StringToBSTR(buffString);
@@ -717,7 +717,7 @@ namespace counterChanger
                         valueWrite.VType = cConst.VT_EXTBYTE;
                         // Eight bytes per item. Element i starts at offset i*8, so 4 items give
                         // VSize 32, with the last element at offset 24.
-                        valueWrite.VSize = cMain.CommandEditor[cMain.Command.Value[valueId].EditorID].Item.Length * (int)System.Runtime.InteropServices.Marshal.SizeOf(b8);
+                        valueWrite.VSize = cMain.CommandEditor[cMain.Command.Value[valueId].EditorID].Item.Length * System.Runtime.InteropServices.Marshal.SizeOf(b8);
                         buffString = new string((char)0, valueWrite.VSize);
 
                         valueWrite.VBuffer = System.Runtime.InteropServices.Marshal.StringToBSTR(buffString);
@@ -725,13 +725,13 @@ namespace counterChanger
                         for (int i = 0; i < buffLong.Length; i++)
                         {
                             b8 = buffLong[i];
-                            for (int j = 0; j < (int)System.Runtime.InteropServices.Marshal.SizeOf(b8); j++)
+                            for (int j = 0; j < System.Runtime.InteropServices.Marshal.SizeOf(b8); j++)
                             {
                                 unsafe
                                 {
                                     System.Runtime.InteropServices.Marshal.WriteByte(
                                         valueWrite.VBuffer,
-                                        i * (int)System.Runtime.InteropServices.Marshal.SizeOf(b8) + j,
+                                        i * System.Runtime.InteropServices.Marshal.SizeOf(b8) + j,
                                         ((byte*)&b8)[j]);
                                 }
                             }
@@ -742,7 +742,7 @@ namespace counterChanger
                     {
                         valueWrite.VType = cConst.VT_EXTBYTE;
                         // Doubles use the same layout: 8 bytes each, element i at offset i*8.
-                        valueWrite.VSize = cMain.CommandEditor[cMain.Command.Value[valueId].EditorID].Item.Length * (int)System.Runtime.InteropServices.Marshal.SizeOf(b8float);
+                        valueWrite.VSize = cMain.CommandEditor[cMain.Command.Value[valueId].EditorID].Item.Length * System.Runtime.InteropServices.Marshal.SizeOf(b8float);
                         buffString = new string((char)0, valueWrite.VSize);
 
                         valueWrite.VBuffer = System.Runtime.InteropServices.Marshal.StringToBSTR(buffString);
@@ -750,13 +750,13 @@ namespace counterChanger
                         for (int i = 0; i < buffDouble.Length; i++)
                         {
                             b8float = buffDouble[i];
-                            for (int j = 0; j < (int)System.Runtime.InteropServices.Marshal.SizeOf(b8float); j++)
+                            for (int j = 0; j < System.Runtime.InteropServices.Marshal.SizeOf(b8float); j++)
                             {
                                 unsafe
                                 {
                                     System.Runtime.InteropServices.Marshal.WriteByte(
                                         valueWrite.VBuffer,
-                                        i * (int)System.Runtime.InteropServices.Marshal.SizeOf(b8float) + j,
+                                        i * System.Runtime.InteropServices.Marshal.SizeOf(b8float) + j,
                                         ((byte*)&b8float)[j]);
                                 }
                             }
@@ -769,7 +769,7 @@ namespace counterChanger
                         // Each date is converted into the shared dt struct and then copied to
                         // offset i*SizeOf(dt). dt must therefore be fully rewritten for every
                         // element before the copy.
-                        valueWrite.VSize = cMain.CommandEditor[cMain.Command.Value[valueId].EditorID].Item.Length * (int)System.Runtime.InteropServices.Marshal.SizeOf(dt);
+                        valueWrite.VSize = cMain.CommandEditor[cMain.Command.Value[valueId].EditorID].Item.Length * System.Runtime.InteropServices.Marshal.SizeOf(dt);
                         buffString = new string((char)0, valueWrite.VSize);
 
                         valueWrite.VBuffer = System.Runtime.InteropServices.Marshal.StringToBSTR(buffString);
@@ -783,13 +783,13 @@ namespace counterChanger
                             dt.Min = (ushort)buffDate[i].Minute;
                             dt.Sec = (ushort)buffDate[i].Second;
                             dt.MSec = (ushort)buffDate[i].Millisecond;
-                            for (int j = 0; j < (int)System.Runtime.InteropServices.Marshal.SizeOf(dt); j++)
+                            for (int j = 0; j < System.Runtime.InteropServices.Marshal.SizeOf(dt); j++)
                             {
                                 unsafe
                                 {
                                     System.Runtime.InteropServices.Marshal.WriteByte(
                                         valueWrite.VBuffer,
-                                        i * (int)System.Runtime.InteropServices.Marshal.SizeOf(dt) + j,
+                                        i * System.Runtime.InteropServices.Marshal.SizeOf(dt) + j,
                                         ((byte*)&dt)[j]);
                                 }
                             }

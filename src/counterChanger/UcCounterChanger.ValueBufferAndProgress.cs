@@ -121,7 +121,7 @@ namespace counterChanger
                         tmpCharArray = cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].Value.ToCharArray();
                         tmpByteArray = new byte[cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length];
                         for (i=0;i<tmpByteArray.Length;i++)
-                            tmpByteArray[i]=(byte) byte.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].MinLimit);                        
+                            tmpByteArray[i]=byte.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].MinLimit);                        
                         // This break leaves the whole case, so a mask shorter than the item count
                         // leaves every element at MinLimit. With 3 items, the mask "+" gives [min,
                         // min, min].
@@ -132,7 +132,7 @@ namespace counterChanger
                         for (i = 0; i < tmpByteArray.Length; i++)
                         {
                             if (tmpCharArray[i] == '+') 
-                                tmpByteArray[i] = (byte) (byte.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value));                            
+                                tmpByteArray[i] = byte.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value);                            
                         }
                         break;
                     case (byte)cConst.editorType.ArrInt:

@@ -176,7 +176,7 @@ namespace counterChanger
 				// Progress as a percentage of the whole period. With DataIntervalSecondCount 3600,
 				// executeCount 6 and DataAllSecondCount 86400 this gives 25. In double arithmetic
 				// a zero total gives Infinity or NaN, not an exception.
-				AddToProgressDlg((double)UcCounterChanger.DataIntervalSecondCount * (double)executeCount * 100.0 / (double)UcCounterChanger.DataAllSecondCount, false);
+				AddToProgressDlg((double)UcCounterChanger.DataIntervalSecondCount * executeCount * 100.0 / UcCounterChanger.DataAllSecondCount, false);
 			}
 			else
 			{
