@@ -48,17 +48,17 @@ namespace counterChanger {
 		private static byte GetStorageTypeFromRequest(int reqType) {
 			byte result;
 			switch (reqType) {
-				case 8 :
-				case 9 :
-				case 13 :
-				case 14 :
-				case 15 :
-				case 17 :
-				case 18 :
-				case 21 :
-				case 22 :
-				case 24 :
-				case 25 :
+				case cConst.REQ_STATE_READ :
+				case cConst.REQ_STATE_WRITE :
+				case cConst.REQ_EXT_CONFIG_READ :
+				case cConst.REQ_EXT_CONFIG_WRITE :
+				case cConst.REQ_FIRMWARE_WRITE :
+				case cConst.REQ_CALIBR_WRITE :
+				case cConst.REQ_CALIBR_CLEAR :
+				case cConst.REQ_ARCH_TIME_WRITECHECK :
+				case cConst.REQ_ARCH_TIME_CLEAR :
+				case cConst.REQ_EXT_JOUR_READ :
+				case cConst.REQ_JSTATE_CLEAR :
 					result = 1;
 					break;
 				default :
@@ -91,13 +91,13 @@ namespace counterChanger {
 					case 0:
 						switch (actionId) {
 							case 0:
-								execResult = ExecuteRequest(2, true);
+								execResult = ExecuteRequest(cConst.REQ_CONNECT, true);
 								break;
 							case 1:
-								execResult = ExecuteRequest(3, true);
+								execResult = ExecuteRequest(cConst.REQ_DISCONNECT, true);
 								break;
 							case 2:
-								execResult = ExecuteRequest(1, true);
+								execResult = ExecuteRequest(cConst.REQ_SEARCH, true);
 								break;
 							default:
 								result = false;
@@ -107,13 +107,13 @@ namespace counterChanger {
 					case 1:
 					  switch (actionId) {
 						  case 0:
-							  execResult = ExecuteRequest(4, true);
+							  execResult = ExecuteRequest(cConst.REQ_TIME_READ, true);
 							  break;
 						  case 1:
-							  execResult = ExecuteRequest(6, true);
+							  execResult = ExecuteRequest(cConst.REQ_TIME_CORRECT, true);
 							  break;
 						  case 2:
-							  execResult = ExecuteRequest(5, true);
+							  execResult = ExecuteRequest(cConst.REQ_TIME_WRITE, true);
 							  break;
 						  default:
 							  result = false;
@@ -123,13 +123,13 @@ namespace counterChanger {
 					case 2:					
 				  	switch (actionId) {
 						  case 0:
-							  execResult = ExecuteRequest(7, true);
+							  execResult = ExecuteRequest(cConst.REQ_DEVINFO, true);
 							  break;
 						  case 1:
-							  execResult = ExecuteRequest(8, true);
+							  execResult = ExecuteRequest(cConst.REQ_STATE_READ, true);
 							  break;
 						  case 2:
-							  execResult = ExecuteRequest(9, true);
+							  execResult = ExecuteRequest(cConst.REQ_STATE_WRITE, true);
 							  break;
 						  default:
 							  result = false;
@@ -139,7 +139,7 @@ namespace counterChanger {
 					case 3:
 						switch (actionId) {
 							case 0:
-								execResult = ExecuteRequest(10, true);
+								execResult = ExecuteRequest(cConst.REQ_COM_EXEC, true);
 								break;
 							default:
 								result = false;
@@ -149,19 +149,19 @@ namespace counterChanger {
 					case 4:
 						switch (actionId) {
 							case 0:
-								execResult = ExecuteRequest(11, true);
+								execResult = ExecuteRequest(cConst.REQ_CONFIG_READ, true);
 								break;
 							case 1:
-								execResult = ExecuteRequest(12, true);
+								execResult = ExecuteRequest(cConst.REQ_CONFIG_WRITE, true);
 								break;
 							case 2:
-								execResult = ExecuteRequest(13, true);
+								execResult = ExecuteRequest(cConst.REQ_EXT_CONFIG_READ, true);
 								break;
 							case 3:
-								execResult = ExecuteRequest(14, true);
+								execResult = ExecuteRequest(cConst.REQ_EXT_CONFIG_WRITE, true);
 								break;
 							case 4:
-								execResult = ExecuteRequest(15, true);
+								execResult = ExecuteRequest(cConst.REQ_FIRMWARE_WRITE, true);
 								break;
 							default:
 								result = false;
@@ -171,13 +171,13 @@ namespace counterChanger {
 					case 5:					
 				  	switch (actionId) {
 						  case 0:
-							  execResult = ExecuteRequest(16, true);
+							  execResult = ExecuteRequest(cConst.REQ_CALIBR_READ, true);
 							  break;
 						  case 1:
-							  execResult = ExecuteRequest(17, true);
+							  execResult = ExecuteRequest(cConst.REQ_CALIBR_WRITE, true);
 							  break;
 						  case 2:
-							  execResult = ExecuteRequest(18, true);
+							  execResult = ExecuteRequest(cConst.REQ_CALIBR_CLEAR, true);
 							  break;
 						  case 3:
 							  break;
@@ -189,16 +189,16 @@ namespace counterChanger {
 					case 6:					
 				  	switch (actionId) {
 						  case 0 :
-							  execResult = ExecuteRequest(19, true);
+							  execResult = ExecuteRequest(cConst.REQ_ARCH_TIME_READ, true);
 							  break;
 						  case 1 :
-							  execResult = ExecuteRequest(20, true);
+							  execResult = ExecuteRequest(cConst.REQ_ARCH_TIME_WRITE, true);
 							  break;
 						  case 2 :
-							  execResult = ExecuteRequest(21, true);
+							  execResult = ExecuteRequest(cConst.REQ_ARCH_TIME_WRITECHECK, true);
 							  break;
 						  case 3 :
-							  execResult = ExecuteRequest(22, true);
+							  execResult = ExecuteRequest(cConst.REQ_ARCH_TIME_CLEAR, true);
 							  break;
 						  case 4 :
 							  // No request is issued here; the data interval is recalculated from
@@ -215,13 +215,13 @@ namespace counterChanger {
 				case 7:
 					switch (actionId) {
 						case 0:
-						  execResult = ExecuteRequest(23, true);
+						  execResult = ExecuteRequest(cConst.REQ_JOUR_READ, true);
 						  break;
 					  case 1 :
-						  execResult = ExecuteRequest(24, true);
+						  execResult = ExecuteRequest(cConst.REQ_EXT_JOUR_READ, true);
 						  break;
 					  case 2 :
-						  execResult = ExecuteRequest(25, true);
+						  execResult = ExecuteRequest(cConst.REQ_JSTATE_CLEAR, true);
 						  break;
 					  case 3 :
 						  if (cMain.Journal.ExecuteType == 1) {
@@ -241,15 +241,15 @@ namespace counterChanger {
 							// interface 0, action 0 is sent.
 							AdminTools.cGroup.SetVersionDesc(AdminTools.cGroup.ActiveModule.ObjectIndex, AdminTools.cGroup.ActiveModule.DeviceIndex, "__________");
 							AdminTools.cGroup.SetSerialNumber(AdminTools.cGroup.ActiveModule.ObjectIndex, AdminTools.cGroup.ActiveModule.DeviceIndex, "");
-							execResult = ExecuteRequest(2, true);
+							execResult = ExecuteRequest(cConst.REQ_CONNECT, true);
 						  break;
 						case 1 :
-							execResult = ExecuteRequest(3, true);
+							execResult = ExecuteRequest(cConst.REQ_DISCONNECT, true);
 							break;
 						case 2 :
 							AdminTools.cGroup.SetVersionDesc(AdminTools.cGroup.ActiveModule.ObjectIndex, AdminTools.cGroup.ActiveModule.DeviceIndex, "__________");
 							AdminTools.cGroup.SetSerialNumber(AdminTools.cGroup.ActiveModule.ObjectIndex, AdminTools.cGroup.ActiveModule.DeviceIndex, "");
-							execResult = ExecuteRequest(1, true);
+							execResult = ExecuteRequest(cConst.REQ_SEARCH, true);
 						  break;
 						default:
 							result = false;
@@ -394,9 +394,9 @@ namespace counterChanger {
 
 			/*---------------------- Проверка выбора настроек экзаменуемого ----------------------*/
 			if (checkResult) {				
-				if ((reqType == 11) || (reqType == 12) ||
-				    (reqType == 13) || (reqType == 14) || 
-                    (reqType == 15)) {
+				if ((reqType == cConst.REQ_CONFIG_READ) || (reqType == cConst.REQ_CONFIG_WRITE) ||
+				    (reqType == cConst.REQ_EXT_CONFIG_READ) || (reqType == cConst.REQ_EXT_CONFIG_WRITE) || 
+                    (reqType == cConst.REQ_FIRMWARE_WRITE)) {
 					if (GetSelectedParamsCount() == 0) {
 						MessageBox.Show(cConst.INCOR_PARAMS_COUNT_CAP, cConst.ERROR_CAPTION,  MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
 						return -10000;
@@ -405,62 +405,62 @@ namespace counterChanger {
 				// Types 1–6 set RequestCount directly. Other types leave it at the value it holds
 				// after their check call, and the device loop runs only when it is positive.
 				switch (cMain.RequestType) {
-					case 1 :
-					case 2 :
-					case 3 :
-					case 4 :
+					case cConst.REQ_SEARCH :
+					case cConst.REQ_CONNECT :
+					case cConst.REQ_DISCONNECT :
+					case cConst.REQ_TIME_READ :
 						cMain.RequestCount = 1;
 						break;
-					case 5 :
-					case 6 :
+					case cConst.REQ_TIME_WRITE :
+					case cConst.REQ_TIME_CORRECT :
 						cMain.RequestCount = 2;
 						break;
-					case 7 :
-					case 8 :
-					case 9 :
+					case cConst.REQ_DEVINFO :
+					case cConst.REQ_STATE_READ :
+					case cConst.REQ_STATE_WRITE :
 						checkResult = cMain.CheckInformation(0, cMain.CheckCount);
 						break;
-					case 10 :
+					case cConst.REQ_COM_EXEC :
 						checkResult = CheckCommand(0, cMain.CheckCount);
 						break;
-					case 11 :
+					case cConst.REQ_CONFIG_READ :
 						checkResult = CheckConfiguration(0, storage, 0, cMain.CheckCount);
 						break;
-					case 12 :
+					case cConst.REQ_CONFIG_WRITE :
 						checkResult = CheckConfiguration(1, storage, 0, cMain.CheckCount);
 						break;
-					case 13 :
+					case cConst.REQ_EXT_CONFIG_READ :
 						storage = 1;
 						checkResult = CheckConfiguration(0, storage, 0, cMain.CheckCount);
 						break;
-					case 14 :
-					case 15 :
+					case cConst.REQ_EXT_CONFIG_WRITE :
+					case cConst.REQ_FIRMWARE_WRITE :
 						storage = 1;
 						checkResult = CheckConfiguration(1, storage, 0, cMain.CheckCount);
 						break;
-					case 16 :
-					case 17 :
+					case cConst.REQ_CALIBR_READ :
+					case cConst.REQ_CALIBR_WRITE :
 						checkResult = cMain.CheckState(0, storage, 0, cMain.CheckCount);
 						break;
-					case 18 :
+					case cConst.REQ_CALIBR_CLEAR :
 						checkResult = cMain.CheckState(1, storage, 0, cMain.CheckCount);
 						break;
-					case 19 :
+					case cConst.REQ_ARCH_TIME_READ :
 						checkResult = cMain.CheckData(1, 0, cMain.CheckCount);
 						break;
-					case 21 :
-					case 22 :
+					case cConst.REQ_ARCH_TIME_WRITECHECK :
+					case cConst.REQ_ARCH_TIME_CLEAR :
 						checkResult = cMain.CheckDataSetting(1, 0, cMain.CheckCount);
 						if (checkResult) {
 							checkResult = cMain.CheckData(1, 0, cMain.CheckCount);
 						}
 						break;
-					case 20 :
+					case cConst.REQ_ARCH_TIME_WRITE :
 						checkResult = cMain.CheckDataSetting(1, 0, cMain.CheckCount);
 						break;
-					case 23 :
-					case 24 :
-					case 25 :
+					case cConst.REQ_JOUR_READ :
+					case cConst.REQ_EXT_JOUR_READ :
+					case cConst.REQ_JSTATE_CLEAR :
 						checkResult = cMain.CheckJournal(1, 0, cMain.CheckCount);
 						break;
 					// Ошибка при определении типа запроса выполняем действия по умолчанию
@@ -517,7 +517,7 @@ namespace counterChanger {
 						DeviceDesc.ErrorDescription = cGroup.Network.Objects[activeDevice.ObjIdx].Devices[activeDevice.DevIdx].ErrorDescription;
 					
 						// Параметры сессии уровня устройства
-						if (cMain.RequestType != 2 || cGroup.Network.Objects[activeDevice.ObjIdx].Devices[activeDevice.DevIdx].UseSessionParam) {
+						if (cMain.RequestType != cConst.REQ_CONNECT || cGroup.Network.Objects[activeDevice.ObjIdx].Devices[activeDevice.DevIdx].UseSessionParam) {
 							userName = cGroup.Network.Objects[activeDevice.ObjIdx].Devices[activeDevice.DevIdx].UserName;
 							userPass = cGroup.Network.Objects[activeDevice.ObjIdx].Devices[activeDevice.DevIdx].UserPass;
 							timeOut = cGroup.Network.Objects[activeDevice.ObjIdx].Devices[activeDevice.DevIdx].SessionTimeOut;

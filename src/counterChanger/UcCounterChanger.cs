@@ -167,11 +167,11 @@ namespace counterChanger
 			// Pumps pending window messages so the form keeps repainting during the exchange. UI
 			// event handlers can run inside this call.
 			Application.DoEvents();
-			if (cMain.RequestType == 23 || cMain.RequestType == 24 || cMain.RequestType == 25)
+			if (cMain.RequestType == cConst.REQ_JOUR_READ || cMain.RequestType == cConst.REQ_EXT_JOUR_READ || cMain.RequestType == cConst.REQ_JSTATE_CLEAR)
 			{
 				AddToProgressDlg(0.0, false);
 			}
-			else if (cMain.RequestType == 19 || cMain.RequestType == 21 || cMain.RequestType == 22)
+			else if (cMain.RequestType == cConst.REQ_ARCH_TIME_READ || cMain.RequestType == cConst.REQ_ARCH_TIME_WRITECHECK || cMain.RequestType == cConst.REQ_ARCH_TIME_CLEAR)
 			{
 				// Progress as a percentage of the whole period. With DataIntervalSecondCount 3600,
 				// executeCount 6 and DataAllSecondCount 86400 this gives 25. In double arithmetic
