@@ -328,8 +328,7 @@ namespace counterChanger
 
 		public static DialogResult ShowExchangeErrorDlg(string ErrDesc, bool ContinueQuestion)
 		{
-			string message = "";
-			message = UcCounterChanger.DeviceDesc.ObjectName + "\\" + UcCounterChanger.DeviceDesc.DeviceName + " - " + ErrDesc;
+			string message = UcCounterChanger.DeviceDesc.ObjectName + "\\" + UcCounterChanger.DeviceDesc.DeviceName + " - " + ErrDesc;
 			if (UcCounterChanger.ShowErrors)
 			{
 				if (ContinueQuestion)
