@@ -329,9 +329,9 @@ namespace counterChanger
  
             switch (cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].EditorType)
             {
-                case 0: //bool
-                case 1: //multi in integer
-                case 5: //integer
+                case (byte)cConst.editorType.BoolValue: //bool
+                case (byte)cConst.editorType.EnumInt: //multi in integer
+                case (byte)cConst.editorType.Int: //integer
                     // Bytes are copied one at a time in host byte order; the buffer must hold at
                     // least 8 bytes.
                     for (int i = 0; i < Marshal.SizeOf(LongValue); i++)
@@ -342,8 +342,8 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 2: //multi in real
-                case 6: //real
+                case (byte)cConst.editorType.EnumFloat: //multi in real
+                case (byte)cConst.editorType.Float: //real
                     for (int i = 0; i < Marshal.SizeOf(DoubleValue); i++)
                     {
                         unsafe
@@ -352,14 +352,14 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 3: //multi in text
-                case 7: //text
-                case 8: //special
+                case (byte)cConst.editorType.EnumString: //multi in text
+                case (byte)cConst.editorType.String: //text
+                case (byte)cConst.editorType.Ip: //special
                     // Reads a null-terminated UTF-16 string.
                     StringValue = Marshal.PtrToStringUni(pBuffer);
                     break;
-                case 4: //multi in date
-                case 9: // date
+                case (byte)cConst.editorType.EnumDateTime: //multi in date
+                case (byte)cConst.editorType.DateTime: // date
                     for (int i = 0; i < Marshal.SizeOf(DateValue); i++)
                     {
                         unsafe
@@ -368,7 +368,7 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 10: //multi bit array
+                case (byte)cConst.editorType.ArrBool: //multi bit array
                     // The element count comes from the editor's Item list, not from the buffer, so
                     // the buffer must hold at least that many elements.
                     ArrayBytes = new byte[cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length];
@@ -377,7 +377,7 @@ namespace counterChanger
                         ArrayBytes[i] = Marshal.ReadByte(pBuffer, i);
                     }
                     break;
-                case 11: //multi integer array
+                case (byte)cConst.editorType.ArrInt: //multi integer array
                     ArrayIntegers = new Int64[cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length];
                     for (int i = 0; i < ArrayIntegers.Length; i++)
                     {
@@ -391,7 +391,7 @@ namespace counterChanger
                         ArrayIntegers[i] = LongValue;
                     }
                     break;
-                case 12: //multi real array
+                case (byte)cConst.editorType.ArrFloat: //multi real array
                     ArrayDoubles = new double[cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length];
                     for (int i = 0; i < ArrayDoubles.Length; i++)
                     {
@@ -405,7 +405,7 @@ namespace counterChanger
                         ArrayDoubles[i] = DoubleValue;
                     }
                     break;
-                case 13: //multi datetime array
+                case (byte)cConst.editorType.ArrDateTime: //multi datetime array
                     ArrayDateTimes = new AdminTools.cSetting.DATETIME[cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length];
                     for (int i = 0; i < ArrayDateTimes.Length; i++)
                     {
@@ -424,7 +424,7 @@ namespace counterChanger
             //------------------------------------
             switch (cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].EditorType)
             {
-                case 0: //bool                    
+                case (byte)cConst.editorType.BoolValue: //bool                    
                     if (LongValue == 0)
                     {
                         // The zero mark here is an en dash, while the array cases use a plain
@@ -436,7 +436,7 @@ namespace counterChanger
                         Value = "+";
                     }
                     break;
-                case 1: //multi in integer
+                case (byte)cConst.editorType.EnumInt: //multi in integer
                     for (int i = 0; i < cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length; i++)
                     {
                         // The text is the index of the first matching item, e.g. "2", and stays ""
@@ -449,7 +449,7 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 2: //multi in real
+                case (byte)cConst.editorType.EnumFloat: //multi in real
                     for (int i = 0; i < cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length; i++)
                     {
                         // Real values must equal the parsed item exactly to match.
@@ -460,7 +460,7 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 3: //multi in text
+                case (byte)cConst.editorType.EnumString: //multi in text
                     for (int i = 0; i < cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item.Length; i++)
                     {
                         if (StringValue == cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value)
@@ -470,7 +470,7 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 4: //multi in date
+                case (byte)cConst.editorType.EnumDateTime: //multi in date
                     // A zero year, month or day leaves the text empty.
                     if ((DateValue.Year > 0) && (DateValue.Month > 0) && (DateValue.Day > 0))
                     {
@@ -499,21 +499,21 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 5: //integer
+                case (byte)cConst.editorType.Int: //integer
                     Value = LongValue.ToString();
                     break;
-                case 6: //real
+                case (byte)cConst.editorType.Float: //real
                     // The format comes from the editor, and the current culture applies.
                     Value = DoubleValue.ToString(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Format);
                     break;
-                case 7: //text
+                case (byte)cConst.editorType.String: //text
                     Value = StringValue;
                     break;
-                case 8: //special
+                case (byte)cConst.editorType.Ip: //special
                     // The stored text is kept as is; the string read from the buffer is not used.
                     Value = cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].Value;
                     break;
-                case 9: //date
+                case (byte)cConst.editorType.DateTime: //date
                     if ((DateValue.Year > 0) && (DateValue.Month > 0) && (DateValue.Day > 0))
                     {
                         DTCtrl = DateTime.MinValue;
@@ -528,7 +528,7 @@ namespace counterChanger
                         Value = DTCtrl.ToString("dd.MM.yyyy HH:mm:ss");
                     }
                     break;
-                case 10: //multi bit array
+                case (byte)cConst.editorType.ArrBool: //multi bit array
                     for (int i = 0; i < ArrayBytes.Length; i++)
                     {
                         // Each item gives "+" when its element equals it and "-" otherwise, so
@@ -543,7 +543,7 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 11: //multi integer array
+                case (byte)cConst.editorType.ArrInt: //multi integer array
                     for (int i = 0; i < ArrayIntegers.Length; i++)
                     {
                         if (ArrayIntegers[i] == Int64.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value))
@@ -556,7 +556,7 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 12: //multi real array
+                case (byte)cConst.editorType.ArrFloat: //multi real array
                     for (int i = 0; i < ArrayDoubles.Length; i++)
                     {
                         if (ArrayDoubles[i] == double.Parse(cMain.Editor[cMain.tmpConfig.Group[groupId].Parameter[paramId].Value[valueId].EditorID].Item[i].Value))
@@ -569,7 +569,7 @@ namespace counterChanger
                         }
                     }
                     break;
-                case 13: //multi datetime array
+                case (byte)cConst.editorType.ArrDateTime: //multi datetime array
                     for (int i = 0; i < ArrayDateTimes.Length; i++)
                     {
                         // A zero year, month or day counts as a mismatch.
