@@ -30,7 +30,7 @@ namespace counterChanger
 
             // Reloads tmpConfig from file; it is written back at the end only while RequestType is
             // nonzero.
-            cMain.LoadConfigFromFile(1, DeviceDesc.UniqueKey);
+            cMain.LoadConfigFromFile((byte)cConst.DataBaseType.DEVICE, DeviceDesc.UniqueKey);
             // calculate values to be written to storge device (based on type of operation , storage device type ...)
 
             ValueCount = 0;
@@ -303,7 +303,7 @@ namespace counterChanger
                     }
 
                     //save config
-                    cMain.SaveConfigToFile(1, DeviceDesc.UniqueKey);
+                    cMain.SaveConfigToFile((byte)cConst.DataBaseType.DEVICE, DeviceDesc.UniqueKey);
                 }
             }
 

@@ -694,7 +694,7 @@ namespace counterChanger {
 								ExchangeStatusNoError = false; 
 								cMain.RequestType = 0;
 							}
-							cGroup.SetExchangeState(activeDevice.ObjIdx, activeDevice.DevIdx, 3);
+							cGroup.SetExchangeState(activeDevice.ObjIdx, activeDevice.DevIdx, cConst.XS_EXCHANGE_ERROR);
 							cGroup.SetErrorDescription(activeDevice.ObjIdx, activeDevice.DevIdx, errStr);
 						}
 					
