@@ -170,7 +170,7 @@ namespace counterChanger
             LoadNetwork(cGroup.Network);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnSettings_Click(object sender, EventArgs e)
         {
             if (!NodeSelected()) return;
 
@@ -185,8 +185,8 @@ namespace counterChanger
             // these recorded channels back to the devices.
             int commChanIdBefDialog = cGroup.Network.Objects[iObjIdx].Devices[iDeviceIdx].CommChanID;
             var tmpChangedDev = new ChangedDevices {Channel = commChanIdBefDialog, ObjectIndex = iObjIdx, DeviceIndex = iDeviceIdx};
-            if (!_changedDeviceses.Exists(d => d.ObjectIndex == iObjIdx && d.DeviceIndex == iDeviceIdx))
-                _changedDeviceses.Add(tmpChangedDev);
+            if (!_changedDevices.Exists(d => d.ObjectIndex == iObjIdx && d.DeviceIndex == iDeviceIdx))
+                _changedDevices.Add(tmpChangedDev);
             var fSettings = new FSetting(iObjIdx, iDeviceIdx);
             // Cancel is preset so that closing the dialog without an explicit choice counts as a
             // cancel.
@@ -430,7 +430,7 @@ namespace counterChanger
             return true;
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btnReadFromUSPD_Click(object sender, EventArgs e)
         {
             if (!NodeSelected()) return;
 
@@ -576,12 +576,12 @@ namespace counterChanger
 
         }
 
-        private void добавитьОбъектToolStripMenuItem_Click(object sender, EventArgs e)
+        private void cmsItmAddObject_Click(object sender, EventArgs e)
         {
             AddObject();
         }
 
-        private void уСПДToolStripMenuItem_Click(object sender, EventArgs e)
+        private void cmsItmAddUSPD41_Click(object sender, EventArgs e)
         {
             // The first module with a matching name is used. If no module matches, nothing is
             // added and no message is shown.
@@ -637,7 +637,7 @@ namespace counterChanger
             // Channel changes made through the dialog therefore do not outlast this control, in
             // the settings file (which each read saves) as in memory.
             RestoreComChannels();
-            if (disposing && _changedDeviceses.Count > 0) cMain.SaveDeviceParameters();
+            if (disposing && _changedDevices.Count > 0) cMain.SaveDeviceParameters();
             if (disposing && (components != null))
             {
                 components.Dispose();
