@@ -11,7 +11,7 @@ namespace v1
 
         unsafe void ReleaseParam()
         {
-            Module1.delete((void*)param);
+            Module1.delete(param);
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace v1
         {
             if (disposing)
             {
-                Module1.delete((void*)param);
+                Module1.delete(param);
             }
         }
 

@@ -11,7 +11,7 @@ namespace v1
 
         unsafe void ReleaseParam()
         {
-            Module1.delete((void*)param);
+            Module1.delete(param);
         }
 
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
@@ -20,7 +20,7 @@ namespace v1
             // Module1.delete.
             if (disposing)
             {
-                Module1.delete((void*)param);
+                Module1.delete(param);
             }
         }
 

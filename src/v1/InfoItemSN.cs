@@ -11,7 +11,7 @@ namespace v1
 
         unsafe void ReleaseParam()
         {
-            Module1.delete((void*)param);
+            Module1.delete(param);
         }
 
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
@@ -19,7 +19,7 @@ namespace v1
             // param goes to Module1.delete on the true path only.
             if (disposing)
             {
-                Module1.delete((void*)param);
+                Module1.delete(param);
             }
         }
 
