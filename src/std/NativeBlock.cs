@@ -15,13 +15,13 @@ namespace std
         {
             *(int*)((byte*)target + 16) = 0;
             *(int*)((byte*)target + 20) = 0;
-            unravelNET.Module1.ayp(target, false, 0u);
-            unravelNET.Module1.ayo(target, source, 0u, uint.MaxValue);
+            unravelNET.CppRuntime.Tidy(target, false, 0u);
+            unravelNET.CppRuntime.Assign(target, source, 0u, uint.MaxValue);
         }
         
         public static unsafe void Release(NativeBlock* block)
         {
-            unravelNET.Module1.ayp(block, true, 0u);
+            unravelNET.CppRuntime.Tidy(block, true, 0u);
         }
     }
 }

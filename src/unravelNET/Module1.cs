@@ -8,7 +8,7 @@ namespace unravelNET
     /// (буфер на 16 байт или указатель на кучу по смещению 0, длина по 16, емкость по 20).
     /// Память кучи - Marshal.AllocHGlobal / FreeHGlobal.
     /// </summary>
-    internal static unsafe class Module1
+    internal static unsafe class CppRuntime
     {
         const uint BufSize = 16;
 
@@ -26,7 +26,7 @@ namespace unravelNET
         /// _Tidy: built - строка уже построена, и ее память кучи освобождается (первые newsize
         /// байт переходят во внутренний буфер); после нее строка пуста во внутреннем буфере.
         /// </summary>
-        public static void ayp(void* str, bool built, uint newsize)
+        public static void Tidy(void* str, bool built, uint newsize)
         {
             byte* s = (byte*)str;
             if (built && *(uint*)(s + 20) >= BufSize)
@@ -43,7 +43,7 @@ namespace unravelNET
         /// <summary>
         /// assign(source, pos, count): count байт source с позиции pos (не дальше конца).
         /// </summary>
-        public static void* ayo(void* target, void* source, uint pos, uint count)
+        public static void* Assign(void* target, void* source, uint pos, uint count)
         {
             byte* t = (byte*)target;
             byte* src = (byte*)source;
@@ -57,7 +57,7 @@ namespace unravelNET
 
             if (n > *(uint*)(t + 20))
             {
-                ayp(t, true, 0);
+                Tidy(t, true, 0);
                 *(byte**)t = (byte*)Marshal.AllocHGlobal((int)n + 1);
                 *(uint*)(t + 20) = n;
             }

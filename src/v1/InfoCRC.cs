@@ -11,18 +11,18 @@ namespace v1
 
         unsafe void ReleaseParam()
         {
-            Module1.delete(param);
+            CppRuntime.delete(param);
         }
 
         /// <summary>
         /// U1 marshals disposing as a one-byte bool. A true value releases param through
-        /// Module1.delete.
+        /// CppRuntime.delete.
         /// </summary>
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             if (disposing)
             {
-                Module1.delete(param);
+                CppRuntime.delete(param);
             }
         }
 

@@ -11,16 +11,16 @@ namespace v1
 
         unsafe void ReleaseParam()
         {
-            Module1.delete(param);
+            CppRuntime.delete(param);
         }
 
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // disposing is true when called from Dispose(), and that is where param is handed to
-            // Module1.delete.
+            // CppRuntime.delete.
             if (disposing)
             {
-                Module1.delete(param);
+                CppRuntime.delete(param);
             }
         }
 

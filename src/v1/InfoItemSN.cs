@@ -11,15 +11,15 @@ namespace v1
 
         unsafe void ReleaseParam()
         {
-            Module1.delete(param);
+            CppRuntime.delete(param);
         }
 
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            // param goes to Module1.delete on the true path only.
+            // param goes to CppRuntime.delete on the true path only.
             if (disposing)
             {
-                Module1.delete(param);
+                CppRuntime.delete(param);
             }
         }
 

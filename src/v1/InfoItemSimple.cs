@@ -11,16 +11,16 @@ namespace v1
 
         unsafe void ReleaseParam()
         {
-            Module1.delete(param);
+            CppRuntime.delete(param);
         }
 
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            // Only this branch hands param to Module1.delete. The false branch leaves param
+            // Only this branch hands param to CppRuntime.delete. The false branch leaves param
             // untouched.
             if (disposing)
             {
-                Module1.delete(param);
+                CppRuntime.delete(param);
             }
         }
 
