@@ -240,14 +240,14 @@ namespace stxmlsscsh
 
     public class CustomException : Exception
     {
-        public int ErrorCode = 0;
+        public int ErrorCode = (int)cConst.eErrorsDesc.R_OK;
 
         /// <summary>
         /// ErrorCode stays 0, the same number as eErrorsDesc.R_OK.
         /// </summary>
         public CustomException()
         {
-            ErrorCode = 0;
+            ErrorCode = (int)cConst.eErrorsDesc.R_OK;
         }
 
         /// <summary>
