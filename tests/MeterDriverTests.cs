@@ -399,7 +399,7 @@ namespace AdminTools.Tests
             Assert.Equal(7957, Marshal.ReadInt32(desc, 0));
             Assert.Equal(7, Marshal.ReadInt64(desc, 8));
 
-            // словарь доступа (ab): заголовки 7961..7964
+            // словарь доступа (ByteDictionaryEditor): заголовки 7961..7964
             technol.GetEditor(2).GetViewerDesc(desc);
             Assert.Equal((byte)MyViewers.Dictionary, Marshal.ReadByte(desc, 0));
             Assert.Equal(4, Marshal.ReadInt32(desc, 4));

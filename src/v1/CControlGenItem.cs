@@ -16,19 +16,19 @@ namespace v1
                 Init(idItem, 4308, true);
 
                 // Two-choice editor used by the first five parameters of each group.
-                z eCheck = new z();
+                DictionaryEditor eCheck = new DictionaryEditor();
                 eCheck.AddItem(4262, 0); //[4262; "0; 
 
                 eCheck.AddItem(4261, 1); //[4261; "1;   
 
                 int eCheck_ID = AddEditor(eCheck);
 
-                z eModeEnergy = new z();
+                DictionaryEditor eModeEnergy = new DictionaryEditor();
                 eModeEnergy.AddItem(4560, 0); //'+A
                 eModeEnergy.AddItem(4561, 1); //'-A
                 int eModeEnergy_ID = AddEditor(eModeEnergy);
 
-                z eHeapEnergy = new z();
+                DictionaryEditor eHeapEnergy = new DictionaryEditor();
                 // Eleven choices, with captions 3052..3062 mapping to values 0..10.
                 for (int i = 0; i < 11; i++)
                     eHeapEnergy.AddItem(3052 + i, i); //'+RRM..

@@ -27,10 +27,10 @@ namespace v1
         public void InitBuff()
         {
             // Range 0..1e6 shown with three decimals; both CTE groups share this editor.
-            w wTP = new w(0, 1e6, "F3");
+            DoubleEditor wTP = new DoubleEditor(0, 1e6, "F3");
             int wTP_ID = AddEditor(wTP);
 
-            w wEnergy = new w(0, 1e7, "F2");
+            DoubleEditor wEnergy = new DoubleEditor(0, 1e7, "F2");
             int wEnergy_ID = AddEditor(wEnergy);
 
             // The order here sets the page order: the active CTE and CEN groups come first, then

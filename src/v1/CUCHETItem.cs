@@ -25,20 +25,20 @@ namespace v1
         {
             // Each of the three day editors offers two captions with values 0 and 1: 952/953,
             // 955/956 and 958/959.
-            z daySmalEditor = new z();
+            DictionaryEditor daySmalEditor = new DictionaryEditor();
             for (int i = 0; i < 2; i++)
                 daySmalEditor.AddItem(952 + i, i); //[952;Sun;MORN!;EVEN!;
 
             int daySmall_editorID = AddEditor(daySmalEditor);
 
 
-            z dayVixEditor = new z();
+            DictionaryEditor dayVixEditor = new DictionaryEditor();
             for (int i = 0; i < 2; i++)
                 dayVixEditor.AddItem(955 + i, i); //[955;Вых.;MORN!;EVEN!"
 
             int dayVix_EditorID = AddEditor(dayVixEditor);
 
-            z dayRealEditor = new z();
+            DictionaryEditor dayRealEditor = new DictionaryEditor();
             for (int i = 0; i < 2; i++)
                 dayRealEditor.AddItem(958 + i, i); ///[958; Факт;MORN!;EVEN! 
 

@@ -7,7 +7,7 @@ namespace v1
         // пределы напряжения, В: верхний (UMAX_) и нижний (UMIN_)
         unsafe void InitBuff()
         {
-            int eVolta_ID = AddEditor(new w(0, 1000, "F1"));
+            int eVolta_ID = AddEditor(new DoubleEditor(0, 1000, "F1"));
 
             ConfigGroup group = new ConfigGroup(898);
             group.AddValue(6002);

@@ -44,15 +44,15 @@ namespace v1
 
             // Eight modem choices with captions 7950..7957, built without being attached to any
             // parameter here.
-            z modemCtrl = new z();
+            DictionaryEditor modemCtrl = new DictionaryEditor();
             for (int i = 0; i < 8; i++)
                 modemCtrl.AddItem(7950 + i, i);
 
             int modemCtrl_EditorID = AddEditor(modemCtrl);
 
-            // Every access caption is given the same value 1, unlike the z editors, which number
+            // Every access caption is given the same value 1, unlike the other dictionaries, which number
             // their values 0..n.
-            ab accsCtrl = new ab();
+            ByteDictionaryEditor accsCtrl = new ByteDictionaryEditor();
             for (int i = 0; i < 4; i++)
                 accsCtrl.AddItem(7961 + i, 1); // {7961;OPEN;1};
 
@@ -61,23 +61,23 @@ namespace v1
 
             // The debug, parity and access editors are registered but not used by the groups built
             // in this method.
-            z debugEditor = new z();
+            DictionaryEditor debugEditor = new DictionaryEditor();
             for (int i = 0; i < 2; i++)
                 debugEditor.AddItem(7959 + i, i);
 
             int debug_EditorID = AddEditor(debugEditor);
 
-            z parity_Editor = new z();
+            DictionaryEditor parity_Editor = new DictionaryEditor();
             for (int i = 0; i < 2; i++)
                 parity_Editor.AddItem(7965 + i, i); //* { * PAIR"  * ODD!"* } 
 
             int parity_EditorID = AddEditor(parity_Editor);
 
             // Range 0..10000 shown with three decimals.
-            w eTOTCOS = new w(0, 10000, "F3");
+            DoubleEditor eTOTCOS = new DoubleEditor(0, 10000, "F3");
             int eTOTCOS_ID = AddEditor(eTOTCOS);
 
-            w eTP_coeff = new w(0, 100000, "F3");
+            DoubleEditor eTP_coeff = new DoubleEditor(0, 100000, "F3");
             int eTP_coeff_ID = AddEditor(eTP_coeff);
 
 

@@ -61,7 +61,7 @@ namespace v2
 
         void InitGeneral()
         {
-            z eProtocols = new z();
+            DictionaryEditor eProtocols = new DictionaryEditor();
             // Protocol choices with captions 8183 and 8184 and values 0 and 1.
             for (int i = 0; i < 2; i++)
                 eProtocols.AddItem(8183 + i, i); // {8183;PROT61;PROT661 }
@@ -70,7 +70,7 @@ namespace v2
             int eProt_ID = AddEditor(eProtocols);
 
             // Time-out editor limited to the range 5..100.
-            s eTimeOut = new s(5,100);
+            IntegerEditor eTimeOut = new IntegerEditor(5,100);
 
             int eTimeOut_ID = AddEditor(eTimeOut);
 

@@ -6,24 +6,24 @@ namespace ZALTETRA.Config
     /// <summary>
     /// Caption-to-value pair for dictionary editors, with a long value.
     /// </summary>
-    public class ac
+    public class DictionaryItem
     {
         public int captionID;
         public long value;
 
-        public ac(int captionID, long value)
+        public DictionaryItem(int captionID, long value)
         {
             this.captionID = captionID;
             this.value = value;
         }
     }
 
-    class ad
+    class ByteDictionaryItem
     {
         public int captionID;
         public byte value;
 
-        public ad(int captionID, byte value)
+        public ByteDictionaryItem(int captionID, byte value)
         {
             this.captionID = captionID;
             this.value = value;
@@ -33,13 +33,13 @@ namespace ZALTETRA.Config
     /// <summary>
     /// Dictionary editor whose item values are bytes; the item index is the position in the list.
     /// </summary>
-    class ab: ConfigEditor
+    class ByteDictionaryEditor: ConfigEditor
     {
-        List<ad> items = new List<ad>();
+        List<ByteDictionaryItem> items = new List<ByteDictionaryItem>();
 
         public void AddItem(int captionID, byte value)
         {
-            items.Add(new ad(captionID, value));
+            items.Add(new ByteDictionaryItem(captionID, value));
         }
 
         public override void GetEditorDesc(IntPtr desc)

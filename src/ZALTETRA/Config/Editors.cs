@@ -23,13 +23,13 @@ namespace ZALTETRA.Config
     }
 
     // словарь: заголовок и значение каждого пункта
-    public class z : ConfigEditor
+    public class DictionaryEditor : ConfigEditor
     {
-        public List<ac> items = new List<ac>();
+        public List<DictionaryItem> items = new List<DictionaryItem>();
 
         public void AddItem(int captionID, long value)
         {
-            items.Add(new ac(captionID, value));
+            items.Add(new DictionaryItem(captionID, value));
         }
 
         public override void GetEditorDesc(IntPtr desc)
@@ -56,12 +56,12 @@ namespace ZALTETRA.Config
     }
 
     // дробное число в пределах min..max в формате format
-    public class w : ConfigEditor
+    public class DoubleEditor : ConfigEditor
     {
         public double min, max;
         public string format;
 
-        public w(double min, double max, string format)
+        public DoubleEditor(double min, double max, string format)
         {
             this.min = min;
             this.max = max;
@@ -85,11 +85,11 @@ namespace ZALTETRA.Config
     }
 
     // целое число в пределах min..max
-    public class s : ConfigEditor
+    public class IntegerEditor : ConfigEditor
     {
         public int min, max;
 
-        public s(int min, int max)
+        public IntegerEditor(int min, int max)
         {
             this.min = min;
             this.max = max;
