@@ -24,25 +24,25 @@ namespace ZALTETRA.Information
 
 
         // список информационных пунктов
-        Dictionary<int, InfoItem> ConfigItemList;
+        Dictionary<int, InfoItem> infoItems;
 
         public Info()
         {
-            ConfigItemList = new Dictionary<int, InfoItem>(10);
+            infoItems = new Dictionary<int, InfoItem>(10);
         }
 
         void OnDelete()
         {
             // AddInfoItem keys items 0..Count-1, so the loop index doubles as the dictionary key.
-            for(int i = 0; i < ConfigItemList.Count; ++i)
+            for(int i = 0; i < infoItems.Count; ++i)
             {
-                IDisposable o = ConfigItemList[i] as IDisposable;
+                IDisposable o = infoItems[i] as IDisposable;
                 if (o != null)
                     o.Dispose();
             }
-            ConfigItemList.Clear();
+            infoItems.Clear();
 
-            IDisposable a = ConfigItemList as IDisposable;
+            IDisposable a = infoItems as IDisposable;
             if (a != null)
                 a.Dispose();
         }
@@ -51,12 +51,12 @@ namespace ZALTETRA.Information
         {
             // The key is the current count. Keys stay dense from 0 as long as items are only
             // appended, which OnDelete relies on.
-            ConfigItemList.Add(ConfigItemList.Count, item);
+            infoItems.Add(infoItems.Count, item);
         }
 
         public void GetInfoCount(out int pCount)
         {
-            pCount = ConfigItemList.Count;
+            pCount = infoItems.Count;
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace ZALTETRA.Information
         public unsafe void GetInformation(SESSION Session, INFO_DESC* pInfo, uint Count)
         {
             string cmd = "";
-            foreach (InfoItem item in ConfigItemList.Values)
+            foreach (InfoItem item in infoItems.Values)
             {
                 string val;
                 item.GetReadParam(out val);
@@ -76,10 +76,10 @@ namespace ZALTETRA.Information
             if (cmd.Length > 0)
                 ce308.Prot.dll.ReadGroup(Session, cmd);
 
-            for (int i = 0; i < Count && i < ConfigItemList.Count; i++)
+            for (int i = 0; i < Count && i < infoItems.Count; i++)
             {
-                pInfo[i].captionID = ConfigItemList[i].GetCaptionID();
-                ConfigItemList[i].SetReadParam(pInfo[i].value);
+                pInfo[i].captionID = infoItems[i].GetCaptionID();
+                infoItems[i].SetReadParam(pInfo[i].value);
             }
         }
 
