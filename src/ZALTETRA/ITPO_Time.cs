@@ -7,6 +7,6 @@ namespace ZALTETRA
     {
         unsafe void GetDateTime(SESSION Session, DT* pGMT, DT* pLocal, byte* pZone, byte* pDst);
         void SetDateTime(SESSION Session, DATETIME GMT, DATETIME Local);
-        unsafe void TimeCorrection(SESSION Session, CORRECTION* Сorrection);
+        unsafe void TimeCorrection(SESSION Session, CORRECTION* correction);
     }
 }

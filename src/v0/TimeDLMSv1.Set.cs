@@ -20,11 +20,11 @@ namespace v0
             dll.dlms_CloseSession(Session);
         }
 
-        internal static unsafe void TimeCorrectionDLMS(SESSION Session, CORRECTION* Сorrection)
+        internal static unsafe void TimeCorrectionDLMS(SESSION Session, CORRECTION* correction)
         {
             dll.dlms_OpenSession(Session);
             DateTime dt = dll.dlms_ReaIC8(Session, ClockObis);
-            dll.dlms_WriteIC8(Session, ClockObis, dt.AddSeconds(Сorrection->second));
+            dll.dlms_WriteIC8(Session, ClockObis, dt.AddSeconds(correction->second));
             dll.dlms_CloseSession(Session);
         }
         #endregion
@@ -38,10 +38,10 @@ namespace v0
             dll.CloseSes();
         }
 
-        unsafe void TimeCorrectionIEC(SESSION Session, CORRECTION* Сorrection)
+        unsafe void TimeCorrectionIEC(SESSION Session, CORRECTION* correction)
         {
             dll.OpenSesWhithIdentif(Session, false);
-            dll.Write(string.Format("CTIME({0})", Сorrection->second));
+            dll.Write(string.Format("CTIME({0})", correction->second));
             dll.CloseSes();
         }
         #endregion

@@ -38,12 +38,12 @@ namespace v0
                 SetDateTimeIEC(Session, GMT, Local);
         }
 
-        public virtual unsafe void TimeCorrection(SESSION Session, CORRECTION* Сorrection)
+        public virtual unsafe void TimeCorrection(SESSION Session, CORRECTION* correction)
         {
             if (dll.ProtocolType == ce308.ProtocolTypes.DLMS)
-                TimeCorrectionDLMS(Session, Сorrection);
+                TimeCorrectionDLMS(Session, correction);
             else
-                TimeCorrectionIEC(Session, Сorrection);
+                TimeCorrectionIEC(Session, correction);
         }
 
 

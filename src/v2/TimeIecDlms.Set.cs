@@ -11,9 +11,9 @@ namespace v2
             TimeDLMSv1.SetDateTimeDLMS(Session, GMT, Local);
         }
 
-        public virtual unsafe void TimeCorrection(SESSION Session, CORRECTION* Сorrection)
+        public virtual unsafe void TimeCorrection(SESSION Session, CORRECTION* correction)
         {
-            TimeDLMSv1.TimeCorrectionDLMS(Session, Сorrection);
+            TimeDLMSv1.TimeCorrectionDLMS(Session, correction);
         }
     }
 }
