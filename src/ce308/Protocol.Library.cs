@@ -202,7 +202,7 @@ namespace ce308
         /// Часы (класс 8, атрибут 2): строка октетов из 12 байт - год (2 байта), месяц, день,
         /// день недели, часы, минуты, секунды, сотые, отклонение (2), статус.
         /// </summary>
-        public DateTime dlms_ReaIC8(SESSION Session, string obis)
+        public DateTime dlms_ReadIC8(SESSION Session, string obis)
         {
             dlms_SendGetData(Session, new ObisCode(obis), 8, 2);
             byte[] v = dlms_GetData(Session).value_p;

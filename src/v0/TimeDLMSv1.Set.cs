@@ -23,7 +23,7 @@ namespace v0
         internal static unsafe void TimeCorrectionDLMS(SESSION Session, CORRECTION* correction)
         {
             dll.dlms_OpenSession(Session);
-            DateTime dt = dll.dlms_ReaIC8(Session, ClockObis);
+            DateTime dt = dll.dlms_ReadIC8(Session, ClockObis);
             dll.dlms_WriteIC8(Session, ClockObis, dt.AddSeconds(correction->second));
             dll.dlms_CloseSession(Session);
         }

@@ -53,7 +53,7 @@ namespace v0
             System.DateTime dt = new System.DateTime();
             dll.dlms_OpenSession(Session);
             // Reads the clock object 0.0.1.0.0.255 as a date and time.
-            System.DateTime a = dll.dlms_ReaIC8(Session, "0.0.1.0.0.255");
+            System.DateTime a = dll.dlms_ReadIC8(Session, "0.0.1.0.0.255");
             dt = a;
             dll.dlms_CloseSession(Session);
             return a;

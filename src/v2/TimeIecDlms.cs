@@ -38,7 +38,7 @@ namespace v2
             // The session must be open before the clock read and is closed here too, so each call
             // pays one open/close round trip.
             dll.dlms_OpenSession(Session);
-            DevTime = dll.dlms_ReaIC8(Session, "0.0.1.0.0.255");
+            DevTime = dll.dlms_ReadIC8(Session, "0.0.1.0.0.255");
             Pcdatetime = DevTime;
             // Starts timing right after the read, so the time spent closing the session is
             // measured.

@@ -101,7 +101,7 @@ namespace ZALTETRA.Data
         public static DateTime GetCurrentDTTime(SESSION Session)
         {
             ce308.Prot.dll.dlms_OpenSession(Session);
-            DateTime dt = ce308.Prot.dll.dlms_ReaIC8(Session, "0.0.1.0.0.255");
+            DateTime dt = ce308.Prot.dll.dlms_ReadIC8(Session, "0.0.1.0.0.255");
             ce308.Prot.dll.dlms_CloseSession(Session);
             return dt;
         }
