@@ -14,7 +14,7 @@ namespace v1
         {
             List<string> _result = new List<string>();
             int* _pValue;
-            _pValue = (int*)ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, 0);
+            _pValue = (int*)ConfigSection.GetValueFromDict(cValueList, ConfigID, GroupID, ParameterID, 0);
             // Byte offset 24 into the value block returned for this parameter.
             if (*((byte*)_pValue + 24) == 1) return _result;
             _result.Add(string.Format("{0}()", sender.paramName));

@@ -22,7 +22,7 @@ namespace v1
 
         public static CONFIG_VALUE* Value(Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID, int column)
         {
-            return (CONFIG_VALUE*)ConfigSection.GetValueFomDict(cValueList, ConfigID, GroupID, ParameterID, column);
+            return (CONFIG_VALUE*)ConfigSection.GetValueFromDict(cValueList, ConfigID, GroupID, ParameterID, column);
         }
 
         public static string ItemName(ConfigParametr p, string name)

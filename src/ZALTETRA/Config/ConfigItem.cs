@@ -257,7 +257,7 @@ namespace ZALTETRA.Config
             return string.Format("{0}.{1}.{2}.{3}", ConfigID, GroupID, ParameterID, index);
         }
 
-        public static IntPtr GetValueFomDict(Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID, int index)
+        public static IntPtr GetValueFromDict(Dictionary<string, IntPtr> cValueList, int ConfigID, int GroupID, int ParameterID, int index)
         {
             return cValueList[ValueKey(ConfigID, GroupID, ParameterID, index)];
         }
