@@ -27,10 +27,10 @@ namespace v1
 
             dll.OpenSesWhithIdentif(Session, true);
             dll.Read(string.Format("JRCNT({0})", logNumber));
-            COUNTXX = uint.Parse(dll.valuesArr[0]);
-            for (IndexXX = 0; IndexXX < COUNTXX; IndexXX++)
+            eventCount = uint.Parse(dll.valuesArr[0]);
+            for (eventIndex = 0; eventIndex < eventCount; eventIndex++)
             {
-                dll.Read(string.Format("JREVT({0},{1})", logNumber, IndexXX));
+                dll.Read(string.Format("JREVT({0},{1})", logNumber, eventIndex));
                 string record = dll.valuesArr[0];
                 string[] f = record.Split(',');
                 DateTime dt = DateTime.ParseExact(f[0] + " " + f[1], "dd.MM.yy HH:mm:ss", CultureInfo.InvariantCulture);

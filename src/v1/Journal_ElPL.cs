@@ -14,7 +14,7 @@ namespace v1
         public int logNumber;
         public bool isWriteJournal;
         public int maxCount;
-        public uint IndexXX, COUNTXX;
+        public uint eventIndex, eventCount;
         protected uint lastIndex;
         protected JournalEventList list;
 
