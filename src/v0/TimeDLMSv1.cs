@@ -50,13 +50,11 @@ namespace v0
         #region private DLMS
         System.DateTime GetDateTimeDLMS(SESSION Session)
         {
-            System.DateTime dt = new System.DateTime();
             dll.dlms_OpenSession(Session);
             // Reads the clock object 0.0.1.0.0.255 as a date and time.
-            System.DateTime a = dll.dlms_ReadIC8(Session, "0.0.1.0.0.255");
-            dt = a;
+            System.DateTime dt = dll.dlms_ReadIC8(Session, ClockObis);
             dll.dlms_CloseSession(Session);
-            return a;
+            return dt;
 
         }
         #endregion

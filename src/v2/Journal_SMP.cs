@@ -18,7 +18,6 @@ namespace v2
 
             UInt64 hh;
             hh = sec / 3600;
-            string stri;
             UInt64 m;
             UInt64 s;
             // Seconds left after whole hours are removed; m is the whole minutes within the hour.
@@ -27,9 +26,7 @@ namespace v2
             // Recomputed as sec mod 60, giving the seconds within the minute.
             s = sec - (sec / 60) * 60;
 
-            stri = string.Format("{0}:{1:D2}:{2:D2}", hh, m, s);
-
-            return stri;
+            return string.Format("{0}:{1:D2}:{2:D2}", hh, m, s);
         }
 
         /// <summary>
@@ -50,13 +47,11 @@ namespace v2
             if (@event.Gethex8() < 126)
             {
 
-                UInt32 ii = @event.Gethex8();
-                text = ii.ToString() + ". " + Tools.GetCaption(8749 + (int)@event.Gethex8());
+                text = @event.Gethex8().ToString() + ". " + Tools.GetCaption(8749 + (int)@event.Gethex8());
             }
             else
             {
-                UInt32 ii = @event.Gethex8();
-                text = ii.ToString() + ". ";
+                text = @event.Gethex8().ToString() + ". ";
             }
                 Tools.StrToWchar(text, pValue->name);
 

@@ -33,13 +33,11 @@ namespace v2
             DateTime DevTime;
             TimeSpan DiffTime;
             DateTime Pcdatetime;
-            Pcdatetime = new DateTime();
 
             // The session must be open before the clock read and is closed here too, so each call
             // pays one open/close round trip.
             dll.dlms_OpenSession(Session);
             DevTime = dll.dlms_ReadIC8(Session, "0.0.1.0.0.255");
-            Pcdatetime = DevTime;
             // Starts timing right after the read, so the time spent closing the session is
             // measured.
             Pcdatetime = DateTime.Now;
