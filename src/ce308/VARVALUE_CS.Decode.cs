@@ -43,7 +43,7 @@ namespace ce308
             bool signed = valType == 15 || valType == 16 || valType == 5 || valType == 20;
             if (signed && size < 8 && (value_p[0] & 0x80) != 0)
                 intval |= ulong.MaxValue << (size * 8);
-            longval = (int)(long)intval;
+            longval = (int)intval;
         }
     }
 }

@@ -35,9 +35,9 @@ namespace ce308
         /// </summary>
         byte[] GetArray(IntPtr buf, uint len)
         {
-            byte[] arr = new byte[(int)len];
+            byte[] arr = new byte[len];
             for (uint i = 0; i < len; ++i)
-                arr[(int)i] = Marshal.ReadByte(buf, (int)i);
+                arr[i] = Marshal.ReadByte(buf, (int)i);
             return arr;
         }
     }

@@ -27,7 +27,7 @@ namespace v2
       for (int i = 0; i < 5; i++)
       {
         // Тариф
-        dataItem.AddTarif((ushort)(1200 + i));
+        dataItem.AddTarif(1200 + i);
       }
 
       // Запрос итема
