@@ -7,16 +7,16 @@ namespace v1
     unsafe class CHexDoubleDeConfigParametr
     {
         /// <summary>
-        /// Returns an empty list when byte 24 of the stored value block is 1, so nothing is
+        /// Returns an empty list when the stored value's noRead flag is 1, so nothing is
         /// requested; otherwise it asks for "name()".
         /// </summary>
         public static List<string> GetToReadParam(ConfigParametr sender, SESSION Session, int ConfigID, int GroupID, int ParameterID, Dictionary<string, IntPtr> cValueList, void* pProcessCallBack)
         {
             List<string> _result = new List<string>();
-            int* _pValue;
-            _pValue = (int*)ConfigSection.GetValueFromDict(cValueList, ConfigID, GroupID, ParameterID, 0);
-            // Byte offset 24 into the value block returned for this parameter.
-            if (*((byte*)_pValue + 24) == 1) return _result;
+            CONFIG_VALUE* _pValue;
+            _pValue = (CONFIG_VALUE*)ConfigSection.GetValueFromDict(cValueList, ConfigID, GroupID, ParameterID, 0);
+            // The noRead flag lies at byte offset 24 of the value block returned for this parameter.
+            if (_pValue->noRead == 1) return _result;
             _result.Add(string.Format("{0}()", sender.paramName));
             return _result;
         }

@@ -28,9 +28,9 @@ namespace ZALTETRA.Config
     public class CheckEditor : ConfigEditor
     {
         /// <summary>
-        /// Only the first byte of the description is set, to zero.
+        /// Only the first byte of the description is set, to the Check kind (zero).
         /// </summary>
-        public override void GetEditorDesc(IntPtr desc) { Marshal.WriteByte(desc, 0, 0); }
+        public override void GetEditorDesc(IntPtr desc) { Marshal.WriteByte(desc, 0, (byte)MyEditors.Check); }
     }
 
     public class DateTimeEditor : ConfigEditor
