@@ -150,7 +150,7 @@ namespace ZALTETRA
         // поиск номера элемента по его объекту
         public int GetParentIDByItemID(TreeItem item)
         {
-            int ItemsCount = itemsList.IndexOf(item);
+            int index = itemsList.IndexOf(item);
 
 
 

@@ -62,19 +62,19 @@ namespace v0
         #region private IEC
         System.DateTime GetDateTimeIEC(SESSION Session)
         {
-            System.DateTime dt2 = new System.DateTime();
+            System.DateTime meterTime = new System.DateTime();
             // Taken before the session opens so that the time spent on the exchange can be added
             // to the reading.
-            System.DateTime dt = System.DateTime.Now;
+            System.DateTime requestStart = System.DateTime.Now;
             dll.OpenSesWhithIdentif(Session, true);
 
             dll.Read("WATCH()");
             dll.CloseSes();
-            char[] cc = { ':', '-', '.', ',' };
+            char[] separators = { ':', '-', '.', ',' };
             // Expects "hh:mm:ss" followed by four separated fields, of which index 3 is skipped
             // (day, month and two-digit year follow). A short reply throws IndexOutOfRange and a
             // non-numeric one throws FormatException.
-            string[] s = dll.valuesArr[0].Split(cc);
+            string[] s = dll.valuesArr[0].Split(separators);
             int h, mi, sec, y, month, day;
             h = int.Parse(s[0]);
             mi = int.Parse(s[1]);
@@ -84,9 +84,9 @@ namespace v0
             y = int.Parse(s[6]);
 
             // A two-digit year is offset by 2000, so "24" becomes 2024.
-            dt2 = new System.DateTime(y + 2000, month, day, h, mi, sec);
-            dt2 += System.DateTime.Now - dt;
-            return dt2;
+            meterTime = new System.DateTime(y + 2000, month, day, h, mi, sec);
+            meterTime += System.DateTime.Now - requestStart;
+            return meterTime;
         }
         #endregion
     }

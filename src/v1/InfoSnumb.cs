@@ -101,29 +101,29 @@ namespace v1
             // returns false and nothing is written.
             if (!Prot.dll.groupValues.TryGetValue(param.Replace("()", ""), out strings)) return false;
 
-            string ss;
+            string snumb;
             // An empty result becomes an empty number. SnNumberCount calls it incorrect, so it
             // passes through unchanged.
             if (strings.Length == 0)
-                ss = "";
+                snumb = "";
             else
-                ss = strings[0];
+                snumb = strings[0];
 
 
-            string ssp;
+            string shown;
             // In technical mode a technical number is replaced by the caption, and every other
             // number is kept whole rather than cut to 9 digits.
             if (techNumb)
             {
-                if (SnNumberCount(ss) == SnumbsLength.SnNumberIsTechnical12)
-                    ssp = Tools.GetCaption(7599);
+                if (SnNumberCount(snumb) == SnumbsLength.SnNumberIsTechnical12)
+                    shown = Tools.GetCaption(7599);
                 else
-                    ssp = ss;
+                    shown = snumb;
             }
             else
-                ssp = GetSnumbPart(ss);
+                shown = GetSnumbPart(snumb);
 
-            Tools.StrToWchar(ssp, pDesc);
+            Tools.StrToWchar(shown, pDesc);
             return true;
         }
         #endregion  abstract func
