@@ -179,13 +179,13 @@ namespace ZALTETRA
             itemsList.Clear();
             parentList.Clear();
 
-            IDisposable o2 = parentList as IDisposable;
-            if (o2 != null)
-                o2.Dispose();
+            IDisposable disposableParents = parentList as IDisposable;
+            if (disposableParents != null)
+                disposableParents.Dispose();
 
-            IDisposable o1 = itemsList as IDisposable;
-            if (o1 != null)
-                o1.Dispose();
+            IDisposable disposableItems = itemsList as IDisposable;
+            if (disposableItems != null)
+                disposableItems.Dispose();
         }
 
         public void Dispose()
@@ -245,13 +245,13 @@ namespace ZALTETRA
             itemsList.Clear();
             itemsDict.Clear();
 
-            IDisposable o1 = itemsDict as IDisposable;
-            if (o1 != null)
-                o1.Dispose();
+            IDisposable disposableDict = itemsDict as IDisposable;
+            if (disposableDict != null)
+                disposableDict.Dispose();
 
-            IDisposable o2 = itemsList as IDisposable;
-            if (o2 != null)
-                o2.Dispose();
+            IDisposable disposableItems = itemsList as IDisposable;
+            if (disposableItems != null)
+                disposableItems.Dispose();
         }
 
         public void Dispose()

@@ -39,34 +39,34 @@ namespace v1
             dll.OpenSesWhithIdentif(Session, false);
             // Reads bytes from pValue->pValue with no length check; up to seven bytes may be read.
             byte* pb = (byte*)pValue->pValue;
-            Byte[] Val = { 0, 0, 0, 0, 0, 0, 0, 0 };
+            Byte[] bits = { 0, 0, 0, 0, 0, 0, 0, 0 };
 
             // Mode 1 copies bytes 0..4. Mode 2 copies bytes 0..5 and puts source byte 6 into slot
             // 7, leaving slot 6 zero. Any other mode sends zero.
             for (int i = 0; i < 7; i++)
             {
-                Val[i] = 0;
+                bits[i] = 0;
                 switch (EnaClrEnVal)
                 {
                     case 1:
                         {// 0 вообще нельзя.
-                            if (i < 5) Val[i] = pb[i];
+                            if (i < 5) bits[i] = pb[i];
                             break;
                         }
                     case 2:
                         {
-                            if (i < 6) Val[i] = pb[i];
+                            if (i < 6) bits[i] = pb[i];
 
-                            Val[7] = pb[6];
+                            bits[7] = pb[6];
                             break;
                         }
                 }
             }
 
-            UInt64 _val = ZALTETRA.Tools.BitsToInt(Val);
+            UInt64 mask = ZALTETRA.Tools.BitsToInt(bits);
 
             // The packed value is written in uppercase hex, for example "param(1F)".
-            string sVal = String.Format("{0}({1:X})", param, _val);
+            string sVal = String.Format("{0}({1:X})", param, mask);
 
             dll.Write(sVal);
 

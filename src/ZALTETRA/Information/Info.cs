@@ -42,9 +42,9 @@ namespace ZALTETRA.Information
             }
             infoItems.Clear();
 
-            IDisposable a = infoItems as IDisposable;
-            if (a != null)
-                a.Dispose();
+            IDisposable disposableItems = infoItems as IDisposable;
+            if (disposableItems != null)
+                disposableItems.Dispose();
         }
 
         public void AddInfoItem(InfoItem item)
