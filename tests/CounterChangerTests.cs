@@ -11,7 +11,7 @@ using Xunit;
 namespace AdminTools.Tests
 {
     /// <summary>
-    /// The meter changer (005) in its AdminTools window, on the network of Settings\AdminTools.xml
+    /// The meter changer in its AdminTools window, on the network of Settings\AdminTools.xml
     /// and the simulated concentrators of stubs/uspd. The core is static, so these tests stay in
     /// one class and run one after another.
     /// </summary>

@@ -15,7 +15,7 @@ using ZALTETRA.Journal;
 
 namespace AdminTools.Tests
 {
-    // Драйвер счетчика (001-003) так, как его соединяет пример: модели на ZALTETRA_Meter и
+    // Драйвер счетчика так, как его соединяет пример: модели на ZALTETRA_Meter и
     // библиотека протокола stubs/ce308prot (каждый тест загружает ее заново - приборы с начала).
     public unsafe class MeterDriverTests
     {
